@@ -1,0 +1,18 @@
+using TabTale;
+using TabTale.Zenmenia;
+
+/// <summary>
+/// Runs the base session-start flow only when game data allows it; otherwise it does nothing.
+/// </summary>
+public class GameSessionStartCommand : ShowSessionStartCommand
+{
+    public override void Execute()
+    {
+        bool shouldShowSessionStart = GameData.Instance.ShouldShowSessionStart;
+
+        if (shouldShowSessionStart)
+        {
+            base.Execute();
+        }
+    }
+}

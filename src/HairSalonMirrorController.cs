@@ -1,0 +1,34 @@
+using UnityEngine;
+
+public class HairSalonMirrorController : MonoBehaviour
+{
+    private RenderTexture rt;
+
+    public Camera ca;
+    public MeshRenderer mr;
+    private Material ma;
+
+    private void Awake()
+    {
+        int x = 512;
+        // Uses a 512 square texture, or 1024 when the screen is wider than 1024 pixels, with a
+        // 24-bit depth buffer for the camera.
+        if (Screen.width > 1024) x = 1024;
+
+        rt = new RenderTexture(x, x, 24, RenderTextureFormat.Default);
+        rt.filterMode = FilterMode.Trilinear;
+        ca.targetTexture = rt;
+
+        // Reading material creates an instance for this renderer, so other users of the mirror
+        // material do not get this texture.
+        ma = mr.material;
+        ma.mainTexture = rt;
+    }
+
+    private void OnDestroy()
+    {
+        // Clearing these fields does not release the render texture or the material instance.
+        rt = null;
+        ma = null;
+    }
+}

@@ -1,0 +1,85 @@
+using UnityEngine;
+using System.Collections.Generic;
+using TabTale.Zenmenia;
+using TabTale;
+
+/// <summary>
+/// Picks idle animations: standby three times, then a random pose. Only standby is used while
+/// eyelashes are selected.
+/// </summary>
+public class MakeupAnimationData : ISceneAnimationData
+{
+	#region Animation
+
+	private List<CCAnimationData> m_basicData;
+	private List<CCAnimationData> m_PoseData;
+
+	#endregion
+
+	private int random_count = 0;
+
+	private bool _skip_pos;
+
+	public MakeupAnimationData()
+	{
+		Init();
+        // Needs a GameObject named SceneManager carrying MakeupUIControl when it is constructed.
+        UIControll = GameObject.Find("SceneManager").GetComponent<MakeupUIControl>();
+
+    }
+
+	private void Init()
+	{
+		GameData GD = GameData.Instance;
+
+		m_basicData = new List<CCAnimationData>
+		{
+			GD.CA_Makeup_face_standby
+		};
+
+		m_PoseData = new List<CCAnimationData>
+		{
+			GD.CA_Makeup_face_hi,
+			GD.CA_Makeup_face_see,
+			GD.CA_Makeup_face_look,
+			GD.CA_Makeup_face_happylook,
+			GD.CA_Makeup_face_sing
+		};
+	}
+
+    private MakeupUIControl UIControll;
+    private int count;
+    public CCAnimationData GetNextAnimData()
+    {
+        if (UIControll.m_SelectedCategoryButton.Data.type == MakeupCategoryType.Eyelash)
+        {
+            return m_basicData[0];
+        }
+
+        if (count < 3)
+        {
+            count++;
+            return m_basicData[0];
+        }
+        else
+        {
+            count = 0;
+            // Random.Range on ints excludes the upper bound, so only the first four poses can be
+            // picked.
+            return m_PoseData[Random.Range(0, 4)];
+        }
+    }
+
+    /// <summary>
+    /// No touch reactions in this scene.
+    /// </summary>
+    public CCAnimationData GetTouchData(CharacterPart part)
+    {
+        return null;
+    }
+
+	public void skipPos(bool _b)
+	{
+		_skip_pos = _b;
+	}
+}
