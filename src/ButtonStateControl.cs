@@ -100,16 +100,15 @@ public class ButtonStateControl : TabTale.GameView
 	}
 
 	/// <summary>
-	/// The lockforever argument is not read; foreverLock is always reset to false.
+	/// lockforever sets foreverLock; the other overload keeps the value a caller set before.
 	/// </summary>
 	public void InitRVInfo (GameProductID ID, string pRVKey, bool lockforever)
 	{
-		foreverLock = false;
+		foreverLock = lockforever;
 		InitRVInfo (ID, pRVKey,CCMiniStoreType.Normal);
 	}
 	public void InitRVInfo(GameProductID ID, string pRVKey,CCMiniStoreType type = CCMiniStoreType.Normal)
 	{
-		foreverLock = false;
 		MiniStoreManager.MiniType = type;
 		m_ProductID = ID;
 		m_RVKey = pRVKey;

@@ -297,6 +297,7 @@ public class CCSceneBase : CCGameView
 		if (ID == GameSceneID.Back) 
 		{
 			backButtonService.DefaultBackButtonAction ();
+			return;
 		}
 
 		GameMainController.EnterScene (ID);

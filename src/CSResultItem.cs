@@ -41,4 +41,26 @@ public class CSResultItem : CCButton
         m_Selected.SetActive(enable);
         m_Normal.SetActive(!enable);
     }
+
+    // Slides the item a little to the right in 0.2 s, the popup's wait before the glows.
+    public void HideRight()
+    {
+        CCAction.MoveLocalX(gameObject, transform.localPosition.x + 100f, 0.2f, LeanTweenType.linear);
+    }
+
+    int m_SiblingIndex;
+
+    // Draws the item above its siblings while it flashes, then puts it back in its place.
+    public void SetHighLayer(bool enable)
+    {
+        if (enable)
+        {
+            m_SiblingIndex = transform.GetSiblingIndex();
+            transform.SetAsLastSibling();
+        }
+        else
+        {
+            transform.SetSiblingIndex(m_SiblingIndex);
+        }
+    }
 }

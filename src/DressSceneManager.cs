@@ -80,7 +80,7 @@ public class DressSceneManager : CCSceneBase   {
     {
         base.OnLoadingFinished();
         
-        if (m_InFirstGuide)
+        if (isInGuide)
         {
             StartCoroutine(ShowFirstHandGuide());
         }

@@ -814,7 +814,7 @@ public static class GameSceneIDExtensions
     /// <summary>
     /// Case-insensitive match against GetSceneName. A null sceneName throws.
     /// </summary>
-    public static GameSceneID GetSceneID(string sceneName)
+    public static GameSceneID GetSceneID(this string sceneName)
     {
         foreach (GameSceneID ID in Enum.GetValues(typeof(GameSceneID)))
         {

@@ -1,5 +1,6 @@
 using UnityEngine;
 using TabTale;
+using TabTale.Zenmenia;
 using TioSdk; 
 
 public enum CCMiniStoreType

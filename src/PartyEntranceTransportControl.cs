@@ -139,7 +139,7 @@ public class PartyEntranceTransportControl : GameView
 		// appear after the second camera shot.
 		if (this.m_Transport == TransportType.Horse)
 		{
-			CCSound.Play("entrance_horse", null);
+			CCSound.Play("entrance_horse");
 
 			this.m_CharactrolGirl.gameObject.SetActive(true);
 			this.m_CharactrolBoy.gameObject.SetActive(true);
@@ -148,15 +148,15 @@ public class PartyEntranceTransportControl : GameView
 		}
 		else if (this.m_Transport == TransportType.Airplane)
 		{
-			CCSound.Play("entrance_plane", null);
+			CCSound.Play("entrance_plane");
 		}
 		else if (this.m_Transport == TransportType.Car)
 		{
-			CCSound.Play("entrance_car", null);
+			CCSound.Play("entrance_car");
 		}
 		else if (this.m_Transport == TransportType.Gharry)
 		{
-			CCSound.Play("entrance_horse", null);
+			CCSound.Play("entrance_horse");
 		}
 		// The fire sound respects the global sound switch.
 		if (CCSound.GetSoundEnable())

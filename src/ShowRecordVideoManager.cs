@@ -162,13 +162,13 @@ public class ShowRecordVideoManager : GameView, IBackButtonListener
 	public  IBackButtonService backButtonService { get; set; }
 
 	[Inject]
-	public Zenmenia.GameData mGameData { get; set; }
+	public TabTale.Zenmenia.GameData mGameData { get; set; }
 
 	[Inject]
 	public PartyStepControlSignal partyStepSignal { get; set; }
 
 	[Inject]
-	public Zenmenia.GameRecordStateModel recordStateModel { get; set; }
+	public TabTale.Zenmenia.GameRecordStateModel recordStateModel { get; set; }
 
 	[Inject]
 	public StoreData storeData { get; set; }
@@ -509,7 +509,7 @@ public class ShowRecordVideoManager : GameView, IBackButtonListener
 			return;
 		}
 
-		gameData.curRandomVideoData = GameMainController.Instance.CreateRandomVideoData();
+		gameData.curRandomVideoData = RecordVideoData.CreateRandomVideoData();
 
 		recordVideoData = gameData.curRandomVideoData;
 

@@ -1,0 +1,9 @@
+/// <summary>
+/// Which store a purchase came from.
+/// </summary>
+public enum CCStoreType
+{
+    Main,
+    ItemMini,
+    ActivityMini,
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Areas the clear button can be dropped on.
+/// </summary>
+public enum MakeupClearTag
+{
+    Face,
+}

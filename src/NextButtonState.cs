@@ -1,0 +1,8 @@
+/// <summary>
+/// Look of a scene's Next button.
+/// </summary>
+public enum NextButtonState
+{
+    Next,
+    Complete,
+}

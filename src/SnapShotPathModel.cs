@@ -1,0 +1,5 @@
+public enum SnapShotPathModel
+{
+    Read,
+    Write,
+}

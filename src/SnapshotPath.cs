@@ -1,0 +1,8 @@
+/// <summary>
+/// Snapshot files under persistentDataPath.
+/// </summary>
+public enum SnapshotPath
+{
+    None,
+    Character,
+}

@@ -1,0 +1,50 @@
+// Stand-in for Unity's Application: platform, data folders and level loading (a loaded level is empty).
+using System;
+using System.IO;
+
+namespace UnityEngine
+{
+	public enum RuntimePlatform { OSXEditor = 0, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
+
+	public static class Application
+	{
+		internal static string s_LoadedLevel = "";
+
+		public static string version { get { return "1.0"; } }
+
+		public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
+
+		// GAME_DATA_PATH names the folder; the default is ~/.local/share/game.
+		public static string persistentDataPath
+		{
+			get
+			{
+				string path = Environment.GetEnvironmentVariable("GAME_DATA_PATH");
+				if (string.IsNullOrEmpty(path))
+					path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".local", "share", "game");
+				Directory.CreateDirectory(path);
+				return path;
+			}
+		}
+
+		public static string temporaryCachePath
+		{
+			get
+			{
+				string path = Path.Combine(Path.GetTempPath(), "game-cache");
+				Directory.CreateDirectory(path);
+				return path;
+			}
+		}
+
+		[Obsolete]
+		public static string loadedLevelName { get { return s_LoadedLevel; } }
+
+		[Obsolete]
+		public static bool isLoadingLevel { get { return Engine.s_PendingScene != null; } }
+
+		// The level loads at the end of the current frame: every root not kept by DontDestroyOnLoad is destroyed.
+		[Obsolete]
+		public static void LoadLevel(string name) { Engine.s_PendingScene = name; }
+	}
+}

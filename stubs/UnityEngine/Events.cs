@@ -1,0 +1,8 @@
+// Stand-in for Unity's UnityEngine.Events namespace, which the game only imports. A namespace with
+// no type in it is not seen from another assembly, so it holds one internal marker class.
+namespace UnityEngine.Events
+{
+	internal class NamespaceMarker
+	{
+	}
+}

@@ -1,0 +1,53 @@
+// Stand-in for Unity's Resources: art and prefabs are not here, so Load gives a blank placeholder of the asked type.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public static class Resources
+	{
+		static readonly Dictionary<string, Object> s_Loaded = new Dictionary<string, Object>();
+
+		public static Object Load(string path) { return Load(path, typeof(Object)); }
+
+		public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
+
+		// A GameObject (or an untyped load) is a prefab outside the scene named after the path's last part;
+		// a component type comes on such a prefab; any other asset is blank. The same path and type give the same asset.
+		public static Object Load(string path, Type systemTypeInstance)
+		{
+			string key = systemTypeInstance.FullName + ":" + path;
+			Object asset;
+			if (s_Loaded.TryGetValue(key, out asset) && asset != null)
+				return asset;
+			string name = path.Substring(path.LastIndexOf('/') + 1);
+			if (systemTypeInstance == typeof(Object) || systemTypeInstance == typeof(GameObject))
+				asset = new GameObject(name, false);
+			else if (typeof(Component).IsAssignableFrom(systemTypeInstance))
+				asset = new GameObject(name, false).AddComponent(systemTypeInstance);
+			else
+			{
+				asset = (Object)Activator.CreateInstance(systemTypeInstance, true);
+				asset.name = name;
+			}
+			s_Loaded[key] = asset;
+			return asset;
+		}
+
+		public static void UnloadAsset(Object assetToUnload)
+		{
+			foreach (var pair in s_Loaded)
+			{
+				if (ReferenceEquals(pair.Value, assetToUnload))
+				{
+					s_Loaded.Remove(pair.Key);
+					break;
+				}
+			}
+		}
+
+		public static void UnloadUnusedAssets() { }
+
+		internal static void Clear() { s_Loaded.Clear(); }
+	}
+}
