@@ -49,7 +49,7 @@ public class CSResultPopup : CCPopupView
 		// Built in Awake rather than Start because showAppear, started from Start, indexes this
 		// dictionary.
 		m_PhotoViewDict = new Dictionary<CoverPhotoID, CSResultItem> ();
-		CSResultItem[] itemArray = this.GetComponentsInChildren<CSResultItem> ();
+		CSResultItem[] itemArray = this.GetComponentsInChildren<CSResultItem> (true);
 		foreach (CSResultItem item in itemArray)
 		{
 			item.onPhotoClick = this.OnPhotoClick;

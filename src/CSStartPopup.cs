@@ -76,7 +76,7 @@ public class CSStartPopup : CCPopupView
 
 		// Positions are captured in Awake so showAppear, started from Start, has targets ready for
 		// each item.
-		m_ButtonArray = this.GetComponentsInChildren<CSStartItem> ();
+		m_ButtonArray = this.GetComponentsInChildren<CSStartItem> (true);
 		foreach (CSStartItem item in m_ButtonArray) 
 		{
 			item.InitPosition ();

@@ -56,11 +56,11 @@ public class HairSalonFindBugView : CCPopupView
         CCSound.Play(GameAudioType.Button_Normal);
 
 
-        var hairItemData = m_CharacterManager.MainCharacter.Dress.GetDressItem(DressCategory.Hair);
-        var hairObj = m_CharacterManager.MainCharacter.Dress.GetDressObject(DressCategory.Hair);
+        var hairItemData = m_CharacterManager.MainCharacter.Dress.GetDressItem(DressCategory.HairBack);
+        var hairObj = m_CharacterManager.MainCharacter.Dress.GetDressObject(DressCategory.HairBack);
         // Takes the colour from the first skinned mesh under the hair object; accessing material
         // gives that renderer its own material instance.
-        var itemController = hairObj.GetComponentInChildren<SkinnedMeshRenderer>();
+        var itemController = hairObj.GetComponentInChildren<SkinnedMeshRenderer>(true);
         var itemMaterial = itemController.material;
         Color itemColor = itemMaterial.GetColor("_Discolor");
 

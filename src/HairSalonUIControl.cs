@@ -262,9 +262,8 @@ public class HairSalonUIControl : GameView
 			m_CharacterManager.SaveCharacterDress (m_CharacterManager.MainCharacter);
 			//a New Setup step is complete
 			if (!HairSalonData.Instance.finishStepList.Contains (button.categoryStep)&&button.categoryStep!=HairSalonStepType.HeadDress) {
-					// This branch reads the star count for the Spa scene, while the fake-hair
-					// branch above reads it for HairSalon.
-					int starNum = GameData.Instance.GetSceneStar (GameSceneID.Spa, SceneStarState.Released);
+					// The hair salon's stars, as in the fake-hair branch above.
+					int starNum = GameData.Instance.GetSceneStar (GameSceneID.HairSalon, SceneStarState.Released);
 					GameSignal.Instance.ProcessBarAdd (starNum);
 					HairSalonData.Instance.finishStepList.Add (button.categoryStep);
 					completePsSignal.Dispatch (m_CurStepType);

@@ -9,9 +9,6 @@ using System;
 /// </summary>
 public class NailItemButton : CCScrollDragButton
 {
-	[SerializeField]
-	private Image m_Icon;
-
 	[Inject]
 	public CCCharacterManager m_CharacterManager { get; set; }
 
@@ -29,7 +26,7 @@ public class NailItemButton : CCScrollDragButton
 	{
 		NailItemButton button = CCLoad.Load<NailItemButton>("Nail/nail_item", parent);
 		button.m_Data = data;
-		button.m_Icon.SetSprite(string.Format("Nail/Icon/{0}", data.key), true);
+		button.GetComponentInChildren<Image>().SetSprite("Nail/Icon/" + data.key, true);
 		return button;
 	}
 

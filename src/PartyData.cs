@@ -71,6 +71,8 @@ public class PartyData
     public int BaseFunsGaim = 1000;
     public int ShowFactor = 50;
     private Dictionary<PartyScoreCategory, int> m_CategoryScore = new Dictionary<PartyScoreCategory, int>();
+    // Slots a tapped move is flying to; the slot is written only when it lands.
+    private List<int> m_FlyingTargets = new List<int>();
 
     public Signal checkDesignDanceOverSignal = new Signal();
     public Signal<DesignDanceEffectData> initDanceListItemDataSignal = new Signal<DesignDanceEffectData>();
@@ -121,6 +123,10 @@ public class PartyData
         {
             designDanceDataArray[i] = -1;
         }
+        initDanceListItemSignal.AddListener((slot, texture, anim, advanced) => m_FlyingTargets.Remove(slot));
+        // The design step clears every slot through this signal, also dropping flights that never
+        // landed.
+        setDanceItemListItemDataSignal.AddListener((slot, texture) => m_FlyingTargets.Remove(slot));
 
         // Fans fall from about 160000 for the first rival to 50 for the last, so a first show
         // (337 fans) already climbs the table; shows fall with them.
@@ -181,22 +187,25 @@ public class PartyData
     }
 
     /// <summary>
-    /// A tapped move goes to the first empty slot, in slot order. A locked slot counts as empty,
-    /// so once the open slots are full the move lands on a locked one, which offers the store.
-    /// With every slot filled the selected slot is replaced.
+    /// A tapped move goes to the first empty slot, in slot order, that no earlier tap is flying to.
+    /// A locked slot counts as empty, so once the open slots are full the move lands on a locked
+    /// one, which offers the store. With every slot taken the selected slot is replaced.
     /// </summary>
     public void CheckDanceListItemInitDisByPress(Transform fromTrans, Texture2D texture, int animIndex, bool isAdvanced)
     {
         int target = curDanceListIndex;
         for (int i = 0; i < designDanceDataArray.Length; i++)
         {
-            if (designDanceDataArray[i] < 0)
+            if (designDanceDataArray[i] < 0 && !m_FlyingTargets.Contains(i))
             {
                 target = i;
                 break;
             }
         }
-        DispatchInitDanceListItem(fromTrans, target, texture, animIndex, isAdvanced);
+        if (DispatchInitDanceListItem(fromTrans, target, texture, animIndex, isAdvanced))
+        {
+            m_FlyingTargets.Add(target);
+        }
     }
 
     /// <summary>
@@ -238,8 +247,13 @@ public class PartyData
         setDanceItemListItemDataSignal.Dispatch(index, toTexture);
     }
 
-    private void DispatchInitDanceListItem(Transform fromTrans, int target, Texture2D texture, int animIndex, bool isAdvanced)
+    // False when the slot is not there to fly to.
+    private bool DispatchInitDanceListItem(Transform fromTrans, int target, Texture2D texture, int animIndex, bool isAdvanced)
     {
+        if (danceListItemPosArray[target] == null)
+        {
+            return false;
+        }
         DesignDanceEffectData data = new DesignDanceEffectData();
         data.fromTrans = fromTrans;
         data.toTrans = danceListItemPosArray[target];
@@ -248,6 +262,7 @@ public class PartyData
         data.targetAnimIndex = animIndex;
         data.isAdvanced = isAdvanced;
         initDanceListItemDataSignal.Dispatch(data);
+        return true;
     }
 
     /// <summary>

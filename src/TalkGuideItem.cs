@@ -163,7 +163,7 @@ public class TalkGuideItem : MonoBehaviour
         else if (m_ItemData.icon == "talk_happy") talkIcon = TalkIcon.Happy;
         else if (m_ItemData.icon == "talk_sad") talkIcon = TalkIcon.Sad;
         else if (m_ItemData.icon == "talk_heart_two") talkIcon = TalkIcon.HeartTwo;
-        else if (m_ItemData.icon == "[talk_like]") talkIcon = TalkIcon.Like;
+        else if (m_ItemData.icon == "talk_like") talkIcon = TalkIcon.Like;
 
         return talkIcon;
     }

@@ -83,12 +83,18 @@ namespace UnityEngine
 			}
 		}
 
-		// Engine types (this assembly) copy all their fields; game types copy what Unity serializes.
+		// Unity's own types (here, the stand-in's UnityEngine namespaces).
+		static bool IsEngine(Type t)
+		{
+			return t.Assembly == typeof(Object).Assembly && t.Namespace != null && t.Namespace.StartsWith("UnityEngine");
+		}
+
+		// Engine types copy all their fields; game and library types copy what Unity serializes.
 		static void CopyFields(object from, object to, Dictionary<Object, Object> map)
 		{
 			for (Type t = from.GetType(); t != null && t != typeof(Object) && t != typeof(object); t = t.BaseType)
 			{
-				bool engine = t.Assembly == typeof(Object).Assembly;
+				bool engine = IsEngine(t);
 				if (t == typeof(Component) || t == typeof(MonoBehaviour))
 					continue;
 				foreach (FieldInfo f in t.GetFields(Fields))
@@ -103,7 +109,7 @@ namespace UnityEngine
 
 		static bool Serialized(FieldInfo f)
 		{
-			if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute)) || f.IsDefined(typeof(CompilerGeneratedAttribute)))
+			if (f.IsInitOnly || (f.Attributes & FieldAttributes.NotSerialized) != 0 || f.IsDefined(typeof(CompilerGeneratedAttribute)))
 				return false;
 			return (f.IsPublic || f.IsDefined(typeof(SerializeField))) && Serializable(f.FieldType);
 		}
@@ -117,7 +123,7 @@ namespace UnityEngine
 			if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t))
 				return true;
 			return !t.IsGenericType && !t.IsAbstract && !typeof(Delegate).IsAssignableFrom(t)
-				&& (t.IsDefined(typeof(SerializableAttribute), false) || t.Assembly == typeof(Object).Assembly);
+				&& ((t.Attributes & TypeAttributes.Serializable) != 0 || IsEngine(t));
 		}
 
 		// Delegates (runtime listeners) are not copied; lists and arrays are copied item by item; engine and
@@ -151,7 +157,7 @@ namespace UnityEngine
 				}
 				return list;
 			}
-			if (type.Assembly != typeof(Object).Assembly && (engine || !type.IsDefined(typeof(SerializableAttribute), false)))
+			if (!IsEngine(type) && (engine || (type.Attributes & TypeAttributes.Serializable) == 0))
 				return value;
 			object nested = New(type);
 			CopyFields(value, nested, map);

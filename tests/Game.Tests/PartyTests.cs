@@ -136,13 +136,27 @@ public class PartyTests
         return cards;
     }
 
-    static void Tap(DesignDanceSkillItemView card)
+    static void Press(DesignDanceSkillItemView card)
     {
         PointerEventData tap = new PointerEventData(null);
         card.OnPointerDown(tap);
         card.OnPointerUp(tap);
+    }
+
+    static void Tap(DesignDanceSkillItemView card)
+    {
+        Press(card);
         // the chosen move flies 0.3 s to its slot
         Run(0.5f);
+    }
+
+    static PartySceneManager CreatePartyScene(GameData data)
+    {
+        GameObject sceneGo = new GameObject("Party");
+        sceneGo.SetActive(false);
+        PartySceneManager scene = sceneGo.AddComponent<PartySceneManager>();
+        scene.m_GameData = data;
+        return scene;
     }
 
     // Job 34: a dance designed in the slots is recorded, saved through VideoData and read back.
@@ -161,8 +175,10 @@ public class PartyTests
 
         // Slots 4 to 7 stay locked without the DanceTime purchase.
         Assert.Equal(new[] { 0, 1, 2, 3 }, party.listAvailableDanceItem.OrderBy(i => i).ToArray());
-        Tap(cards[0]);
-        Tap(cards[1]);
+        // two quick taps: the second move flies to the next slot, not to the one still awaited
+        Press(cards[0]);
+        Press(cards[1]);
+        Run(0.5f);
         Tap(cards[2]);
         Assert.False(party.designDanceIsFull);
         Tap(cards[3]);
@@ -171,12 +187,9 @@ public class PartyTests
         Assert.Equal(3, party.curDanceListIndex);
 
         // The performance records the moves and an effect, then the Finished step saves the video.
-        GameObject sceneGo = new GameObject("Party");
-        sceneGo.SetActive(false);
-        PartySceneManager scene = sceneGo.AddComponent<PartySceneManager>();
+        PartySceneManager scene = CreatePartyScene(GameData.Instance);
         scene.m_MainController = main;
         scene.m_Record = main.gameRecord;
-        scene.m_GameData = GameData.Instance;
         party.curRecordVideoData = new RecordVideoData();
         Call(scene, "RecordCharacterAnims");
         party.curDanceStep = DanceStep.PlayDance;
@@ -191,10 +204,199 @@ public class PartyTests
         Assert.Equal(new List<string> { "37,7,2" }, video.danceEffectData);
         Assert.Equal(1, video.showTimesIndex);
         Assert.True(video.isMy);
-        Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, video.preViewTexturePath)));
+        string preview = Path.Combine(Application.persistentDataPath, video.preViewTexturePath);
+        Assert.True(File.Exists(preview));
+        File.Delete(preview);
         Assert.Equal(video.animOrderIndex, reloaded.AllVideosData.lastDanceVideoData.animOrderIndex);
         // the saved copies do not follow later changes to the current record
         party.curRecordVideoData.animOrderIndex.Add(22);
         Assert.Equal(4, VideoData.Instance.AllVideosData.myDanceVideoData[0].animOrderIndex.Count);
+    }
+
+    // Job 34: the final score adds the entrance vote (Like) to the scripted first show.
+    [Fact]
+    public void FinalScoreCombinesTheVoteWithTheFirstShowScores()
+    {
+        ResetParty();
+        GameData data = new GameData { recordStateModel = new GameRecordStateModel() };
+        PartySceneManager scene = CreatePartyScene(data);
+        PartyData party = PartyData.Instance;
+        party.SetCategoryScore(PartyScoreCategory.Like, 60);
+        party.AddFinishedCount();
+
+        Call(scene, "CalcuateScore");
+
+        Assert.Equal(80, party.GetCategoryScore(PartyScoreCategory.Like));
+        Assert.Equal(80 + 80 + 20 + 75, party.CategoryTotalScore());
+        Assert.Equal(2, party.TrophiesNum);
+        Assert.Equal(337, party.CurShowAddFunsNum);
+        Assert.Equal(337, data.CharacterFans);
+        // the count is kept for the next session
+        Assert.Equal(1, PlayerPrefs.GetInt("party_finished_count"));
+
+        party.ClearCategoryScore();
+        Assert.Equal(0, party.CategoryTotalScore());
+    }
+
+    static CCButton[] CreateJudge()
+    {
+        GameObject root = new GameObject("ShowRecordVideo");
+        root.SetActive(false);
+        ShowRecordVideoManager judge = root.AddComponent<ShowRecordVideoManager>();
+        judge.showTargetParent = Child(root, "show");
+        judge.transitionParent = Child(root, "transition");
+        judge.topShieldBg = Child(root, "topShield");
+        judge.votingTip = Child(root, "votingTip");
+        judge.videoRenderTexture = new RenderTexture(64, 48, 24);
+        judge.votingStars = new GameObject[3];
+        CCButton[] buttons = new CCButton[3];
+        for (int i = 0; i < 3; i++)
+        {
+            judge.votingStars[i] = Child(root, "star" + i);
+            Child(judge.votingStars[i], "lit").transform.localScale = Vector3.zero;
+            buttons[i] = Add<CCButton>(root, "VotingStar" + i);
+        }
+        Set(judge, "StarButtons", buttons);
+        Set(judge, "VotePanel", Child(root, "vote"));
+        root.SetActive(true);
+        return buttons;
+    }
+
+    // Job 34: another player's random video is judged with stars, then the sixth show is scored at
+    // random and totalled.
+    [Fact]
+    public void RandomVideoJudgedWithStarsThenTheShowIsTotalled()
+    {
+        ResetParty();
+        GameMainController main;
+        GameContext context = CreateContext(out main);
+        PartyData party = PartyData.Instance;
+
+        RecordVideoData video = RecordVideoData.CreateRandomVideoData();
+        Assert.InRange(video.animOrderIndex.Count, 3, PartyData.DanceListCount);
+        Assert.All(video.animOrderIndex, move => Assert.InRange(move, 0, PartyData.DanceMoveCount - 1));
+        Assert.Equal(2 * party.crewsPosData.Count, video.crewCharacterData.Count);
+        Assert.Equal(GameCharacterID.Girl, new CCCharacterSaveData(JsonMapper.ToObject(video.girlCharacterData)).characterID);
+        Assert.Equal(GameCharacterID.Boy, new CCCharacterSaveData(JsonMapper.ToObject(video.boyCharacterData)).characterID);
+        Assert.Contains(video.sceneModels, model => model.Contains("dance_light"));
+
+        List<DanceStep> steps = new List<DanceStep>();
+        context.injectionBinder.GetInstance<PartyStepControlSignal>().AddListener(steps.Add);
+        CCButton[] stars = CreateJudge();
+        Engine.Step(0.05f);
+        stars[1].onClick(stars[1]);
+        Run(0.3f);
+        Assert.Equal(new[] { DanceStep.ShowFinalScore }, steps);
+        Assert.False(party.isPlayingRecord);
+        Assert.True(main.gameRecord.GetBool("GUIDE_KEY"));
+
+        // Sixth show: style scores grow from the stored ones, the dance gets the purchase bonus.
+        GameData data = new GameData { recordStateModel = new GameRecordStateModel() };
+        PartySceneManager scene = CreatePartyScene(data);
+        PlayerPrefs.SetInt("party_finished_count", 5);
+        party.AddFinishedCount();
+        party.SetCategoryScore(PartyScoreCategory.Like, 90);
+        party.SetCategoryScore(PartyScoreCategory.GirlStyle, 70);
+        party.UseIapInDance = true;
+        Call(scene, "CalcuateScore");
+
+        Assert.Equal(100, party.GetCategoryScore(PartyScoreCategory.Like));
+        Assert.Equal(100, party.GetCategoryScore(PartyScoreCategory.GirlStyle));
+        Assert.InRange(party.GetCategoryScore(PartyScoreCategory.BoyStyle), 40, 70);
+        Assert.InRange(party.GetCategoryScore(PartyScoreCategory.Dance), 75, 100);
+        int total = party.CategoryTotalScore();
+        Assert.Equal(100 + 100 + party.GetCategoryScore(PartyScoreCategory.BoyStyle) + party.GetCategoryScore(PartyScoreCategory.Dance), total);
+        Assert.Equal((int)(total / 400f * 1000f) + 6 * 50, party.CurShowAddFunsNum);
+        Assert.Equal(party.CurShowAddFunsNum, data.CharacterFans);
+        Assert.Equal(3, party.TrophiesNum);
+    }
+
+    // Job 25/35: deleting a saved video from the map list removes it from the saved list.
+    [Fact]
+    public void SavedVideoDeletedFromTheList()
+    {
+        ResetParty();
+        RecordVideoData first = new RecordVideoData { showTimesIndex = 1, isMy = true };
+        RecordVideoData second = new RecordVideoData { showTimesIndex = 2, isMy = true, isNew = true };
+        VideoData.Instance.AllVideosData.myDanceVideoData.Add(first);
+        VideoData.Instance.AllVideosData.myDanceVideoData.Add(second);
+        VideoData.Instance.SaveNewVideosData();
+
+        GameObject itemGo = new GameObject("map_video_item");
+        itemGo.SetActive(false);
+        MapVideoItem item = itemGo.AddComponent<MapVideoItem>();
+        Set(item, "m_TextName", Add<Text>(itemGo, "name"));
+        Set(item, "newTips", Child(itemGo, "new"));
+        Set(item, "funsNum", Add<Text>(itemGo, "likes"));
+        CCButton delete = Add<CCButton>(itemGo, "delete");
+        Set(item, "deletedBtn", delete);
+        Set(item, "showRecordButton", Add<CCButton>(itemGo, "play"));
+        Set(item, "recordVideoImage", Add<RawImage>(itemGo, "preview"));
+        itemGo.SetActive(true);
+        bool listTold = false;
+        item.OnDeletedItem = () => listTold = true;
+        item.ItemRecordVideo = first;
+
+        delete.onClick(delete);
+        RecordVideoData kept = new VideoData().AllVideosData.myDanceVideoData.Single();
+        Assert.Equal(2, kept.showTimesIndex);
+        Assert.True(kept.isNew);
+
+        Run(0.5f);
+        Assert.True(item == null);
+        Assert.True(listTold);
+    }
+
+    // Drags a slot by 100 pixels and lets it go over the target slot.
+    static void DragSlot(DesignDanceListItemView slot, Transform target)
+    {
+        PointerEventData drag = new PointerEventData(null);
+        slot.OnBeginDrag(drag);
+        slot.transform.position = target.position;
+        drag.position = new Vector2(0f, 100f);
+        slot.OnEndDrag(drag);
+    }
+
+    // A move dropped on a slot fills it; a filled slot dragged onto another open slot trades
+    // places with it, and nothing lands on a locked slot or outside the list.
+    [Fact]
+    public void DroppedMoveFillsItsSlotAndSlotsTradePlaces()
+    {
+        ResetParty();
+        GameMainController main;
+        CreateContext(out main);
+        main.gameRecord.SetGuideFinished("firstguide_map_party");
+        PartyData party = PartyData.Instance;
+        List<DesignDanceSkillItemView> cards = CreateDanceDesign(new[] { 5, 9 });
+        Engine.Step(0.05f);
+        party.curDanceStep = DanceStep.DesignDance;
+        Texture2D texture = cards[1].GetComponent<Image>().sprite.texture;
+        Transform icon = cards[1].targetMoveObj.transform;
+
+        icon.position = party.danceListItemPosArray[2].position + new Vector3(30f, -20f, 0f);
+        party.CheckDanceListItemInitDis(null, icon, texture, 9, true);
+        icon.position = party.danceListItemPosArray[7].position + new Vector3(300f, 0f, 0f);
+        party.CheckDanceListItemInitDis(null, icon, texture, 9, true);
+        Run(0.5f);
+        Assert.Equal(new[] { -1, -1, 9, -1, -1, -1, -1, -1 }, party.designDanceDataArray);
+        Assert.True(party.designDanceAdvancedArray[2]);
+
+        Tap(cards[0]);
+        Assert.Equal(5, party.designDanceDataArray[0]);
+
+        // slot 2 dragged onto slot 0: they swap
+        DragSlot(party.danceListItemPosArray[2].GetComponent<DesignDanceListItemView>(), party.danceListItemPosArray[0]);
+        Assert.Equal(new[] { 9, -1, 5, -1, -1, -1, -1, -1 }, party.designDanceDataArray);
+        Assert.Equal(new[] { true, false, false }, party.designDanceAdvancedArray.Take(3).ToArray());
+        Assert.Same(texture, party.danceListItemPosArray[0].GetComponent<Image>().sprite.texture);
+
+        // onto locked slot 5: nothing moves; onto empty slot 3: the move goes, slot 0 empties
+        Transform slot0 = party.danceListItemPosArray[0];
+        DesignDanceListItemView view0 = slot0.GetComponent<DesignDanceListItemView>();
+        DragSlot(view0, party.danceListItemPosArray[5]);
+        Assert.Equal(9, party.designDanceDataArray[0]);
+        DragSlot(view0, party.danceListItemPosArray[3]);
+        Assert.Equal(new[] { -1, -1, 5, 9, -1, -1, -1, -1 }, party.designDanceDataArray);
+        Assert.Null(slot0.GetComponent<Image>().sprite);
     }
 }
