@@ -273,7 +273,7 @@ public class ButtonStateControl : TabTale.GameView
 				mGoldUpdataPriceSignal.AddListener(GoldResultEvent);
 				mGoldBuySignal.Dispatch (this);
 			}
-			return true;
+			return !m_gold.ContainsItem(m_RVKey);
 		}
         
 		// Returns false when already unlocked, so callers can go ahead with the normal action.

@@ -310,8 +310,8 @@ public class GameProcessBarManager : GameView
     /// </summary>
     IEnumerator StartPlayStar(int allStarProfit)
     {
-        // This pending total is never decreased here, so GetUnusedStar also includes every amount
-        // already queued in this way.
+        // Each star's share leaves this pending total as the star is created, so GetUnusedStar
+        // counts it once, from the star itself.
         NeedAddStatusValue += allStarProfit;
         if(NeedAddStatusValue > 0)
         {
@@ -328,6 +328,7 @@ public class GameProcessBarManager : GameView
                 mStarNum--;
                 {
                     CreatDropStar(starValue);
+                    NeedAddStatusValue -= starValue;
                 }         
                 yield return new WaitForSeconds(0.4f);
             }

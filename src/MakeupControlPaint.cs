@@ -2,7 +2,9 @@ using UnityEngine;
 
 /// <summary>
 /// Paint executor: a picked item is put on whole, a tool paints its pattern stroke by stroke.
-/// The sample texture masks where paint may land (the eyelid, the lips, the lashes).
+/// The sample texture masks where paint may land (the eyelid, the lips, the lashes). Baking the
+/// posed mesh and the second UV set are not available from the engine stand-in (no BakeMesh, no
+/// textureCoord2), so rays hit the shared mesh and paint at the first UV set.
 /// </summary>
 public class MakeupControlPaint : MakeupControlExecutorBase
 {

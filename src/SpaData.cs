@@ -110,7 +110,6 @@ public class SpaData
     public void InitMaskData()
     {
         m_PaintPosList.AddRange(s_MaskPos);
-        isPasteMask = false;
     }
 
     public bool IsCleaserFinished()

@@ -76,13 +76,14 @@ public class CocoMakeupPaintKit
 		float dx = (uv.x - m_LastUV.x) * m_Width;
 		float dy = (uv.y - m_LastUV.y) * m_Height;
 		int steps = m_InStroke ? Math.Clamp((int)(Math.Sqrt(dx * dx + dy * dy) / Math.Max(1, radius / 2)), 1, 64) : 1;
+		Color32[] mask = CanvasMask != null ? CanvasMask.GetPixels32() : null;
 		int xMin = m_Width, yMin = m_Height, xMax = -1, yMax = -1;
 		for (int s = 1; s <= steps; s++)
 		{
 			float t = (float)s / steps;
 			int cx = (int)(uv.x * m_Width - (1f - t) * dx);
 			int cy = (int)(uv.y * m_Height - (1f - t) * dy);
-			Stamp(layer, cx, cy, radius);
+			Stamp(layer, mask, cx, cy, radius);
 			xMin = Math.Min(xMin, cx - radius);
 			yMin = Math.Min(yMin, cy - radius);
 			xMax = Math.Max(xMax, cx + radius);
@@ -112,10 +113,9 @@ public class CocoMakeupPaintKit
 		Compose(0, 0, m_Width - 1, m_Height - 1);
 	}
 
-	private void Stamp(Color32[] layer, int cx, int cy, int radius)
+	private void Stamp(Color32[] layer, Color32[] mask, int cx, int cy, int radius)
 	{
 		Color32 white = new Color32(255, 255, 255, 255);
-		Color32[] mask = CanvasMask != null && CanvasMask.width == m_Width && CanvasMask.height == m_Height ? CanvasMask.GetPixels32() : null;
 		float diameter = radius * 2f;
 		for (int y = Math.Max(0, cy - radius); y < Math.Min(m_Height, cy + radius); y++)
 		{
@@ -141,7 +141,13 @@ public class CocoMakeupPaintKit
 						? CurrentPattern.Sample(u, v)
 						: CurrentPattern.Sample((x + 0.5f) / m_Width, (y + 0.5f) / m_Height);
 				}
-				byte maskA = mask != null ? mask[i].a : (byte)255;
+				byte maskA = 255;
+				if (mask != null)
+				{
+					int mx = x * CanvasMask.width / m_Width;
+					int my = y * CanvasMask.height / m_Height;
+					maskA = mask[my * CanvasMask.width + mx].a;
+				}
 				layer[i] = PaintPixelFunc(layer[i], maskA, brush.a, brush, pattern);
 			}
 		}

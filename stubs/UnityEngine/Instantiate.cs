@@ -109,7 +109,7 @@ namespace UnityEngine
 
 		static bool Serialized(FieldInfo f)
 		{
-			if (f.IsInitOnly || (f.Attributes & FieldAttributes.NotSerialized) != 0 || f.IsDefined(typeof(CompilerGeneratedAttribute)))
+			if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute)) || f.IsDefined(typeof(CompilerGeneratedAttribute)))
 				return false;
 			return (f.IsPublic || f.IsDefined(typeof(SerializeField))) && Serializable(f.FieldType);
 		}
@@ -123,7 +123,7 @@ namespace UnityEngine
 			if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t))
 				return true;
 			return !t.IsGenericType && !t.IsAbstract && !typeof(Delegate).IsAssignableFrom(t)
-				&& ((t.Attributes & TypeAttributes.Serializable) != 0 || IsEngine(t));
+				&& (t.IsDefined(typeof(SerializableAttribute)) || IsEngine(t));
 		}
 
 		// Delegates (runtime listeners) are not copied; lists and arrays are copied item by item; engine and
@@ -157,7 +157,7 @@ namespace UnityEngine
 				}
 				return list;
 			}
-			if (!IsEngine(type) && (engine || (type.Attributes & TypeAttributes.Serializable) == 0))
+			if (!IsEngine(type) && (engine || !type.IsDefined(typeof(SerializableAttribute))))
 				return value;
 			object nested = New(type);
 			CopyFields(value, nested, map);

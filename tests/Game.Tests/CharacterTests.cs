@@ -1,6 +1,9 @@
 using System.Collections.Generic;
+using System.Reflection;
+using TabTale;
 using TabTale.Zenmenia;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -175,5 +178,92 @@ public class CharacterTests
         Assert.Equal(540f, ((RectTransform)grid.transform).sizeDelta.y);
         Assert.Equal(new Vector3(-85f, 180f, 0f), items[0].localPosition);
         Assert.Equal(new Vector3(45f, 0f, 0f), items[3].localPosition);
+    }
+
+    // What the scene file would hold in a serialized field.
+    static void Set(object target, string field, object value)
+    {
+        FieldInfo info = null;
+        for (System.Type type = target.GetType(); info == null && type != null; type = type.BaseType)
+            info = type.GetField(field, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
+        info.SetValue(target, value);
+    }
+
+    static T Add<T>(GameObject parent, string name) where T : Component
+    {
+        GameObject go = new GameObject(name);
+        go.transform.SetParent(parent.transform);
+        return go.AddComponent<T>();
+    }
+
+    // Job 22: a tapped house zooms the map in and then asks for its own scene.
+    [Fact]
+    public void MapHouseTapAsksForItsScene()
+    {
+        Engine.Reset();
+        GameMainController.sceneSwitchControl = null;
+        GameData.Instance.CurSceneID = GameSceneID.Map;
+        GameData.Instance.lastSceneId = GameSceneID.Spa;
+        GameContext context = new GameContext(new GameObject("Context").AddComponent<GameView>());
+        CCCharacterManager manager = new GameObject("CharacterManager").AddComponent<CCCharacterManager>();
+        manager.m_Record = context.injectionBinder.GetInstance<GameRecordStateModel>();
+        context.injectionBinder.Bind<CCCharacterManager>().ToValue(manager);
+        GameMainController main = new GameObject("GameMainController").AddComponent<GameMainController>();
+        Set(main, "m_ScreenMask", new GameObject("ScreenMask").AddComponent<ScreenMaskControl>());
+        main.m_UICamera = new GameObject("UICamera").AddComponent<Camera>();
+        GameMainController.Instance = main;
+        context.injectionBinder.Bind<GameMainController>().ToValue(main);
+        context.injectionBinder.Bind<StoreData>().ToValue(new GameObject("StoreData").AddComponent<StoreData>());
+        new GameObject("Canvas").tag = "Canvas_UI";
+        // No tutorial on this visit.
+        foreach (string guide in new[] { "firstguide_map_intro", "firstguide_map_dressup", "firstguide_map_party" })
+            manager.m_Record.SetGuideFinished(guide);
+        // The prefabs the map loads: the head snapshot camera and the transition.
+        Resources.Load<GameObject>("CharacterSnapshotPrefab").AddComponent<Camera>();
+        GameObject transition = Resources.Load<GameObject>("UI Scene Transition");
+        transition.SetActive(false);
+        SceneSwitchControl switcher = transition.AddComponent<SceneSwitchControl>();
+        foreach (string part in new[] { "m_LeftTrans", "m_RightTrans", "m_Logo" })
+            Set(switcher, part, Add<Image>(transition, part).transform);
+
+        GameObject root = new GameObject("Map");
+        root.SetActive(false);
+        MapSceneManager scene = root.AddComponent<MapSceneManager>();
+        GameObject map = new GameObject("map");
+        map.transform.SetParent(root.transform);
+        Set(scene, "m_MapParent", map);
+        MapHouseButton dressHouse = null;
+        foreach (GameSceneID id in new[] { GameSceneID.Dress_Girl, GameSceneID.PartyEntrance })
+        {
+            MapHouseButton house = Add<MapHouseButton>(map, id.ToString());
+            house.gameObject.AddComponent<Image>();
+            // An id the map's button switch leaves alone (the default is Scene_Back).
+            house.ButtonID = GameButtonID.Scene_Next;
+            Set(house, "m_SceneID", id);
+            if (id == GameSceneID.Dress_Girl)
+                dressHouse = house;
+        }
+        dressHouse.transform.localPosition = new Vector3(300f, 200f, 0f);
+        Set(scene, "m_FaceMorphIcon", Add<Image>(root, "face"));
+        Set(scene, "m_RankText", Add<Text>(root, "rank"));
+        scene.Fans = Add<Text>(root, "fans");
+        foreach (string part in new[] { "m_FirstProcessMask", "m_GuideCircle", "m_TopCanvas" })
+            Set(scene, part, new GameObject(part));
+        root.SetActive(true);
+        for (int i = 0; i < 3; i++)
+            Engine.Step(0.05f);
+
+        dressHouse.OnPointerClick(new PointerEventData(null));
+        Engine.Step(0.05f);
+        Assert.Null(GameMainController.sceneSwitchControl);
+        for (int i = 0; i < 20; i++)
+            Engine.Step(0.05f);
+
+        // Zoomed so that the house lands near the middle, then the dress scene is asked for.
+        Assert.Equal(new Vector3(-540f, -300f, 0f), map.transform.localPosition);
+        SceneSwitchControl asked = GameMainController.sceneSwitchControl;
+        Assert.NotNull(asked);
+        Assert.Equal(GameSceneID.Dress_Girl, (GameSceneID)typeof(SceneSwitchControl).GetField("m_EnterSceneID", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(asked));
+        GameMainController.sceneSwitchControl = null;
     }
 }

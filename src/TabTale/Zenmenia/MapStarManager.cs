@@ -210,10 +210,9 @@ namespace TabTale.Zenmenia{
 
 		public int OldStar{
 			get{
-				// OldStar defaults to the raw current field, which is still -1 if CurStar has not
-				// been read yet.
+				// OldStar defaults to the current count until the map saves it.
 				if (m_OldStar < 0) {
-					m_OldStar = m_CurStar;
+					m_OldStar = CurStar;
 				}
 				return m_OldStar;
 			}

@@ -1,0 +1,64 @@
+// The start: does the engine's part of opening the game. It builds the objects that the first
+// scene (the cover page) would hold, then runs frames until the cover page has begun.
+using System;
+using System.Reflection;
+using UnityEngine;
+
+static class Program
+{
+    static int Main()
+    {
+        Application.LoadLevel("Cover");
+        Engine.Step(0f);
+
+        GameObject root = new GameObject("GameContext");
+        root.SetActive(false);
+        GameContextView contextView = root.AddComponent<GameContextView>();
+
+        GameMainController main = Add<GameMainController>(root, "GameMainController");
+        Set(main, "m_ScreenMask", Add<ScreenMaskControl>(main.gameObject, "ScreenMask"));
+        Set(main, "m_FingerGestures", main.gameObject.AddComponent<FingerGestures>());
+        Set(main, "m_Interstitial", main.gameObject.AddComponent<CCInterstitialControl>());
+        main.gameObject.AddComponent<GameGestureBridge>();
+        contextView.m_MainController = main;
+        contextView.m_StoreData = Add<StoreData>(root, "StoreData");
+        contextView.m_CharacterManager = Add<CCCharacterManager>(root, "CharacterManager");
+        contextView.m_PluginManager = Add<GamePluginManager>(root, "PluginManager");
+        Add<GameSignal>(root, "GameSignal");
+
+        Add<Camera>(root, "UICamera").gameObject.tag = "UICamera";
+        new GameObject("Canvas_UI").tag = "Canvas_UI";
+        new GameObject("Main Camera").AddComponent<Camera>().gameObject.tag = "MainCamera";
+
+        // The cover page's own objects: its manager and the start button it animates.
+        GameObject cover = new GameObject("SceneManager");
+        cover.SetActive(false);
+        GameCoverPageManager coverPage = cover.AddComponent<GameCoverPageManager>();
+        Animation startButton = Add<Animation>(cover, "Btn_Start");
+        startButton.gameObject.AddComponent<SceneNextButton>();
+        Set(coverPage, "m_StartBtnAnim", startButton);
+
+        root.SetActive(true);
+        cover.SetActive(true);
+
+        for (int frame = 0; frame < 120; frame++)
+            Engine.Step(1f / 30f);
+
+        Debug.Log("Scene: " + Application.loadedLevelName + ", session " + CCBehavior.SessionNumber
+            + ", age gate shown: " + (GameObject.Find("GameAgeGatePopup(Clone)") != null));
+        return 0;
+    }
+
+    static T Add<T>(GameObject parent, string name) where T : Component
+    {
+        GameObject go = new GameObject(name);
+        go.transform.SetParent(parent.transform, false);
+        return go.AddComponent<T>();
+    }
+
+    // What the scene file would fill in: a serialized private field.
+    static void Set(object target, string field, object value)
+    {
+        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
+    }
+}
