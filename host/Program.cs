@@ -4,11 +4,23 @@ using System;
 using System.Reflection;
 using UnityEngine;
 
-static class Program
+public static class Program
 {
     static int Main()
     {
-        Application.LoadLevel("Cover");
+        OpenFirstScene();
+        for (int frame = 0; frame < 120; frame++)
+            Engine.Step(1f / 30f);
+
+        Debug.Log("Scene: " + Application.loadedLevelName + ", session " + CCBehavior.SessionNumber
+            + ", age gate shown: " + (GameObject.Find("GameAgeGatePopup(Clone)") != null));
+        return 0;
+    }
+
+    // Loads the cover page scene and builds what it holds; the first frame wakes it.
+    public static GameContextView OpenFirstScene()
+    {
+        Application.LoadLevel(GameSceneID.CoverPage.GetSceneName());
         Engine.Step(0f);
 
         GameObject root = new GameObject("GameContext");
@@ -40,16 +52,10 @@ static class Program
 
         root.SetActive(true);
         cover.SetActive(true);
-
-        for (int frame = 0; frame < 120; frame++)
-            Engine.Step(1f / 30f);
-
-        Debug.Log("Scene: " + Application.loadedLevelName + ", session " + CCBehavior.SessionNumber
-            + ", age gate shown: " + (GameObject.Find("GameAgeGatePopup(Clone)") != null));
-        return 0;
+        return contextView;
     }
 
-    static T Add<T>(GameObject parent, string name) where T : Component
+    public static T Add<T>(GameObject parent, string name) where T : Component
     {
         GameObject go = new GameObject(name);
         go.transform.SetParent(parent.transform, false);
@@ -57,7 +63,7 @@ static class Program
     }
 
     // What the scene file would fill in: a serialized private field.
-    static void Set(object target, string field, object value)
+    public static void Set(object target, string field, object value)
     {
         target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
     }

@@ -106,11 +106,11 @@ public class HairSalonSceneManager : CCSceneBase
 
     /// <summary>
     /// Tools report their step again on later drag ends, and both the scissors and the bug popup
-    /// report CutHair; only the first report of a step counts.
+    /// report CutHair; only the first report of a step counts, and none after the last tool.
     /// </summary>
     private void OnToNextStep(HairSalonStepType step)
     {
-        if (m_FinishedSteps.Contains(step))
+        if (m_FinishedSteps.Contains(step) || m_FinishedSteps.Count >= m_StepTools.Length)
             return;
         m_FinishedSteps.Add(step);
         stepFinishSignal.Dispatch(step);

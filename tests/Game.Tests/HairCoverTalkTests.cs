@@ -8,7 +8,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
-public class HairCoverTalkTests
+public class HairCoverTalkTests : System.IDisposable
 {
     const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
 
@@ -16,6 +16,7 @@ public class HairCoverTalkTests
     CCCharacterManager m_Manager;
     GameMainController m_Main;
     List<int> m_Stars = new List<int>();
+    GameSceneID m_LastSceneID = GameData.Instance.CurSceneID;
 
     // The game as its start joins it: the context, the controller and the bride bound in it, the
     // signal hub and a main camera.
@@ -41,6 +42,16 @@ public class HairCoverTalkTests
         new GameObject("GameSignal").AddComponent<GameSignal>();
         Get<ProcessBarAddSignal>().AddListener(star => m_Stars.Add(star));
         new GameObject("MainCamera").AddComponent<Camera>().gameObject.tag = "MainCamera";
+    }
+
+    // The scene singletons outlive the test's objects: other tests must not meet them.
+    public void Dispose()
+    {
+        GameData.Instance.CurSceneID = m_LastSceneID;
+        GameMainController.sceneSwitchControl = null;
+        CCDragButton.Clear();
+        typeof(StoreData).GetField("_this", Any | BindingFlags.Static).SetValue(null, null);
+        typeof(GameCoverShootSceneManager).GetField("_this", Any | BindingFlags.Static).SetValue(null, null);
     }
 
     T Get<T>()

@@ -522,4 +522,86 @@ public class StoreRankTests
         GameData.Instance.CharacterFans = rivals[0].fansNum + 1;
         Assert.Equal(0, new RankTableData().character_Index);
     }
+    RankPopControl CreateRankPopup()
+    {
+        GameObject go = new GameObject("RankPop");
+        go.SetActive(false);
+        RankPopControl pop = go.AddComponent<RankPopControl>();
+        GameObject scroll = Child(go, "scroll");
+        scroll.AddComponent<ScrollRect>();
+        GridLayoutGroup grid = Child(scroll, "grid").AddComponent<GridLayoutGroup>();
+        grid.cellSize = new Vector2(500f, 80f);
+        grid.spacing = new Vector2(0f, 10f);
+        for (int i = 1; i <= 100; i++)
+        {
+            GameObject rowGo = Child(grid.gameObject, "row" + i);
+            rowGo.transform.localPosition = new Vector3(0f, -90f * i, 0f);
+            rowGo.AddComponent<Image>();
+            RankItemButton row = rowGo.AddComponent<RankItemButton>();
+            row.Index = i;
+            Set(row, "m_HeadIcon", Child(rowGo, "head").AddComponent<Image>());
+            Set(row, "m_NameText", Child(rowGo, "name_text").AddComponent<Text>());
+            Set(row, "m_Score", Child(rowGo, "score").AddComponent<Text>());
+            Set(row, "m_NewIcon", Child(rowGo, "new"));
+            Child(rowGo, "name").AddComponent<CCButton>().ButtonID = GameButtonID.Morph_Name;
+            Child(rowGo, "face").AddComponent<CCButton>().ButtonID = GameButtonID.Rank_Morph_Enter;
+            RankNumber number = Child(rowGo, "number").AddComponent<RankNumber>();
+            number.m_Number_01 = Child(number.gameObject, "1").AddComponent<Image>();
+            number.m_Number_02 = Child(number.gameObject, "2").AddComponent<Image>();
+            number.m_Number_03 = Child(number.gameObject, "3").AddComponent<Image>();
+        }
+        Set(pop, "m_ItemGrid", grid);
+        Set(pop, "m_ScrollRect", scroll.AddComponent<CCScrollControl>());
+        Set(pop, "m_ScaleRoot", Child(go, "root"));
+        Set(pop, "m_ScaleMask", Child(go, "scale_mask"));
+        Set(pop, "m_Particle", Child(go, "particle").AddComponent<ParticleSystem>());
+        Set(pop, "m_Mask", Child(go, "mask"));
+        CCButton close = Child(go, "close").AddComponent<CCButton>();
+        close.ButtonID = GameButtonID.Popup_Close;
+        Set(pop, "m_CloseButton", close);
+        Set(pop, "m_StartPosTrans", Child(go, "start").transform);
+        go.SetActive(true);
+        Run(0.1f);
+        return pop;
+    }
+
+    // Job 20: the popup lists the player last with no fans and keeps that rank; after fans lift
+    // the player past 14 rivals it shows the climb, keeps the new rank and reports it once.
+    [Fact]
+    public void RankPopupShowsAndKeepsTheClimb()
+    {
+        StartGame(GameSceneID.Map);
+        GameData.Instance.CharacterName = "Queen";
+        RankPopControl pop = CreateRankPopup();
+        int changed = 0;
+        Get<RankLevelChangedSingal>().AddListener(() => changed++);
+        List<string> closed = new List<string>();
+        Get<OnPopupClosedSingnal>().AddListener(key => closed.Add(key));
+        GameRecordStateModel record = Get<GameRecordStateModel>();
+
+        pop.Show();
+        Run(2f);
+        Assert.Equal(99, record.GetInt("rank_last_index"));
+        Text[] scores = pop.GetComponentsInChildren<RankItemButton>().OrderBy(r => r.Index)
+            .Select(r => r.transform.Find("score").GetComponent<Text>()).ToArray();
+        Assert.Equal("0", scores[99].text);
+        Assert.Equal(0, changed);
+        Click((CCButton)pop.GetType().GetField("m_CloseButton", Any).GetValue(pop));
+        Run(1f);
+        Assert.False(pop.gameObject.activeSelf);
+        Assert.Equal(new List<string> { "RankBackground" }, closed);
+
+        int fans = VideoData.Instance.AllVideosData.rankVideoData[85].fansNum + 1;
+        GameData.Instance.CharacterFans = fans;
+        pop.Show();
+        Run(3f);
+        Assert.Equal(85, record.GetInt("rank_last_index"));
+        Assert.Equal(1, changed);
+        RankItemButton[] rows = pop.GetComponentsInChildren<RankItemButton>().OrderBy(r => r.Index).ToArray();
+        Assert.Equal("Queen", rows[85].transform.Find("name_text").GetComponent<Text>().text);
+        Assert.Equal(fans.ToString(), rows[85].transform.Find("score").GetComponent<Text>().text);
+        Assert.Equal(85, rows[85].transform.GetSiblingIndex());
+        Assert.Equal(Vector3.one, rows[85].transform.localScale);
+        Assert.Equal(fans, GameData.Instance.CharacterFans);
+    }
 }
