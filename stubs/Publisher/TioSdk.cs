@@ -56,8 +56,10 @@ namespace TioSdk
 
 		public AdProduct GetProduct(string key)
 		{
-			AdProduct product;
-			m_Products.TryGetValue(key, out product);
+			// A scene with no product asks with no key: it has none.
+			AdProduct product = null;
+			if (key != null)
+				m_Products.TryGetValue(key, out product);
 			return product;
 		}
 

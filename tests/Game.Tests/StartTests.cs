@@ -14,6 +14,7 @@ public class StartTests
     {
         Engine.Reset();
         typeof(GameData).GetField("_this", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        typeof(CCBehavior).GetField("m_SessionNumber", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0);
         GameContextView view = Program.OpenFirstScene();
         for (int i = 0; i < 60; i++)
             Engine.Step(1f / 30f);

@@ -185,7 +185,7 @@ public class StoreRankTests
         Assert.Equal(unlocked, Price(store.gameObject, GameProductID.Spa).text);
         Assert.False(m_Store.IsPurchased(GameProductID.FullVersion));
 
-        // The scene-lock panel comes back only for a scene still locked when the store closes.
+        // Closing the store over the scene now open brings no scene-lock panel back.
         Object.FindObjectsOfType<AppModalView>().Single(v => v.name == "Panel_SceneLock(Clone)").Close();
         Click(store.transform.Find("root/close").GetComponent<CCButton>());
         Run(1f);
