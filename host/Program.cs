@@ -23,6 +23,25 @@ public static class Program
         Application.LoadLevel(GameSceneID.CoverPage.GetSceneName());
         Engine.Step(0f);
 
+        GameContextView contextView = BuildContext();
+
+        // The cover page's own objects: its manager and the start button it animates.
+        GameObject cover = new GameObject("SceneManager");
+        cover.SetActive(false);
+        GameCoverPageManager coverPage = cover.AddComponent<GameCoverPageManager>();
+        Animation startButton = Add<Animation>(cover, "Btn_Start");
+        startButton.gameObject.AddComponent<SceneNextButton>();
+        Set(coverPage, "m_StartBtnAnim", startButton);
+
+        contextView.gameObject.SetActive(true);
+        cover.SetActive(true);
+        return contextView;
+    }
+
+    // The objects every scene relies on: the context view with the controllers it binds, the UI
+    // camera and canvas, the main camera. The context's root stays inactive until the caller wakes it.
+    public static GameContextView BuildContext()
+    {
         GameObject root = new GameObject("GameContext");
         root.SetActive(false);
         GameContextView contextView = root.AddComponent<GameContextView>();
@@ -41,17 +60,6 @@ public static class Program
         Add<Camera>(root, "UICamera").gameObject.tag = "UICamera";
         new GameObject("Canvas_UI").tag = "Canvas_UI";
         new GameObject("Main Camera").AddComponent<Camera>().gameObject.tag = "MainCamera";
-
-        // The cover page's own objects: its manager and the start button it animates.
-        GameObject cover = new GameObject("SceneManager");
-        cover.SetActive(false);
-        GameCoverPageManager coverPage = cover.AddComponent<GameCoverPageManager>();
-        Animation startButton = Add<Animation>(cover, "Btn_Start");
-        startButton.gameObject.AddComponent<SceneNextButton>();
-        Set(coverPage, "m_StartBtnAnim", startButton);
-
-        root.SetActive(true);
-        cover.SetActive(true);
         return contextView;
     }
 
@@ -62,9 +70,12 @@ public static class Program
         return go.AddComponent<T>();
     }
 
-    // What the scene file would fill in: a serialized private field.
+    // What the scene file would fill in: a serialized field, maybe declared by a base class.
     public static void Set(object target, string field, object value)
     {
-        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
+        FieldInfo info = null;
+        for (Type type = target.GetType(); info == null; type = type.BaseType)
+            info = type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+        info.SetValue(target, value);
     }
 }

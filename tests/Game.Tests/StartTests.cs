@@ -12,12 +12,9 @@ public class StartTests
 {
     static GameContextView Open()
     {
-        Engine.Reset();
-        typeof(GameData).GetField("_this", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-        typeof(CCBehavior).GetField("m_SessionNumber", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0);
+        TestGame.Reset();
         GameContextView view = Program.OpenFirstScene();
-        for (int i = 0; i < 60; i++)
-            Engine.Step(1f / 30f);
+        TestGame.Run(2f);
         return view;
     }
 

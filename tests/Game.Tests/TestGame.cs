@@ -1,0 +1,49 @@
+using System.Reflection;
+using TabTale.Zenmenia;
+using TioSdk;
+using UnityEngine;
+
+// A fresh game joined as the start joins it (host's Program.BuildContext), standing in a given scene.
+static class TestGame
+{
+    public const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
+
+    public static GameContextView Start(GameSceneID scene)
+    {
+        Reset();
+        GameData.Instance.CurSceneID = scene;
+
+        GameContextView view = Program.BuildContext();
+        view.gameObject.SetActive(true);
+        Engine.Step(0.05f);
+        return view;
+    }
+
+    // No objects, no saved data, no game statics: a fresh install.
+    public static void Reset()
+    {
+        Engine.Reset();
+        // The game's lazy singletons and statics outlive a scene; a fresh install has none.
+        foreach (var pair in new[] {
+            new { Type = typeof(GameData), Field = "_this" }, new { Type = typeof(StarData), Field = "instance" },
+            new { Type = typeof(VideoData), Field = "_this" }, new { Type = typeof(PartyData), Field = "_this" },
+            new { Type = typeof(SceneCountData), Field = "_this" }, new { Type = typeof(AdManager), Field = "s_Instance" },
+            new { Type = typeof(SceneGoldPlayControl), Field = "_this" } })
+            pair.Type.GetField(pair.Field, Any).SetValue(null, null);
+        typeof(CCBehavior).GetField("m_SessionNumber", Any).SetValue(null, 0);
+        typeof(GameMainController).GetField("m_SceneStaus", Any).SetValue(null, SceneStatus.Play);
+        RankTableData.UserLastIndex = -1;
+    }
+
+    public static T Get<T>(this GameContextView view)
+    {
+        return view.context.injectionBinder.GetInstance<T>();
+    }
+
+    // Runs the engine's frames for the given time.
+    public static void Run(float seconds)
+    {
+        for (float t = 0f; t < seconds; t += 0.05f)
+            Engine.Step(0.05f);
+    }
+}
