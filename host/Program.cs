@@ -57,7 +57,9 @@ public static class Program
         contextView.m_PluginManager = Add<GamePluginManager>(root, "PluginManager");
         Add<GameSignal>(root, "GameSignal");
 
-        Add<Camera>(root, "UICamera").gameObject.tag = "UICamera";
+        Camera uiCamera = Add<Camera>(root, "UICamera");
+        uiCamera.orthographic = true;
+        uiCamera.gameObject.tag = "UICamera";
         new GameObject("Canvas_UI").tag = "Canvas_UI";
         new GameObject("Main Camera").AddComponent<Camera>().gameObject.tag = "MainCamera";
         return contextView;

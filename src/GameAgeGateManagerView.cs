@@ -125,7 +125,7 @@ public class GameAgeGateManagerView : CCPopupView
 			ageGateItemList.Add(ageGateItem);
 
 			//设置位置
-			ageGateItem.transform.localPosition = Vector3.up * itemSizeY * (targetAge - ageGateItemList.Count);
+			ageGateItem.transform.localPosition = Vector3.up * itemSizeY * (targetAge - ageGateItemList.Count + 1);
 			CheckoutItemPos(ageGateItem);
 
 			Text ageText = ageGateItem.GetComponentInChildren<Text>();

@@ -117,7 +117,7 @@ public class SceneSwitchControl : TabTale.GameView
         // No ad when leaving the cover page.
         if(m_FromSceneID != GameSceneID.CoverPage)
         {
-            yield return m_MainControl.Interstitial.Show();
+            yield return m_MainControl.Interstitial.Show1();
         }
         TabTale.Zenmenia.GameData.Instance.SetCurSceneID(this.m_EnterSceneID);
         Application.LoadLevel(this.m_EnterSceneID.GetSceneName());

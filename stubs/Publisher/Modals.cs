@@ -50,7 +50,12 @@ namespace TabTale
 			}
 			ModalsCanvas canvas = Object.FindObjectOfType<ModalsCanvas>();
 			if (canvas == null)
+			{
+				// The popup layer outlives scene loads, so a popup closed as its scene ends still
+				// shrinks away and reports its key.
 				canvas = new GameObject("DialogCanvas").AddComponent<ModalsCanvas>();
+				Object.DontDestroyOnLoad(canvas.gameObject);
+			}
 
 			GameObject popup = Object.Instantiate(prefab, canvas.transform);
 			AppModalView view = popup.GetComponent<AppModalView>();

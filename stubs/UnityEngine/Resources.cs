@@ -12,26 +12,31 @@ namespace UnityEngine
 
 		public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
 
-		// A GameObject (or an untyped load) is a prefab outside the scene named after the path's last part;
-		// a component type comes on such a prefab; any other asset is blank. The same path and type give the same asset.
+		// A GameObject, an untyped load or a component type is one prefab per path, outside the scene
+		// and named after the path's last part, as in Unity; a component type comes on that prefab.
+		// Any other asset is blank. The same path and type give the same asset.
 		public static Object Load(string path, Type systemTypeInstance)
 		{
-			string key = systemTypeInstance.FullName + ":" + path;
+			bool component = typeof(Component).IsAssignableFrom(systemTypeInstance);
+			bool prefab = component || systemTypeInstance == typeof(Object) || systemTypeInstance == typeof(GameObject);
+			string key = (prefab ? "prefab" : systemTypeInstance.FullName) + ":" + path;
 			Object asset;
-			if (s_Loaded.TryGetValue(key, out asset) && asset != null)
-				return asset;
-			string name = path.Substring(path.LastIndexOf('/') + 1);
-			if (systemTypeInstance == typeof(Object) || systemTypeInstance == typeof(GameObject))
-				asset = new GameObject(name, false);
-			else if (typeof(Component).IsAssignableFrom(systemTypeInstance))
-				asset = new GameObject(name, false).AddComponent(systemTypeInstance);
-			else
+			if (!s_Loaded.TryGetValue(key, out asset) || asset == null)
 			{
-				asset = (Object)Activator.CreateInstance(systemTypeInstance, true);
-				asset.name = name;
+				string name = path.Substring(path.LastIndexOf('/') + 1);
+				if (prefab)
+					asset = new GameObject(name, false);
+				else
+				{
+					asset = (Object)Activator.CreateInstance(systemTypeInstance, true);
+					asset.name = name;
+				}
+				s_Loaded[key] = asset;
 			}
-			s_Loaded[key] = asset;
-			return asset;
+			if (!component)
+				return asset;
+			GameObject go = (GameObject)asset;
+			return go.GetComponent(systemTypeInstance) ?? go.AddComponent(systemTypeInstance);
 		}
 
 		public static void UnloadAsset(Object assetToUnload)

@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using System.Reflection;
-using TabTale;
 using TabTale.Zenmenia;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -9,11 +7,10 @@ using Xunit;
 
 public class CharacterTests
 {
-    static CCCharacterManager NewManager()
+    // The character manager of a fresh game standing in the scene, as the context hands it out.
+    static CCCharacterManager Manager(GameSceneID scene)
     {
-        CCCharacterManager manager = new GameObject("CharacterManager").AddComponent<CCCharacterManager>();
-        manager.m_Record = new GameRecordStateModel();
-        return manager;
+        return TestGame.Start(scene).Get<CCCharacterManager>();
     }
 
     static CCDressItemData Girl(DressCategory category, int item, int color)
@@ -24,8 +21,7 @@ public class CharacterTests
     [Fact]
     public void DressItemIsWornReplacedRemovedAndTheOutfitComesBack()
     {
-        Engine.Reset();
-        CCCharacterManager manager = NewManager();
+        CCCharacterManager manager = Manager(GameSceneID.Dress_Girl);
         CCCharacterDress dress = manager.MainCharacter.Dress;
         Assert.Equal(3, dress.GetDressItem(DressCategory.Top).itemIndex);
 
@@ -50,15 +46,14 @@ public class CharacterTests
         Assert.Equal(Girl(DressCategory.Top, 3, 1), dress.GetDressItem(DressCategory.Top));
         Assert.Equal(Girl(DressCategory.Bottom, 1, 1), dress.GetDressItem(DressCategory.Bottom));
 
-        CCCharacterControl loaded = NewManager().MainCharacter;
+        CCCharacterControl loaded = manager.LoadCharacter(GameCharacterID.Girl);
         Assert.Equal(new HashSet<CCDressItemData>(saved), new HashSet<CCDressItemData>(loaded.Dress.GetDressData()));
     }
 
     [Fact]
     public void GroomIsSavedApartFromTheBride()
     {
-        Engine.Reset();
-        CCCharacterManager manager = NewManager();
+        CCCharacterManager manager = Manager(GameSceneID.Dress_Boy);
         CCCharacterControl groom = manager.LoadCharacter(GameCharacterID.Boy, null);
         Assert.Equal(GameCharacterID.Boy, groom.CharacterID);
         Assert.Equal(1, groom.Dress.GetDressItem(DressCategory.Suit).itemIndex);
@@ -67,15 +62,14 @@ public class CharacterTests
         manager.SaveCharacterDress(groom);
 
         Assert.Equal(0, manager.MainCharacter.Dress.GetDressItem(DressCategory.Tie).itemIndex);
-        CCCharacterControl again = NewManager().LoadCharacter(GameCharacterID.Boy);
+        CCCharacterControl again = manager.LoadCharacter(GameCharacterID.Boy);
         Assert.Equal(new CCDressItemData(DressType.Boy, DressCategory.Tie, 4, 2), again.Dress.GetDressItem(DressCategory.Tie));
     }
 
     [Fact]
     public void ColourChangeIsKeptPerItem()
     {
-        Engine.Reset();
-        CCCharacterManager manager = NewManager();
+        CCCharacterManager manager = Manager(GameSceneID.Dress_Girl);
         CCCharacterDress dress = manager.MainCharacter.Dress;
 
         // The list button's item; a colour button writes its colour into the item it is handed.
@@ -94,7 +88,7 @@ public class CharacterTests
         dress.AddDress(Girl(DressCategory.Top, 2, 4));
         dress.HairColor = new Color(0.25f, 0.5f, 0.75f, 1f);
         manager.SaveCharacterDress(manager.MainCharacter);
-        CCCharacterDress loaded = NewManager().MainCharacter.Dress;
+        CCCharacterDress loaded = manager.LoadCharacter(GameCharacterID.Girl).Dress;
         Assert.Equal(3, loaded.GetDressItem(DressCategory.Shoes).colorIndex);
         Assert.Equal(4, loaded.GetDressItem(DressCategory.Top).colorIndex);
         Assert.Equal(new Color(0.25f, 0.5f, 0.75f, 1f), loaded.HairColor);
@@ -105,8 +99,7 @@ public class CharacterTests
     [Fact]
     public void WearingTheEmptyItemOfAFreeSlotChangesNothing()
     {
-        Engine.Reset();
-        CCCharacterDress dress = NewManager().MainCharacter.Dress;
+        CCCharacterDress dress = Manager(GameSceneID.Dress_Girl).MainCharacter.Dress;
         int count = dress.GetDressData().Count;
 
         dress.AddDress(dress.GetDressItem(DressCategory.HeadDress));
@@ -117,8 +110,7 @@ public class CharacterTests
     [Fact]
     public void FaceMorphIndexIsSavedAndReloaded()
     {
-        Engine.Reset();
-        CCCharacterManager manager = NewManager();
+        CCCharacterManager manager = Manager(GameSceneID.Dress_Girl);
         CCCharacterBody body = manager.MainCharacter.Dress.body;
         Assert.Equal(FaceMorphType.EyeColor.GetDefaultIndex(), body.m_MorphData.GetMorphIndex(FaceMorphType.EyeColor));
 
@@ -126,7 +118,7 @@ public class CharacterTests
         body.Morph(FaceMorphType.a_Color, 3);
         manager.SaveCharacterDress(manager.MainCharacter);
 
-        CCCharacterMorphData loaded = NewManager().MainCharacter.Dress.body.m_MorphData;
+        CCCharacterMorphData loaded = manager.LoadCharacter(GameCharacterID.Girl).Dress.body.m_MorphData;
         Assert.Equal(7, loaded.GetMorphIndex(FaceMorphType.EyeBrow));
         Assert.Equal(3, loaded.GetMorphIndex(FaceMorphType.a_Color));
         Assert.Equal(FaceMorphType.d_Nose.GetDefaultIndex(), loaded.GetMorphIndex(FaceMorphType.d_Nose));
@@ -135,8 +127,7 @@ public class CharacterTests
     [Fact]
     public void SceneEndPutsTheBrideBackInHerPose()
     {
-        Engine.Reset();
-        CCCharacterManager manager = NewManager();
+        CCCharacterManager manager = Manager(GameSceneID.Dress_Girl);
         manager.InitMainCharacter();
         manager.SaveState();
         Transform bride = manager.MainCharacter.transform;
@@ -151,7 +142,7 @@ public class CharacterTests
     [Fact]
     public void RefilledListIsLaidOutFromItsStart()
     {
-        Engine.Reset();
+        TestGame.Reset();
         GameObject list = new GameObject("list");
         list.AddComponent<ScrollRect>().horizontal = false;
         GameObject grid = new GameObject("grid");
@@ -180,75 +171,47 @@ public class CharacterTests
         Assert.Equal(new Vector3(45f, 0f, 0f), items[3].localPosition);
     }
 
-    // What the scene file would hold in a serialized field.
-    static void Set(object target, string field, object value)
-    {
-        FieldInfo info = null;
-        for (System.Type type = target.GetType(); info == null && type != null; type = type.BaseType)
-            info = type.GetField(field, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
-        info.SetValue(target, value);
-    }
-
-    static T Add<T>(GameObject parent, string name) where T : Component
-    {
-        GameObject go = new GameObject(name);
-        go.transform.SetParent(parent.transform);
-        return go.AddComponent<T>();
-    }
-
     // Job 22: a tapped house zooms the map in and then asks for its own scene.
     [Fact]
     public void MapHouseTapAsksForItsScene()
     {
-        Engine.Reset();
+        GameContextView view = TestGame.Start(GameSceneID.Map);
         GameMainController.sceneSwitchControl = null;
-        GameData.Instance.CurSceneID = GameSceneID.Map;
         GameData.Instance.lastSceneId = GameSceneID.Spa;
-        GameContext context = new GameContext(new GameObject("Context").AddComponent<GameView>());
-        CCCharacterManager manager = new GameObject("CharacterManager").AddComponent<CCCharacterManager>();
-        manager.m_Record = context.injectionBinder.GetInstance<GameRecordStateModel>();
-        context.injectionBinder.Bind<CCCharacterManager>().ToValue(manager);
-        GameMainController main = new GameObject("GameMainController").AddComponent<GameMainController>();
-        Set(main, "m_ScreenMask", new GameObject("ScreenMask").AddComponent<ScreenMaskControl>());
-        main.m_UICamera = new GameObject("UICamera").AddComponent<Camera>();
-        GameMainController.Instance = main;
-        context.injectionBinder.Bind<GameMainController>().ToValue(main);
-        context.injectionBinder.Bind<StoreData>().ToValue(new GameObject("StoreData").AddComponent<StoreData>());
-        new GameObject("Canvas").tag = "Canvas_UI";
         // No tutorial on this visit.
         foreach (string guide in new[] { "firstguide_map_intro", "firstguide_map_dressup", "firstguide_map_party" })
-            manager.m_Record.SetGuideFinished(guide);
+            view.Get<GameRecordStateModel>().SetGuideFinished(guide);
         // The prefabs the map loads: the head snapshot camera and the transition.
         Resources.Load<GameObject>("CharacterSnapshotPrefab").AddComponent<Camera>();
         GameObject transition = Resources.Load<GameObject>("UI Scene Transition");
         transition.SetActive(false);
         SceneSwitchControl switcher = transition.AddComponent<SceneSwitchControl>();
         foreach (string part in new[] { "m_LeftTrans", "m_RightTrans", "m_Logo" })
-            Set(switcher, part, Add<Image>(transition, part).transform);
+            Program.Set(switcher, part, Program.Add<Image>(transition, part).transform);
 
         GameObject root = new GameObject("Map");
         root.SetActive(false);
         MapSceneManager scene = root.AddComponent<MapSceneManager>();
         GameObject map = new GameObject("map");
         map.transform.SetParent(root.transform);
-        Set(scene, "m_MapParent", map);
+        Program.Set(scene, "m_MapParent", map);
         MapHouseButton dressHouse = null;
         foreach (GameSceneID id in new[] { GameSceneID.Dress_Girl, GameSceneID.PartyEntrance })
         {
-            MapHouseButton house = Add<MapHouseButton>(map, id.ToString());
+            MapHouseButton house = Program.Add<MapHouseButton>(map, id.ToString());
             house.gameObject.AddComponent<Image>();
             // An id the map's button switch leaves alone (the default is Scene_Back).
             house.ButtonID = GameButtonID.Scene_Next;
-            Set(house, "m_SceneID", id);
+            Program.Set(house, "m_SceneID", id);
             if (id == GameSceneID.Dress_Girl)
                 dressHouse = house;
         }
         dressHouse.transform.localPosition = new Vector3(300f, 200f, 0f);
-        Set(scene, "m_FaceMorphIcon", Add<Image>(root, "face"));
-        Set(scene, "m_RankText", Add<Text>(root, "rank"));
-        scene.Fans = Add<Text>(root, "fans");
+        Program.Set(scene, "m_FaceMorphIcon", Program.Add<Image>(root, "face"));
+        Program.Set(scene, "m_RankText", Program.Add<Text>(root, "rank"));
+        scene.Fans = Program.Add<Text>(root, "fans");
         foreach (string part in new[] { "m_FirstProcessMask", "m_GuideCircle", "m_TopCanvas" })
-            Set(scene, part, new GameObject(part));
+            Program.Set(scene, part, new GameObject(part));
         root.SetActive(true);
         for (int i = 0; i < 3; i++)
             Engine.Step(0.05f);
@@ -263,7 +226,7 @@ public class CharacterTests
         Assert.Equal(new Vector3(-540f, -300f, 0f), map.transform.localPosition);
         SceneSwitchControl asked = GameMainController.sceneSwitchControl;
         Assert.NotNull(asked);
-        Assert.Equal(GameSceneID.Dress_Girl, (GameSceneID)typeof(SceneSwitchControl).GetField("m_EnterSceneID", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(asked));
+        Assert.Equal(GameSceneID.Dress_Girl, (GameSceneID)typeof(SceneSwitchControl).GetField("m_EnterSceneID", TestGame.Any).GetValue(asked));
         GameMainController.sceneSwitchControl = null;
     }
 }

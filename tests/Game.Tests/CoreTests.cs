@@ -6,22 +6,13 @@ using Xunit;
 
 public class CoreTests
 {
-    static GameMainController CreateMain(GameRecordStateModel record, GameData data)
-    {
-        GameMainController main = new GameObject("GameMainController").AddComponent<GameMainController>();
-        main.gameRecord = record;
-        main.gameData = data;
-        return main;
-    }
-
     // Job 10: distinct achievements add fans at their milestones and are kept in the record.
     [Fact]
     public void DressupAchievementsGiveFansAtTenDistinctItems()
     {
-        Engine.Reset();
-        GameRecordStateModel record = new GameRecordStateModel();
-        GameData data = new GameData { recordStateModel = record };
-        GameMainController main = CreateMain(record, data);
+        TestGame.Start(GameSceneID.Map);
+        GameMainController main = GameMainController.Instance;
+        GameData data = GameData.Instance;
 
         for (int i = 1; i <= 9; i++)
             main.SetDressupAchievements("dress_" + i);
@@ -39,10 +30,9 @@ public class CoreTests
     [Fact]
     public void RepeatedIdsNeverReachAMilestone()
     {
-        Engine.Reset();
-        GameRecordStateModel record = new GameRecordStateModel();
-        GameData data = new GameData { recordStateModel = record };
-        GameMainController main = CreateMain(record, data);
+        GameRecordStateModel record = TestGame.Start(GameSceneID.Map).Get<GameRecordStateModel>();
+        GameMainController main = GameMainController.Instance;
+        GameData data = GameData.Instance;
 
         main.SetNailSalonAchievements("nail_1");
         main.SetNailSalonAchievements("nail_1");
@@ -59,10 +49,9 @@ public class CoreTests
     [Fact]
     public void LeagueTiersAreAwardedOnce()
     {
-        Engine.Reset();
-        GameRecordStateModel record = new GameRecordStateModel();
-        GameData data = new GameData { recordStateModel = record };
-        GameMainController main = CreateMain(record, data);
+        TestGame.Start(GameSceneID.Map);
+        GameMainController main = GameMainController.Instance;
+        GameData data = GameData.Instance;
 
         Assert.False(main.SetLeagueAchievements(81));
         Assert.True(main.SetLeagueAchievements(70));
@@ -78,9 +67,8 @@ public class CoreTests
     [Fact]
     public void DataTablesAnswerKnownAndUnknownKeys()
     {
-        Engine.Reset();
-        GameData data = new GameData { recordStateModel = new GameRecordStateModel() };
-        data.Init();
+        TestGame.Start(GameSceneID.Map);
+        GameData data = GameData.Instance;
 
         Assert.Equal(13, data.GetSceneStar(GameSceneID.Clinic));
         Assert.Equal(50, data.GetSceneStar(GameSceneID.CoverShoot, SceneStarState.Reward));
@@ -110,11 +98,8 @@ public class CoreTests
     [Fact]
     public void CompletingASceneLowersItsStarsUntilTheVisitEnds()
     {
-        Engine.Reset();
+        TestGame.Start(GameSceneID.Clinic);
         GameData data = GameData.Instance;
-        data.recordStateModel = new GameRecordStateModel();
-        data.Init();
-        data.ClearSceneProcessData();
 
         data.GetSceneProcessData(GameSceneID.Clinic).Clear();
         Assert.Equal(9, data.GetSceneStar(GameSceneID.Clinic));
@@ -130,14 +115,13 @@ public class CoreTests
     [Fact]
     public void SaveImageSignalCopiesThePhotoToTheGalleryAndReports()
     {
-        Engine.Reset();
-        GameContext context = new GameContext(new GameObject("Context").AddComponent<GameView>());
+        GameContextView view = TestGame.Start(GameSceneID.CoverShoot);
         string photo = Path.Combine(Application.persistentDataPath, "shot_test.png");
         string copy = Path.Combine(Application.persistentDataPath, "Gallery", "shot_test.png");
         try
         {
             File.WriteAllBytes(photo, new Texture2D(4, 4).EncodeToPNG());
-            SaveImageSignal signal = context.injectionBinder.GetInstance<SaveImageSignal>();
+            SaveImageSignal signal = view.Get<SaveImageSignal>();
 
             bool? saved = null;
             signal.Dispatch(photo, ok => saved = ok);
@@ -149,7 +133,6 @@ public class CoreTests
         }
         finally
         {
-            context.OnRemove();
             File.Delete(photo);
             File.Delete(copy);
         }

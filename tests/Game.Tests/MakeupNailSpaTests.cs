@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using System.Reflection;
-using TabTale;
 using TabTale.Zenmenia;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -9,57 +7,18 @@ using Xunit;
 
 public class MakeupNailSpaTests
 {
-    GameContext m_Context;
+    GameContextView m_View;
     CCCharacterManager m_Manager;
-    Camera m_Camera;
     List<int> m_Stars = new List<int>();
 
-    // The game as its start joins it: the context, the controller and the bride bound in it, the
-    // signal hub, a main camera at the origin looking along +z, and the progress bar's stars.
-    void StartGame()
+    // A fresh game in the given scene, with the progress bar's stars heard.
+    CCCharacterControl StartGame(GameSceneID scene)
     {
-        Engine.Reset();
-        CCDragButton.Clear();
-        m_Context = new GameContext(new GameObject("Context").AddComponent<GameView>());
-
-        m_Manager = new GameObject("CharacterManager").AddComponent<CCCharacterManager>();
-        m_Manager.m_Record = Get<GameRecordStateModel>();
-        m_Context.injectionBinder.Bind<CCCharacterManager>().ToValue(m_Manager);
-
-        GameMainController main = new GameObject("GameMainController").AddComponent<GameMainController>();
-        Set(main, "m_ScreenMask", new GameObject("ScreenMask").AddComponent<ScreenMaskControl>());
-        main.m_UICamera = new GameObject("UICamera").AddComponent<Camera>();
-        GameMainController.Instance = main;
-        m_Context.injectionBinder.Bind<GameMainController>().ToValue(main);
-
-        new GameObject("GameSignal").AddComponent<GameSignal>();
-        Get<ProcessBarAddSignal>().AddListener(star => m_Stars.Add(star));
-
-        m_Camera = new GameObject("MainCamera").AddComponent<Camera>();
-        m_Camera.gameObject.tag = "MainCamera";
-        // The controller's start loads the game data.
-        Engine.Step(0.05f);
-    }
-
-    T Get<T>()
-    {
-        return m_Context.injectionBinder.GetInstance<T>();
-    }
-
-    // What the scene file would hold in a serialized field.
-    static void Set(object target, string field, object value)
-    {
-        System.Type type = target.GetType();
-        FieldInfo info = null;
-        for (; info == null && type != null; type = type.BaseType)
-            info = type.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
-        info.SetValue(target, value);
-    }
-
-    static void Run(float seconds)
-    {
-        for (float t = 0f; t < seconds; t += 0.05f)
-            Engine.Step(0.05f);
+        m_View = TestGame.Start(scene);
+        m_View.Get<ProcessBarAddSignal>().AddListener(star => m_Stars.Add(star));
+        // Resolved through the context, as its users get it: that injects its record.
+        m_Manager = m_View.Get<CCCharacterManager>();
+        return m_Manager.MainCharacter;
     }
 
     static PointerEventData Pointer(Vector2 position)
@@ -72,16 +31,15 @@ public class MakeupNailSpaTests
     [Fact]
     public void MakeupItemIsPaintedSavedAndCleared()
     {
-        StartGame();
-        CCCharacterControl bride = m_Manager.MainCharacter;
+        CCCharacterControl bride = StartGame(GameSceneID.MakeUp);
         MakeupCategoryTypeData eyeshadow = MakeupData.Instance.GetCategoryData(MakeupCategoryType.Eyeshadow);
-        Assert.Same(MakeupData.Instance, Get<MakeupData>());
+        Assert.Same(MakeupData.Instance, m_View.Get<MakeupData>());
 
         // The scene: the UI on the object named SceneManager, with the eyeshadow tab selected.
         GameObject scene = new GameObject("SceneManager");
         MakeupUIControl ui = scene.AddComponent<MakeupUIControl>();
         ui.m_SelectedCategoryButton = new GameObject("tab").AddComponent<MakeupCategoryButton>();
-        Set(ui.m_SelectedCategoryButton, "m_Data", eyeshadow);
+        Program.Set(ui.m_SelectedCategoryButton, "m_Data", eyeshadow);
         MakeupControl control = new GameObject("MakeupControl").AddComponent<MakeupControl>();
         control.transform.SetParent(scene.transform);
         bride.Animation.SetAnimationData(new MakeupAnimationData());
@@ -89,15 +47,15 @@ public class MakeupNailSpaTests
 
         MakeupItemData item = eyeshadow.itemList[0];
         SceneItemData.Instance.AddObject(new GameObject(item.key), ButtonDropStarType.Free);
-        Get<MakeupCategoryChangeSignal>().Dispatch(eyeshadow);
-        Get<MakeupCategoryItemChangeSignal>().Dispatch(item);
+        m_View.Get<MakeupCategoryChangeSignal>().Dispatch(eyeshadow);
+        m_View.Get<MakeupCategoryItemChangeSignal>().Dispatch(item);
 
         Material head = bride.Dress.body.m_HeadMeshRenderer.material;
         Texture2D layer = (Texture2D)head.GetTexture("_DetailTex2");
         Assert.Equal(1f, layer.GetPixel(layer.width / 2, layer.height / 2).a);
 
-        Get<MakeupPaintEndSignal>().Dispatch(item.key);
-        Get<MakeupPaintEndSignal>().Dispatch(item.key);
+        m_View.Get<MakeupPaintEndSignal>().Dispatch(item.key);
+        m_View.Get<MakeupPaintEndSignal>().Dispatch(item.key);
         Assert.Equal(new List<int> { GameData.Instance.GetSceneStar(GameSceneID.MakeUp, SceneStarState.Released) }, m_Stars);
         Assert.Equal(1f / MakeupData.Instance.CategoryList.Count, control.ValidCateogryProgress);
 
@@ -105,7 +63,7 @@ public class MakeupNailSpaTests
         Assert.Equal(1, saved.Dress.MakeupData.m_SaveDict[MakeupCategoryType.Eyeshadow]);
         Assert.Same(Resources.Load<Texture2D>(item.texturePath), saved.Dress.body.m_HeadMeshRenderer.material.GetTexture("_DetailTex2"));
 
-        Get<MakeupClearSignal>().Dispatch();
+        m_View.Get<MakeupClearSignal>().Dispatch();
         Assert.Equal(0f, layer.GetPixel(layer.width / 2, layer.height / 2).a);
         Assert.Empty(m_Manager.LoadCharacter(GameCharacterID.Girl).Dress.MakeupData.m_SaveDict);
     }
@@ -114,20 +72,19 @@ public class MakeupNailSpaTests
     [Fact]
     public void ClearWithNothingPaintedDoesNothing()
     {
-        StartGame();
-        CCCharacterControl bride = m_Manager.MainCharacter;
+        CCCharacterControl bride = StartGame(GameSceneID.MakeUp);
         MakeupCategoryTypeData lipstick = MakeupData.Instance.GetCategoryData(MakeupCategoryType.Lipstick);
         GameObject scene = new GameObject("SceneManager");
         MakeupUIControl ui = scene.AddComponent<MakeupUIControl>();
         ui.m_SelectedCategoryButton = new GameObject("tab").AddComponent<MakeupCategoryButton>();
-        Set(ui.m_SelectedCategoryButton, "m_Data", lipstick);
+        Program.Set(ui.m_SelectedCategoryButton, "m_Data", lipstick);
         MakeupControl control = new GameObject("MakeupControl").AddComponent<MakeupControl>();
         control.transform.SetParent(scene.transform);
         bride.Animation.SetAnimationData(new MakeupAnimationData());
         control.Init();
-        Get<MakeupCategoryChangeSignal>().Dispatch(lipstick);
+        m_View.Get<MakeupCategoryChangeSignal>().Dispatch(lipstick);
 
-        Get<MakeupClearSignal>().Dispatch();
+        m_View.Get<MakeupClearSignal>().Dispatch();
         Assert.Null(bride.Dress.body.m_HeadMeshRenderer.material.GetTexture("_DetailTex1"));
     }
 
@@ -135,7 +92,7 @@ public class MakeupNailSpaTests
     [Fact]
     public void PaintingToolTintsItsPattern()
     {
-        Engine.Reset();
+        TestGame.Reset();
         GameObject head = new GameObject("Head");
         head.AddComponent<SkinnedMeshRenderer>();
         MakeupControlPaintBlendColor executor = new MakeupControlPaintBlendColor(head, "_DetailTex1", true, null, false);
@@ -155,8 +112,7 @@ public class MakeupNailSpaTests
     [Fact]
     public void NailPolishDroppedOnANailIsPutOnAndCountedOnce()
     {
-        StartGame();
-        CCCharacterControl bride = m_Manager.MainCharacter;
+        CCCharacterControl bride = StartGame(GameSceneID.NailSalon);
         Resources.Load<GameObject>("nail_hand").AddComponent<CCNailControl>();
         bride.Dress.AddDress("nail_hand");
         // Each default shape has its renderer.
@@ -177,60 +133,60 @@ public class MakeupNailSpaTests
             nailColliders[i] = new GameObject("nail" + (i + 1)).AddComponent<BoxCollider>();
             nailColliders[i].transform.position = new Vector3(i - 2f, 0f, 5f);
         }
-        Set(colliders, "m_Colliders", nailColliders);
+        Program.Set(colliders, "m_Colliders", nailColliders);
         NailGuideControl guide = new GameObject("Guide").AddComponent<NailGuideControl>();
         guide.transform.SetParent(uiObject.transform);
-        Set(guide, "m_FingerGuide", CCGuideManager.Create(guide.transform));
+        Program.Set(guide, "m_FingerGuide", CCGuideManager.Create(guide.transform));
         guide.InitGuide(colliders);
 
         NailCategoryButton tabPrefab = Resources.Load<NailCategoryButton>("Nail/nail_category");
-        Set(tabPrefab, "m_Icon", new GameObject("icon").AddComponent<Image>());
-        Set(tabPrefab, "m_IconSelected", new GameObject("iconSelected").AddComponent<Image>());
-        Set(tabPrefab, "m_Bg", new GameObject("bg").AddComponent<Image>());
+        Program.Set(tabPrefab, "m_Icon", new GameObject("icon").AddComponent<Image>());
+        Program.Set(tabPrefab, "m_IconSelected", new GameObject("iconSelected").AddComponent<Image>());
+        Program.Set(tabPrefab, "m_Bg", new GameObject("bg").AddComponent<Image>());
         Resources.Load<NailItemButton>("Nail/nail_item").gameObject.AddComponent<Image>();
 
         NailUIControl ui = uiObject.AddComponent<NailUIControl>();
-        Set(ui, "m_CategoryScroll", NewList("categories"));
+        Program.Set(ui, "m_CategoryScroll", NewList("categories"));
         CCScrollControl items = NewList("items");
-        Set(ui, "m_ItemScroll", items);
-        Set(ui, "m_CameraFar", new GameObject("far").transform);
-        Set(ui, "m_CameraNear", new GameObject("near").transform);
-        Set(ui, "m_CameraWork", new GameObject("work").transform);
-        Run(0.1f);
+        Program.Set(ui, "m_ItemScroll", items);
+        Program.Set(ui, "m_CameraFar", new GameObject("far").transform);
+        Program.Set(ui, "m_CameraNear", new GameObject("near").transform);
+        Program.Set(ui, "m_CameraWork", new GameObject("work").transform);
+        TestGame.Run(0.1f);
         ui.Init();
-        Run(1f);
+        TestGame.Run(1f);
 
         NailCategoryButton polishTab = null;
         foreach (NailCategoryButton tab in Object.FindObjectsOfType<NailCategoryButton>())
             if (tab.category == NailCategory.Polish)
                 polishTab = tab;
         polishTab.OnPointerClick(Pointer(Vector2.zero));
-        Run(1f);
+        TestGame.Run(1f);
 
         NailItemButton[] buttons = items.GridGroup.GetComponentsInChildren<NailItemButton>();
         Assert.Equal(NailCategory.Polish, buttons[0].Data.category);
-        Vector2 nail3 = m_Camera.WorldToScreenPoint(nailColliders[2].transform.position);
+        Vector2 nail3 = Camera.main.WorldToScreenPoint(nailColliders[2].transform.position);
 
         DropOn(buttons[1], nail3);
-        Run(1f);
+        TestGame.Run(1f);
         Texture polish2 = Resources.Load<Texture2D>("Nail/Polish/nail_polish_002");
         Assert.Same(polish2, nails.transform.GetComponentsInChildren<MeshRenderer>()[2].material.GetTexture("_MainTex"));
         // A button without a lock control is not in the drop table: the fallback 25 stars.
         int star = 25;
         Assert.Equal(new List<int> { star }, m_Stars);
-        Assert.Contains("nail_polish_002", Get<GameRecordStateModel>().nailAchievementsList);
+        Assert.Contains("nail_polish_002", m_View.Get<GameRecordStateModel>().nailAchievementsList);
 
         // Again on another nail: painted, not counted. Polish 1 is never counted.
-        DropOn(buttons[1], m_Camera.WorldToScreenPoint(nailColliders[0].transform.position));
-        Run(1f);
+        DropOn(buttons[1], Camera.main.WorldToScreenPoint(nailColliders[0].transform.position));
+        TestGame.Run(1f);
         DropOn(buttons[0], nail3);
-        Run(1f);
+        TestGame.Run(1f);
         Assert.Equal(new List<int> { star }, m_Stars);
         Assert.Same(Resources.Load<Texture2D>("Nail/Polish/nail_polish_001"), nails.transform.GetComponentsInChildren<MeshRenderer>()[2].material.GetTexture("_MainTex"));
 
         // Dropped beside the hand: nothing happens.
         DropOn(buttons[3], new Vector2(-5000f, -5000f));
-        Run(1f);
+        TestGame.Run(1f);
         Assert.Equal(new List<int> { star }, m_Stars);
     }
 
@@ -260,8 +216,7 @@ public class MakeupNailSpaTests
     [Fact]
     public void SpaStepFinishedGivesStarsOnceAndMovesOn()
     {
-        StartGame();
-        m_Manager.MainCharacter.gameObject.SetActive(false);
+        StartGame(GameSceneID.Spa).gameObject.SetActive(false);
 
         SpaCharacterControl character = new GameObject("SpaCharacter").AddComponent<SpaCharacterControl>();
         CCCharacterControl.CreateCharacter(GameCharacterID.Girl, character.transform);
@@ -269,9 +224,9 @@ public class MakeupNailSpaTests
         Assert.Same(character, SpaData.CharacterControl);
 
         SpaCategoryButton tabPrefab = Resources.Load<SpaCategoryButton>("Spa/spa_category");
-        Set(tabPrefab, "m_Background", new GameObject("bg").AddComponent<Image>());
-        Set(tabPrefab, "m_Icon", new GameObject("icon").AddComponent<Image>());
-        Set(tabPrefab, "m_FinishedMark", new GameObject("tick"));
+        Program.Set(tabPrefab, "m_Background", new GameObject("bg").AddComponent<Image>());
+        Program.Set(tabPrefab, "m_Icon", new GameObject("icon").AddComponent<Image>());
+        Program.Set(tabPrefab, "m_FinishedMark", new GameObject("tick"));
 
         GameObject uiObject = new GameObject("SpaUI");
         // The nozzle waits off screen.
@@ -279,26 +234,26 @@ public class MakeupNailSpaTests
         nozzle.transform.localPosition = new Vector3(-0.037f, 1.097f, 0.381f);
         new GameObject("Shower").AddComponent<CocoMakeupShowerhead>().transform.SetParent(nozzle.transform);
         SpaPlantControl plant = new GameObject("Plant").AddComponent<SpaPlantControl>();
-        Set(plant, "m_mask", new GameObject("PlantMask"));
+        Program.Set(plant, "m_mask", new GameObject("PlantMask"));
         plant.nozzle = nozzle;
         List<SpaCategory> shown = new List<SpaCategory>();
-        Get<SpaCategorySignal>().AddListener(category => shown.Add(category));
+        m_View.Get<SpaCategorySignal>().AddListener(category => shown.Add(category));
 
         SpaCategoryControl steps = uiObject.AddComponent<SpaCategoryControl>();
-        Set(steps, "m_CategoryScroll", NewList("steps"));
-        Set(steps, "m_NozzleView", nozzle);
-        Set(steps, "m_PlantControl", plant);
-        Set(steps, "m_NextSceneButton", new GameObject("Next").AddComponent<SceneNextButton>());
-        Run(0.1f);
+        Program.Set(steps, "m_CategoryScroll", NewList("steps"));
+        Program.Set(steps, "m_NozzleView", nozzle);
+        Program.Set(steps, "m_PlantControl", plant);
+        Program.Set(steps, "m_NextSceneButton", new GameObject("Next").AddComponent<SceneNextButton>());
+        TestGame.Run(0.1f);
 
         steps.InitCategory();
-        Run(1f);
+        TestGame.Run(1f);
         Assert.Equal(new List<SpaCategory> { SpaCategory.Cleanser }, shown);
         Assert.Equal(5, SpaData.Instance.m_PaintPosList.Count);
 
         // The nozzle reports the cleanser washed off.
-        Get<SpaNextSignal>().Dispatch(SpaCategory.Cleanser);
-        Run(1f);
+        m_View.Get<SpaNextSignal>().Dispatch(SpaCategory.Cleanser);
+        TestGame.Run(1f);
         int star = GameData.Instance.GetSceneStar(GameSceneID.Spa, SceneStarState.Released);
         Assert.Equal(new List<int> { star }, m_Stars);
         Assert.Equal(SpaCategory.Steam, shown[shown.Count - 1]);
@@ -306,8 +261,8 @@ public class MakeupNailSpaTests
         Assert.Equal("spa_plant_steam", plant.transform.GetChild(0).name);
 
         // Done again: no more stars.
-        Get<SpaNextSignal>().Dispatch(SpaCategory.Cleanser);
-        Run(1f);
+        m_View.Get<SpaNextSignal>().Dispatch(SpaCategory.Cleanser);
+        TestGame.Run(1f);
         Assert.Equal(new List<int> { star }, m_Stars);
         Assert.Equal(0.125f, steps.GetFinisehdScore());
     }

@@ -1,10 +1,7 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using LitJson;
-using strange.extensions.context.impl;
-using TabTale;
 using TabTale.Zenmenia;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -13,68 +10,20 @@ using Xunit;
 
 public class PartyTests
 {
-    const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
-
-    // The party, video and game data live in lazily created singletons: start each test from new ones.
-    static void ResetParty()
-    {
-        Engine.Reset();
-        typeof(PartyData).GetField("_this", Any).SetValue(null, null);
-        typeof(VideoData).GetField("_this", Any).SetValue(null, null);
-        GameData.Instance.recordStateModel = new GameRecordStateModel();
-        GameData.Instance.CurSceneID = GameSceneID.Party;
-    }
-
-    static void Set(object target, string field, object value)
-    {
-        target.GetType().GetField(field, Any).SetValue(target, value);
-    }
-
     static object Call(object target, string method, params object[] args)
     {
-        return target.GetType().GetMethod(method, Any).Invoke(target, args);
-    }
-
-    static void Run(float seconds)
-    {
-        for (float t = 0; t < seconds; t += 0.05f)
-            Engine.Step(0.05f);
+        return target.GetType().GetMethod(method, TestGame.Any).Invoke(target, args);
     }
 
     static GameObject Child(GameObject parent, string name)
     {
-        GameObject go = new GameObject(name);
-        go.transform.SetParent(parent.transform);
-        return go;
-    }
-
-    static T Add<T>(GameObject parent, string name) where T : Component
-    {
-        return Child(parent, name).AddComponent<T>();
+        return Program.Add<Transform>(parent, name).gameObject;
     }
 
     static Sprite CardSprite()
     {
         Texture2D texture = new Texture2D(4, 4);
         return Sprite.Create(texture, new Rect(0, 0, 4, 4), Vector2.one * 0.5f);
-    }
-
-    // The game context with the scene objects the start binds as values.
-    static GameContext CreateContext(out GameMainController main)
-    {
-        GameContext context = new GameContext(new GameObject("Context").AddComponent<ContextView>());
-        GameObject mainGo = new GameObject("GameMainController");
-        mainGo.SetActive(false);
-        main = mainGo.AddComponent<GameMainController>();
-        main.gameRecord = GameData.Instance.recordStateModel;
-        main.gameData = GameData.Instance;
-        GameMainController.Instance = main;
-        context.injectionBinder.Bind<GameMainController>().ToValue(main);
-        context.injectionBinder.Bind<GamePluginManager>().ToValue(new GameObject("Plugins").AddComponent<GamePluginManager>());
-        StoreData store = new GameObject("StoreData").AddComponent<StoreData>();
-        context.injectionBinder.Bind<StoreData>().ToValue(store);
-        Engine.Step(0.05f);
-        return context;
     }
 
     // The choreography panel: move cards, the manager, and eight slots of which the first four are open.
@@ -94,7 +43,7 @@ public class PartyTests
         manager.skillListParent = skills;
         manager.danceListParent = Child(root, "list");
         manager.PlayAnimStepButton = Child(root, "play");
-        manager.BackToDesignStageButton = Add<CCButton>(root, "back");
+        manager.BackToDesignStageButton = Program.Add<CCButton>(root, "back");
         manager.effectParent = Child(root, "effects");
         manager.particleEffect = Child(root, "particle");
         manager.okButton = Child(root, "ok");
@@ -123,7 +72,7 @@ public class PartyTests
             slotGo.transform.localPosition = new Vector3(i * 120f, 0f, 0f);
             slotGo.AddComponent<Image>();
             DesignDanceListItemView slot = slotGo.AddComponent<DesignDanceListItemView>();
-            Set(slot, "targetIndex", i);
+            Program.Set(slot, "targetIndex", i);
             slot.neverLocked = i < 4;
             slot.lockEffectObj = Child(slotGo, "lock");
             slot.tipEffectObj = Child(slotGo, "tip");
@@ -147,15 +96,16 @@ public class PartyTests
     {
         Press(card);
         // the chosen move flies 0.3 s to its slot
-        Run(0.5f);
+        TestGame.Run(0.5f);
     }
 
-    static PartySceneManager CreatePartyScene(GameData data)
+    // The party scene's manager, injected as the context injects it but not yet awake.
+    static PartySceneManager CreatePartyScene(GameContextView view)
     {
         GameObject sceneGo = new GameObject("Party");
         sceneGo.SetActive(false);
         PartySceneManager scene = sceneGo.AddComponent<PartySceneManager>();
-        scene.m_GameData = data;
+        view.context.injectionBinder.Inject(scene);
         return scene;
     }
 
@@ -163,22 +113,20 @@ public class PartyTests
     [Fact]
     public void DanceDesignedInSlotsIsSavedAsVideoAndReadBack()
     {
-        ResetParty();
-        GameMainController main;
-        GameContext context = CreateContext(out main);
-        main.gameRecord.SetGuideFinished("firstguide_map_party");
+        GameContextView view = TestGame.Start(GameSceneID.Party);
+        view.Get<GameRecordStateModel>().SetGuideFinished("firstguide_map_party");
         PartyData party = PartyData.Instance;
         List<DesignDanceSkillItemView> cards = CreateDanceDesign(new[] { 3, 7, 11, 15 });
         Engine.Step(0.05f);
         party.curDanceStep = DanceStep.DesignDance;
-        context.injectionBinder.GetInstance<PartyStepControlSignal>().Dispatch(DanceStep.DesignDance);
+        view.Get<PartyStepControlSignal>().Dispatch(DanceStep.DesignDance);
 
         // Slots 4 to 7 stay locked without the DanceTime purchase.
         Assert.Equal(new[] { 0, 1, 2, 3 }, party.listAvailableDanceItem.OrderBy(i => i).ToArray());
         // two quick taps: the second move flies to the next slot, not to the one still awaited
         Press(cards[0]);
         Press(cards[1]);
-        Run(0.5f);
+        TestGame.Run(0.5f);
         Tap(cards[2]);
         Assert.False(party.designDanceIsFull);
         Tap(cards[3]);
@@ -187,9 +135,7 @@ public class PartyTests
         Assert.Equal(3, party.curDanceListIndex);
 
         // The performance records the moves and an effect, then the Finished step saves the video.
-        PartySceneManager scene = CreatePartyScene(GameData.Instance);
-        scene.m_MainController = main;
-        scene.m_Record = main.gameRecord;
+        PartySceneManager scene = CreatePartyScene(view);
         party.curRecordVideoData = new RecordVideoData();
         Call(scene, "RecordCharacterAnims");
         party.curDanceStep = DanceStep.PlayDance;
@@ -217,9 +163,8 @@ public class PartyTests
     [Fact]
     public void FinalScoreCombinesTheVoteWithTheFirstShowScores()
     {
-        ResetParty();
-        GameData data = new GameData { recordStateModel = new GameRecordStateModel() };
-        PartySceneManager scene = CreatePartyScene(data);
+        GameContextView view = TestGame.Start(GameSceneID.Party);
+        PartySceneManager scene = CreatePartyScene(view);
         PartyData party = PartyData.Instance;
         party.SetCategoryScore(PartyScoreCategory.Like, 60);
         party.AddFinishedCount();
@@ -230,7 +175,7 @@ public class PartyTests
         Assert.Equal(80 + 80 + 20 + 75, party.CategoryTotalScore());
         Assert.Equal(2, party.TrophiesNum);
         Assert.Equal(337, party.CurShowAddFunsNum);
-        Assert.Equal(337, data.CharacterFans);
+        Assert.Equal(337, GameData.Instance.CharacterFans);
         // the count is kept for the next session
         Assert.Equal(1, PlayerPrefs.GetInt("party_finished_count"));
 
@@ -254,10 +199,10 @@ public class PartyTests
         {
             judge.votingStars[i] = Child(root, "star" + i);
             Child(judge.votingStars[i], "lit").transform.localScale = Vector3.zero;
-            buttons[i] = Add<CCButton>(root, "VotingStar" + i);
+            buttons[i] = Program.Add<CCButton>(root, "VotingStar" + i);
         }
-        Set(judge, "StarButtons", buttons);
-        Set(judge, "VotePanel", Child(root, "vote"));
+        Program.Set(judge, "StarButtons", buttons);
+        Program.Set(judge, "VotePanel", Child(root, "vote"));
         root.SetActive(true);
         return buttons;
     }
@@ -267,9 +212,7 @@ public class PartyTests
     [Fact]
     public void RandomVideoJudgedWithStarsThenTheShowIsTotalled()
     {
-        ResetParty();
-        GameMainController main;
-        GameContext context = CreateContext(out main);
+        GameContextView view = TestGame.Start(GameSceneID.Party);
         PartyData party = PartyData.Instance;
 
         RecordVideoData video = RecordVideoData.CreateRandomVideoData();
@@ -281,18 +224,17 @@ public class PartyTests
         Assert.Contains(video.sceneModels, model => model.Contains("dance_light"));
 
         List<DanceStep> steps = new List<DanceStep>();
-        context.injectionBinder.GetInstance<PartyStepControlSignal>().AddListener(steps.Add);
+        view.Get<PartyStepControlSignal>().AddListener(steps.Add);
         CCButton[] stars = CreateJudge();
         Engine.Step(0.05f);
         stars[1].onClick(stars[1]);
-        Run(0.3f);
+        TestGame.Run(0.3f);
         Assert.Equal(new[] { DanceStep.ShowFinalScore }, steps);
         Assert.False(party.isPlayingRecord);
-        Assert.True(main.gameRecord.GetBool("GUIDE_KEY"));
+        Assert.True(view.Get<GameRecordStateModel>().GetBool("GUIDE_KEY"));
 
         // Sixth show: style scores grow from the stored ones, the dance gets the purchase bonus.
-        GameData data = new GameData { recordStateModel = new GameRecordStateModel() };
-        PartySceneManager scene = CreatePartyScene(data);
+        PartySceneManager scene = CreatePartyScene(view);
         PlayerPrefs.SetInt("party_finished_count", 5);
         party.AddFinishedCount();
         party.SetCategoryScore(PartyScoreCategory.Like, 90);
@@ -307,7 +249,7 @@ public class PartyTests
         int total = party.CategoryTotalScore();
         Assert.Equal(100 + 100 + party.GetCategoryScore(PartyScoreCategory.BoyStyle) + party.GetCategoryScore(PartyScoreCategory.Dance), total);
         Assert.Equal((int)(total / 400f * 1000f) + 6 * 50, party.CurShowAddFunsNum);
-        Assert.Equal(party.CurShowAddFunsNum, data.CharacterFans);
+        Assert.Equal(party.CurShowAddFunsNum, GameData.Instance.CharacterFans);
         Assert.Equal(3, party.TrophiesNum);
     }
 
@@ -315,7 +257,7 @@ public class PartyTests
     [Fact]
     public void SavedVideoDeletedFromTheList()
     {
-        ResetParty();
+        TestGame.Start(GameSceneID.Map);
         RecordVideoData first = new RecordVideoData { showTimesIndex = 1, isMy = true };
         RecordVideoData second = new RecordVideoData { showTimesIndex = 2, isMy = true, isNew = true };
         VideoData.Instance.AllVideosData.myDanceVideoData.Add(first);
@@ -325,13 +267,13 @@ public class PartyTests
         GameObject itemGo = new GameObject("map_video_item");
         itemGo.SetActive(false);
         MapVideoItem item = itemGo.AddComponent<MapVideoItem>();
-        Set(item, "m_TextName", Add<Text>(itemGo, "name"));
-        Set(item, "newTips", Child(itemGo, "new"));
-        Set(item, "funsNum", Add<Text>(itemGo, "likes"));
-        CCButton delete = Add<CCButton>(itemGo, "delete");
-        Set(item, "deletedBtn", delete);
-        Set(item, "showRecordButton", Add<CCButton>(itemGo, "play"));
-        Set(item, "recordVideoImage", Add<RawImage>(itemGo, "preview"));
+        Program.Set(item, "m_TextName", Program.Add<Text>(itemGo, "name"));
+        Program.Set(item, "newTips", Child(itemGo, "new"));
+        Program.Set(item, "funsNum", Program.Add<Text>(itemGo, "likes"));
+        CCButton delete = Program.Add<CCButton>(itemGo, "delete");
+        Program.Set(item, "deletedBtn", delete);
+        Program.Set(item, "showRecordButton", Program.Add<CCButton>(itemGo, "play"));
+        Program.Set(item, "recordVideoImage", Program.Add<RawImage>(itemGo, "preview"));
         itemGo.SetActive(true);
         bool listTold = false;
         item.OnDeletedItem = () => listTold = true;
@@ -342,7 +284,7 @@ public class PartyTests
         Assert.Equal(2, kept.showTimesIndex);
         Assert.True(kept.isNew);
 
-        Run(0.5f);
+        TestGame.Run(0.5f);
         Assert.True(item == null);
         Assert.True(listTold);
     }
@@ -362,10 +304,7 @@ public class PartyTests
     [Fact]
     public void DroppedMoveFillsItsSlotAndSlotsTradePlaces()
     {
-        ResetParty();
-        GameMainController main;
-        CreateContext(out main);
-        main.gameRecord.SetGuideFinished("firstguide_map_party");
+        TestGame.Start(GameSceneID.Party).Get<GameRecordStateModel>().SetGuideFinished("firstguide_map_party");
         PartyData party = PartyData.Instance;
         List<DesignDanceSkillItemView> cards = CreateDanceDesign(new[] { 5, 9 });
         Engine.Step(0.05f);
@@ -377,7 +316,7 @@ public class PartyTests
         party.CheckDanceListItemInitDis(null, icon, texture, 9, true);
         icon.position = party.danceListItemPosArray[7].position + new Vector3(300f, 0f, 0f);
         party.CheckDanceListItemInitDis(null, icon, texture, 9, true);
-        Run(0.5f);
+        TestGame.Run(0.5f);
         Assert.Equal(new[] { -1, -1, 9, -1, -1, -1, -1, -1 }, party.designDanceDataArray);
         Assert.True(party.designDanceAdvancedArray[2]);
 

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using TabTale;
 using TabTale.Zenmenia;
 using TioSdk;
@@ -11,69 +10,14 @@ using Xunit;
 
 public class StoreRankTests
 {
-    const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
     const string SpaKey = "com.zenmenia.promqueen.spa";
 
-    GameContext m_Context;
-    GameMainController m_Main;
-    StoreData m_Store;
-
-    // The game as its start joins it: fresh data singletons, the context, the controller, the store
-    // and the character manager bound as values, and the signal hub.
-    void StartGame(GameSceneID scene)
-    {
-        Engine.Reset();
-        foreach (var pair in new[] {
-            new { Type = typeof(GameData), Field = "_this" }, new { Type = typeof(StarData), Field = "instance" },
-            new { Type = typeof(VideoData), Field = "_this" }, new { Type = typeof(PartyData), Field = "_this" },
-            new { Type = typeof(SceneCountData), Field = "_this" }, new { Type = typeof(AdManager), Field = "s_Instance" },
-            new { Type = typeof(SceneGoldPlayControl), Field = "_this" } })
-            pair.Type.GetField(pair.Field, Any).SetValue(null, null);
-        RankTableData.UserLastIndex = -1;
-        typeof(GameMainController).GetField("m_SceneStaus", Any).SetValue(null, SceneStatus.Play);
-        GameData.Instance.CurSceneID = scene;
-        m_Context = new GameContext(new GameObject("Context").AddComponent<GameView>());
-
-        CCCharacterManager characters = new GameObject("CharacterManager").AddComponent<CCCharacterManager>();
-        characters.m_Record = Get<GameRecordStateModel>();
-        m_Context.injectionBinder.Bind<CCCharacterManager>().ToValue(characters);
-        m_Main = new GameObject("GameMainController").AddComponent<GameMainController>();
-        Set(m_Main, "m_ScreenMask", new GameObject("ScreenMask").AddComponent<ScreenMaskControl>());
-        m_Main.m_UICamera = new GameObject("UICamera").AddComponent<Camera>();
-        GameMainController.Instance = m_Main;
-        m_Context.injectionBinder.Bind<GameMainController>().ToValue(m_Main);
-        m_Context.injectionBinder.Bind<GamePluginManager>().ToValue(new GameObject("Plugins").AddComponent<GamePluginManager>());
-        m_Store = new GameObject("StoreData").AddComponent<StoreData>();
-        m_Context.injectionBinder.Bind<StoreData>().ToValue(m_Store);
-        new GameObject("GameSignal").AddComponent<GameSignal>();
-        new GameObject("MainCamera").AddComponent<Camera>().gameObject.tag = "MainCamera";
-        Engine.Step(0.05f);
-    }
-
-    T Get<T>()
-    {
-        return m_Context.injectionBinder.GetInstance<T>();
-    }
-
-    // What the scene or prefab file would hold in a serialized field.
-    static void Set(object target, string field, object value)
-    {
-        FieldInfo info = null;
-        for (System.Type type = target.GetType(); info == null && type != null; type = type.BaseType)
-            info = type.GetField(field, Any);
-        info.SetValue(target, value);
-    }
-
-    static void Run(float seconds)
-    {
-        for (float t = 0f; t < seconds; t += 0.05f)
-            Engine.Step(0.05f);
-    }
+    GameContextView m_Game;
 
     // A part of a prefab: outside the scene until the prefab is instantiated.
     static GameObject Part(GameObject prefab, string name)
     {
-        GameObject go = Resources.Load<GameObject>(prefab.name + "/" + prefab.GetHashCode() + "/" + name);
+        GameObject go = Resources.Load<GameObject>(prefab.name + "/" + name);
         go.transform.SetParent(prefab.transform, false);
         return go;
     }
@@ -86,10 +30,7 @@ public class StoreRankTests
     // An object of the running scene, set up while inactive as the scene file would hold it.
     static GameObject Child(GameObject parent, string name)
     {
-        GameObject go = new GameObject(name);
-        if (parent != null)
-            go.transform.SetParent(parent.transform);
-        return go;
+        return Program.Add<Transform>(parent, name).gameObject;
     }
 
     static void Click(CCButton button)
@@ -112,8 +53,8 @@ public class StoreRankTests
     static void StoreButton(GameObject parent, string name, GameProductID product)
     {
         StoreItemButton button = Part<StoreItemButton>(parent, name);
-        Set(button, "m_ProductID", product);
-        Set(button, "price", Part<Text>(button.gameObject, "price"));
+        Program.Set(button, "m_ProductID", product);
+        Program.Set(button, "price", Part<Text>(button.gameObject, "price"));
     }
 
     static Text Price(GameObject popup, GameProductID product)
@@ -128,10 +69,10 @@ public class StoreRankTests
         GameObject root = new GameObject("Scene");
         root.SetActive(false);
         root.AddComponent<CCSceneBase>();
-        CCButton store = Child(root, "store").AddComponent<CCButton>();
+        CCButton store = Program.Add<CCButton>(root, "store");
         store.ButtonID = GameButtonID.GoStore;
         root.SetActive(true);
-        Run(0.1f);
+        TestGame.Run(0.1f);
         return store;
     }
 
@@ -140,8 +81,8 @@ public class StoreRankTests
         GameObject prefab = Resources.Load<GameObject>("Panel_MainStore");
         MainStoreManager store = prefab.AddComponent<MainStoreManager>();
         GameObject root = Part(prefab, "root");
-        Set(store, "m_ScaleRoot", root);
-        Set(store, "m_PosLeftBottom", Part(prefab, "corner"));
+        Program.Set(store, "m_ScaleRoot", root);
+        Program.Set(store, "m_PosLeftBottom", Part(prefab, "corner"));
         Button(root, "close", GameButtonID.Popup_Close);
         Button(root, "restore", GameButtonID.Store_Restore);
         Button(root, "god", GameButtonID.Store_God);
@@ -157,38 +98,39 @@ public class StoreRankTests
     [Fact]
     public void PackLockedWhileUnpaidOpensAfterPurchase()
     {
-        StartGame(GameSceneID.Spa);
+        m_Game = TestGame.Start(GameSceneID.Spa);
+        GameData.TestMode = false; // a static that a fresh start does not clear
         MainStorePrefab(true);
         CCButton storeButton = CreateScene();
-        Assert.True(m_Store.IsCurSceneLock);
+        Assert.True(m_Game.m_StoreData.IsCurSceneLock);
         Assert.Equal(1, Open("Panel_SceneLock"));
 
         Click(storeButton);
-        Run(1f);
+        TestGame.Run(1f);
         MainStoreManager store = Object.FindObjectOfType<MainStoreManager>();
         Assert.Equal("0/5", Price(store.gameObject, GameProductID.Spa).text);
         // Outside test mode the debug button that grants every pack is hidden.
         Assert.False(store.transform.Find("root/god").gameObject.activeSelf);
 
-        Get<StoreManager>().BuyItem(SpaKey, CurrencyType.AutoDetect);
-        BillingService billing = (BillingService)Get<IBillingService>();
+        m_Game.Get<StoreManager>().BuyItem(SpaKey, CurrencyType.AutoDetect);
+        BillingService billing = (BillingService)m_Game.Get<IBillingService>();
         billing.SimulatePurchase("com.zenmenia.promqueen.hairsalon");
-        Assert.True(m_Store.IsSceneLocked(GameSceneID.Spa));
-        Assert.False(m_Store.IsSceneLocked(GameSceneID.HairSalon));
+        Assert.True(m_Game.m_StoreData.IsSceneLocked(GameSceneID.Spa));
+        Assert.False(m_Game.m_StoreData.IsSceneLocked(GameSceneID.HairSalon));
         Assert.Equal("0/5", Price(store.gameObject, GameProductID.Spa).text);
         string unlocked = GameLocalization.Get("txt_store_product_unlocked");
         Assert.Equal(unlocked, Price(store.gameObject, GameProductID.HairSalon).text);
 
         billing.SimulatePurchase(SpaKey);
-        Assert.False(m_Store.IsCurSceneLock);
-        Assert.True(Get<InventoryStateModel>().HasItem(SpaKey));
+        Assert.False(m_Game.m_StoreData.IsCurSceneLock);
+        Assert.True(m_Game.Get<InventoryStateModel>().HasItem(SpaKey));
         Assert.Equal(unlocked, Price(store.gameObject, GameProductID.Spa).text);
-        Assert.False(m_Store.IsPurchased(GameProductID.FullVersion));
+        Assert.False(m_Game.m_StoreData.IsPurchased(GameProductID.FullVersion));
 
         // Closing the store over the scene now open brings no scene-lock panel back.
         Object.FindObjectsOfType<AppModalView>().Single(v => v.name == "Panel_SceneLock(Clone)").Close();
         Click(store.transform.Find("root/close").GetComponent<CCButton>());
-        Run(1f);
+        TestGame.Run(1f);
         Assert.Equal(0, Open("Panel_MainStore"));
         Assert.Equal(0, Open("Panel_SceneLock"));
     }
@@ -197,18 +139,18 @@ public class StoreRankTests
     [Fact]
     public void RestoreRebuildsOwnedPacksFromBilling()
     {
-        StartGame(GameSceneID.Map);
+        m_Game = TestGame.Start(GameSceneID.Map);
         MainStorePrefab(false);
-        BillingService billing = (BillingService)Get<IBillingService>();
+        BillingService billing = (BillingService)m_Game.Get<IBillingService>();
         billing.SimulatePurchase(SpaKey);
-        InventoryStateModel inventory = Get<InventoryStateModel>();
+        InventoryStateModel inventory = m_Game.Get<InventoryStateModel>();
         // A new install: the inventory is empty while billing still knows the purchase.
         inventory.SetQuantity(SpaKey, 0);
         int priceUpdates = 0;
-        Get<StoreUpdatePriceSignal>().AddListener(() => priceUpdates++);
+        m_Game.Get<StoreUpdatePriceSignal>().AddListener(() => priceUpdates++);
 
         Click(CreateScene());
-        Run(1f);
+        TestGame.Run(1f);
         MainStoreManager store = Object.FindObjectOfType<MainStoreManager>();
         Click(store.transform.Find("root/restore").GetComponent<CCButton>());
         Assert.Equal(1, Open("Store_NoInternet"));
@@ -216,12 +158,12 @@ public class StoreRankTests
         Assert.Equal(0, priceUpdates);
 
         // What the restore button sends when online.
-        Get<RequestRestoreSignal>().Dispatch();
+        m_Game.Get<RequestRestoreSignal>().Dispatch();
         Assert.True(inventory.HasItem(SpaKey));
         Assert.False(inventory.HasItem("com.zenmenia.promqueen.covershoot"));
         Assert.Equal(1, priceUpdates);
-        Assert.False(m_Store.IsSceneLocked(GameSceneID.Spa));
-        Assert.True(m_Store.IsSceneLocked(GameSceneID.CoverShoot));
+        Assert.False(m_Game.m_StoreData.IsSceneLocked(GameSceneID.Spa));
+        Assert.True(m_Game.m_StoreData.IsSceneLocked(GameSceneID.CoverShoot));
     }
 
     // Jobs 11 and 17: a locked item with no video ready opens the mini store with the scene's pack;
@@ -229,26 +171,26 @@ public class StoreRankTests
     [Fact]
     public void PackUnlockedByRewardedVideosCountedViewByView()
     {
-        StartGame(GameSceneID.Spa);
+        m_Game = TestGame.Start(GameSceneID.Spa);
         GameObject prefab = Resources.Load<GameObject>("Panel_MiniStore");
         MiniStoreManager mini = prefab.AddComponent<MiniStoreManager>();
         GameObject root = Part(prefab, "root");
-        Set(mini, "m_ScaleRoot", root);
+        Program.Set(mini, "m_ScaleRoot", root);
         foreach (var field in new[] { "m_AllItems", "m_HairSalon", "m_CoverShoot", "m_DancePack", "m_DanceMove", "m_DanceTime", "m_FullVersion" })
-            Set(mini, field, Part(root, field));
+            Program.Set(mini, field, Part(root, field));
         StoreButton(root, "spa", GameProductID.Spa);
-        Set(mini, "m_Spa", root.transform.Find("spa").gameObject);
+        Program.Set(mini, "m_Spa", root.transform.Find("spa").gameObject);
 
         GameObject itemGo = new GameObject("item");
         itemGo.SetActive(false);
         ButtonStateControl item = itemGo.AddComponent<ButtonStateControl>();
-        Set(item, "m_FreeObj", Child(itemGo, "free"));
-        Set(item, "m_LockObj", Child(itemGo, "lock"));
+        Program.Set(item, "m_FreeObj", Child(itemGo, "free"));
+        Program.Set(item, "m_LockObj", Child(itemGo, "lock"));
         itemGo.SetActive(true);
         item.InitRVInfo(GameProductID.Spa, "spa_mask_3");
         Assert.True(item.StoreState);
         Assert.True(item.ShowRV());
-        Run(1f);
+        TestGame.Run(1f);
 
         MiniStoreManager open = Object.FindObjectOfType<MiniStoreManager>();
         Assert.Single(open.GetComponentsInChildren<StoreItemButton>());
@@ -265,36 +207,35 @@ public class StoreRankTests
         {
             Click(spa);
             Assert.Equal(view + "/5", price.text);
-            Assert.True(m_Store.IsCurSceneLock);
+            Assert.True(m_Game.m_StoreData.IsCurSceneLock);
         }
-        Run(1f);
+        TestGame.Run(1f);
         Assert.Equal(1, Open("Panel_MiniStore"));
 
         Click(spa);
         Assert.Equal(GameLocalization.Get("txt_store_product_unlocked"), price.text);
-        Assert.False(m_Store.IsCurSceneLock);
-        Assert.True(Get<InventoryStateModel>().HasItem(SpaKey));
-        Run(1f);
+        Assert.False(m_Game.m_StoreData.IsCurSceneLock);
+        Assert.True(m_Game.Get<InventoryStateModel>().HasItem(SpaKey));
+        TestGame.Run(1f);
         Assert.Equal(0, Open("Panel_MiniStore"));
         Assert.Equal(0, Open("Panel_SceneLock"));
-        AdManager.Instance.AdReady = false;
     }
 
     SceneGoldPlayControl CreatePurse()
     {
         FlyNumberControl fly = Resources.Load<FlyNumberControl>("FlyNumber");
-        Set(fly, "m_text", Part<Text>(fly.gameObject, "text"));
+        Program.Set(fly, "m_text", Part<Text>(fly.gameObject, "text"));
 
         GameObject go = new GameObject("Gold_Bag_Canvas");
         go.SetActive(false);
         go.transform.SetParent(GameMainController.UICamera.transform);
         SceneGoldPlayControl purse = go.AddComponent<SceneGoldPlayControl>();
-        Set(purse, "m_GoldCount", Child(go, "count").AddComponent<Text>());
-        Set(purse, "m_Glod", Child(go, "coin"));
-        Set(purse, "m_Panel", Child(go, "panel").transform);
-        Set(purse, "m_FlyTextPos", Child(go, "fly").transform);
+        Program.Set(purse, "m_GoldCount", Program.Add<Text>(go, "count"));
+        Program.Set(purse, "m_Glod", Child(go, "coin"));
+        Program.Set(purse, "m_Panel", Program.Add<Transform>(go, "panel"));
+        Program.Set(purse, "m_FlyTextPos", Program.Add<Transform>(go, "fly"));
         go.SetActive(true);
-        Run(0.1f);
+        TestGame.Run(0.1f);
         return purse;
     }
 
@@ -303,8 +244,8 @@ public class StoreRankTests
         GameObject go = new GameObject(key);
         go.SetActive(false);
         ButtonStateControl item = go.AddComponent<ButtonStateControl>();
-        Set(item, "m_FreeObj", Child(go, "free"));
-        Set(item, "m_LockObj", Child(go, "lock"));
+        Program.Set(item, "m_FreeObj", Child(go, "free"));
+        Program.Set(item, "m_LockObj", Child(go, "lock"));
         item.m_GoldObj = Child(go, "gold");
         go.SetActive(true);
         item.isGoldLock = true;
@@ -317,8 +258,8 @@ public class StoreRankTests
     [Fact]
     public void LockedItemBoughtWithCoinsAndRefusedWhenShort()
     {
-        StartGame(GameSceneID.MakeUp);
-        GameGoldModel gold = Get<GameGoldModel>();
+        m_Game = TestGame.Start(GameSceneID.MakeUp);
+        GameGoldModel gold = m_Game.Get<GameGoldModel>();
         gold.Gold = 50;
         SceneGoldPlayControl purse = CreatePurse();
         Text count = purse.transform.Find("count").GetComponent<Text>();
@@ -330,9 +271,9 @@ public class StoreRankTests
         Assert.Equal("10", count.text);
         // The balance is kept until the coins have flown.
         Assert.Equal(50, gold.Gold);
-        Run(0.2f);
+        TestGame.Run(0.2f);
         Assert.Single(Object.FindObjectsOfType<FlyNumberControl>());
-        Run(2f);
+        TestGame.Run(2f);
         Assert.Equal(10, gold.Gold);
         GameGoldModel saved = new GameGoldModel();
         Assert.Equal(10, saved.Gold);
@@ -342,7 +283,7 @@ public class StoreRankTests
 
         ButtonStateControl blush = GoldItem("makeup_blush_2");
         Assert.True(blush.ShowRV());
-        Run(2f);
+        TestGame.Run(2f);
         Assert.Equal(1, Open("unenough_gold"));
         Assert.Equal(10, gold.Gold);
         Assert.Equal("10", count.text);
@@ -356,14 +297,14 @@ public class StoreRankTests
         go.SetActive(false);
         go.transform.SetParent(GameMainController.UICamera.transform);
         GameProcessBarManager bar = go.AddComponent<GameProcessBarManager>();
-        bar.label_Value = Child(go, "label").AddComponent<Text>();
-        Set(bar, "Effect_Complete", Child(go, "complete"));
-        Set(bar, "Tittle_Star", Child(go, "title_star"));
-        Set(bar, "slider", Child(go, "slider").AddComponent<Image>());
-        Set(bar, "StarTempRoot", Child(go, "stars"));
-        Set(bar, "ScoreRoot", Child(go, "score"));
+        bar.label_Value = Program.Add<Text>(go, "label");
+        Program.Set(bar, "Effect_Complete", Child(go, "complete"));
+        Program.Set(bar, "Tittle_Star", Child(go, "title_star"));
+        Program.Set(bar, "slider", Program.Add<Image>(go, "slider"));
+        Program.Set(bar, "StarTempRoot", Child(go, "stars"));
+        Program.Set(bar, "ScoreRoot", Child(go, "score"));
         go.SetActive(true);
-        Run(0.1f);
+        TestGame.Run(0.1f);
         return bar;
     }
 
@@ -372,9 +313,9 @@ public class StoreRankTests
         GameObject star = Resources.Load<GameObject>("processbar_movestar");
         GameMoveStar move = Part<GameMoveStar>(star, "star");
         move.gameObject.AddComponent<Animation>();
-        Set(move, "m_DownParticle", Part<ParticleSystem>(move.gameObject, "particle"));
+        Program.Set(move, "m_DownParticle", Part<ParticleSystem>(move.gameObject, "particle"));
         GameJumpScore score = Resources.Load<GameObject>("JumpScore").AddComponent<GameJumpScore>();
-        Set(score, "m_Text", Part<Text>(score.gameObject, "text"));
+        Program.Set(score, "m_Text", Part<Text>(score.gameObject, "text"));
 
         GameObject finish = Resources.Load<GameObject>("FinishStarProfab");
         FinishStarManager manager = finish.AddComponent<FinishStarManager>();
@@ -398,26 +339,26 @@ public class StoreRankTests
     [Fact]
     public void StarsFillTheBarAndTheFinishCountsOnce()
     {
-        StartGame(GameSceneID.MakeUp);
+        m_Game = TestGame.Start(GameSceneID.MakeUp);
         ProgressPrefabs();
         // Leaving the map keeps the star count it showed.
         StarData.Instance.OldStar = StarData.Instance.CurStar;
         GameProcessBarManager bar = CreateBar();
         int finished = 0;
-        Get<ProcessBarFinishedSignal>().AddListener(() => finished++);
+        m_Game.Get<ProcessBarFinishedSignal>().AddListener(() => finished++);
         Text label = bar.label_Value;
 
         Add(60);
-        Run(1.5f);
+        TestGame.Run(1.5f);
         Assert.Equal(3, bar.GetComponentsInChildren<GameMoveStar>().Length);
         Assert.Equal("0/100", label.text);
-        Run(10f);
+        TestGame.Run(10f);
         Assert.Empty(bar.GetComponentsInChildren<GameMoveStar>());
         Assert.Equal(60, bar.StatusValue);
         Assert.Equal("60/100", label.text);
 
         Add(50);
-        Run(12f);
+        TestGame.Run(12f);
         Assert.True(bar.IsProcessFinished);
         Assert.Equal("100/100", label.text);
         Assert.Equal(1, finished);
@@ -427,12 +368,12 @@ public class StoreRankTests
         Assert.Equal(1, PlayerPrefs.GetInt("scene_star"));
         Assert.Equal(new List<GameSceneID> { GameSceneID.MakeUp }, StarData.Instance.forceID);
         Assert.Equal(1, SceneCountData.Instance.Get(GameSceneID.MakeUp));
-        Run(10f);
+        TestGame.Run(10f);
         Assert.Equal(0, Open("FinishStarProfab"));
 
         // More stars on a full bar count for nothing more.
         Add(30);
-        Run(12f);
+        TestGame.Run(12f);
         Assert.Equal(1, finished);
         Assert.Equal(fans, GameData.Instance.CharacterFans);
         Assert.Single(StarData.Instance.forceID);
@@ -444,23 +385,23 @@ public class StoreRankTests
         MapStarManager map = mapGo.AddComponent<MapStarManager>();
         GameObject template = Child(mapGo, "star");
         template.SetActive(false);
-        map.m_endPos = Child(mapGo, "end").transform;
-        map.fillImage = Child(mapGo, "fill").AddComponent<Image>();
-        Child(map.fillImage.gameObject, "particle").AddComponent<ParticleSystem>();
-        map.m_Text = Child(mapGo, "text").AddComponent<Text>();
-        map.PartyImage = Child(mapGo, "party").AddComponent<Image>();
-        map.circle = Child(mapGo, "circle").AddComponent<Image>();
+        map.m_endPos = Program.Add<Transform>(mapGo, "end");
+        map.fillImage = Program.Add<Image>(mapGo, "fill");
+        Program.Add<ParticleSystem>(map.fillImage.gameObject, "particle");
+        map.m_Text = Program.Add<Text>(mapGo, "text");
+        map.PartyImage = Program.Add<Image>(mapGo, "party");
+        map.circle = Program.Add<Image>(mapGo, "circle");
         mapGo.SetActive(true);
-        Run(0.1f);
+        TestGame.Run(0.1f);
         Assert.Equal("0/1", map.m_Text.text);
         bool played = false;
         map.Play(() => played = true);
-        Run(2f);
+        TestGame.Run(2f);
         Assert.True(played);
         Assert.Equal("1/1", map.m_Text.text);
         Assert.Empty(StarData.Instance.forceID);
         Assert.True(StarData.Instance.PartyEnterEnable);
-        Assert.False(m_Store.IsSceneLocked(GameSceneID.PartyEntrance));
+        Assert.False(m_Game.m_StoreData.IsSceneLocked(GameSceneID.PartyEntrance));
     }
 
     // Job 19: leaving the scene saves the bar and the stars still in the air; coming back replays
@@ -468,29 +409,29 @@ public class StoreRankTests
     [Fact]
     public void SavedProgressComesBackWithoutCountingTwice()
     {
-        StartGame(GameSceneID.MakeUp);
+        m_Game = TestGame.Start(GameSceneID.MakeUp);
         ProgressPrefabs();
         GameProcessBarManager bar = CreateBar();
         Add(60);
-        Run(1.5f);
-        Get<SceneProcessSaveSignal>().Dispatch();
+        TestGame.Run(1.5f);
+        m_Game.Get<SceneProcessSaveSignal>().Dispatch();
         SceneProcessData saved = GameData.Instance.GetSceneProcessData(GameSceneID.MakeUp);
         Assert.Equal(0, saved.SceneValue);
         Assert.Equal(60, saved.SceneValue_Unpick);
         Object.Destroy(bar.gameObject);
-        Run(0.1f);
+        TestGame.Run(0.1f);
 
         bar = CreateBar();
-        Run(12f);
+        TestGame.Run(12f);
         Assert.Equal(60, bar.StatusValue);
-        Get<SceneProcessSaveSignal>().Dispatch();
+        m_Game.Get<SceneProcessSaveSignal>().Dispatch();
         Assert.Equal(60, saved.SceneValue);
         Assert.Equal(0, saved.SceneValue_Unpick);
         Object.Destroy(bar.gameObject);
-        Run(0.1f);
+        TestGame.Run(0.1f);
 
         bar = CreateBar();
-        Run(12f);
+        TestGame.Run(12f);
         Assert.Equal(60, bar.StatusValue);
         Assert.Equal("60/100", bar.label_Value.text);
     }
@@ -499,7 +440,7 @@ public class StoreRankTests
     [Fact]
     public void RankTablePlacesPlayerByFansTiesBelow()
     {
-        StartGame(GameSceneID.Map);
+        TestGame.Start(GameSceneID.Map);
         List<RecordVideoData> rivals = VideoData.Instance.AllVideosData.rankVideoData;
         int tied = rivals[40].fansNum;
 
@@ -522,6 +463,7 @@ public class StoreRankTests
         GameData.Instance.CharacterFans = rivals[0].fansNum + 1;
         Assert.Equal(0, new RankTableData().character_Index);
     }
+
     RankPopControl CreateRankPopup()
     {
         GameObject go = new GameObject("RankPop");
@@ -529,7 +471,7 @@ public class StoreRankTests
         RankPopControl pop = go.AddComponent<RankPopControl>();
         GameObject scroll = Child(go, "scroll");
         scroll.AddComponent<ScrollRect>();
-        GridLayoutGroup grid = Child(scroll, "grid").AddComponent<GridLayoutGroup>();
+        GridLayoutGroup grid = Program.Add<GridLayoutGroup>(scroll, "grid");
         grid.cellSize = new Vector2(500f, 80f);
         grid.spacing = new Vector2(0f, 10f);
         for (int i = 1; i <= 100; i++)
@@ -539,29 +481,29 @@ public class StoreRankTests
             rowGo.AddComponent<Image>();
             RankItemButton row = rowGo.AddComponent<RankItemButton>();
             row.Index = i;
-            Set(row, "m_HeadIcon", Child(rowGo, "head").AddComponent<Image>());
-            Set(row, "m_NameText", Child(rowGo, "name_text").AddComponent<Text>());
-            Set(row, "m_Score", Child(rowGo, "score").AddComponent<Text>());
-            Set(row, "m_NewIcon", Child(rowGo, "new"));
-            Child(rowGo, "name").AddComponent<CCButton>().ButtonID = GameButtonID.Morph_Name;
-            Child(rowGo, "face").AddComponent<CCButton>().ButtonID = GameButtonID.Rank_Morph_Enter;
-            RankNumber number = Child(rowGo, "number").AddComponent<RankNumber>();
-            number.m_Number_01 = Child(number.gameObject, "1").AddComponent<Image>();
-            number.m_Number_02 = Child(number.gameObject, "2").AddComponent<Image>();
-            number.m_Number_03 = Child(number.gameObject, "3").AddComponent<Image>();
+            Program.Set(row, "m_HeadIcon", Program.Add<Image>(rowGo, "head"));
+            Program.Set(row, "m_NameText", Program.Add<Text>(rowGo, "name_text"));
+            Program.Set(row, "m_Score", Program.Add<Text>(rowGo, "score"));
+            Program.Set(row, "m_NewIcon", Child(rowGo, "new"));
+            Program.Add<CCButton>(rowGo, "name").ButtonID = GameButtonID.Morph_Name;
+            Program.Add<CCButton>(rowGo, "face").ButtonID = GameButtonID.Rank_Morph_Enter;
+            RankNumber number = Program.Add<RankNumber>(rowGo, "number");
+            number.m_Number_01 = Program.Add<Image>(number.gameObject, "1");
+            number.m_Number_02 = Program.Add<Image>(number.gameObject, "2");
+            number.m_Number_03 = Program.Add<Image>(number.gameObject, "3");
         }
-        Set(pop, "m_ItemGrid", grid);
-        Set(pop, "m_ScrollRect", scroll.AddComponent<CCScrollControl>());
-        Set(pop, "m_ScaleRoot", Child(go, "root"));
-        Set(pop, "m_ScaleMask", Child(go, "scale_mask"));
-        Set(pop, "m_Particle", Child(go, "particle").AddComponent<ParticleSystem>());
-        Set(pop, "m_Mask", Child(go, "mask"));
-        CCButton close = Child(go, "close").AddComponent<CCButton>();
+        Program.Set(pop, "m_ItemGrid", grid);
+        Program.Set(pop, "m_ScrollRect", scroll.AddComponent<CCScrollControl>());
+        Program.Set(pop, "m_ScaleRoot", Child(go, "root"));
+        Program.Set(pop, "m_ScaleMask", Child(go, "scale_mask"));
+        Program.Set(pop, "m_Particle", Program.Add<ParticleSystem>(go, "particle"));
+        Program.Set(pop, "m_Mask", Child(go, "mask"));
+        CCButton close = Program.Add<CCButton>(go, "close");
         close.ButtonID = GameButtonID.Popup_Close;
-        Set(pop, "m_CloseButton", close);
-        Set(pop, "m_StartPosTrans", Child(go, "start").transform);
+        Program.Set(pop, "m_CloseButton", close);
+        Program.Set(pop, "m_StartPosTrans", Program.Add<Transform>(go, "start"));
         go.SetActive(true);
-        Run(0.1f);
+        TestGame.Run(0.1f);
         return pop;
     }
 
@@ -570,31 +512,31 @@ public class StoreRankTests
     [Fact]
     public void RankPopupShowsAndKeepsTheClimb()
     {
-        StartGame(GameSceneID.Map);
+        m_Game = TestGame.Start(GameSceneID.Map);
         GameData.Instance.CharacterName = "Queen";
         RankPopControl pop = CreateRankPopup();
         int changed = 0;
-        Get<RankLevelChangedSingal>().AddListener(() => changed++);
+        m_Game.Get<RankLevelChangedSingal>().AddListener(() => changed++);
         List<string> closed = new List<string>();
-        Get<OnPopupClosedSingnal>().AddListener(key => closed.Add(key));
-        GameRecordStateModel record = Get<GameRecordStateModel>();
+        m_Game.Get<OnPopupClosedSingnal>().AddListener(key => closed.Add(key));
+        GameRecordStateModel record = m_Game.Get<GameRecordStateModel>();
 
         pop.Show();
-        Run(2f);
+        TestGame.Run(2f);
         Assert.Equal(99, record.GetInt("rank_last_index"));
         Text[] scores = pop.GetComponentsInChildren<RankItemButton>().OrderBy(r => r.Index)
             .Select(r => r.transform.Find("score").GetComponent<Text>()).ToArray();
         Assert.Equal("0", scores[99].text);
         Assert.Equal(0, changed);
-        Click((CCButton)pop.GetType().GetField("m_CloseButton", Any).GetValue(pop));
-        Run(1f);
+        Click(pop.transform.Find("close").GetComponent<CCButton>());
+        TestGame.Run(1f);
         Assert.False(pop.gameObject.activeSelf);
         Assert.Equal(new List<string> { "RankBackground" }, closed);
 
         int fans = VideoData.Instance.AllVideosData.rankVideoData[85].fansNum + 1;
         GameData.Instance.CharacterFans = fans;
         pop.Show();
-        Run(3f);
+        TestGame.Run(3f);
         Assert.Equal(85, record.GetInt("rank_last_index"));
         Assert.Equal(1, changed);
         RankItemButton[] rows = pop.GetComponentsInChildren<RankItemButton>().OrderBy(r => r.Index).ToArray();

@@ -28,11 +28,19 @@ static class TestGame
             new { Type = typeof(GameData), Field = "_this" }, new { Type = typeof(StarData), Field = "instance" },
             new { Type = typeof(VideoData), Field = "_this" }, new { Type = typeof(PartyData), Field = "_this" },
             new { Type = typeof(SceneCountData), Field = "_this" }, new { Type = typeof(AdManager), Field = "s_Instance" },
-            new { Type = typeof(SceneGoldPlayControl), Field = "_this" } })
+            new { Type = typeof(SceneGoldPlayControl), Field = "_this" }, new { Type = typeof(MakeupData), Field = "s_Instance" },
+            new { Type = typeof(DailySceneLockData), Field = "_this" }, new { Type = typeof(CCSound), Field = "_this" } })
             pair.Type.GetField(pair.Field, Any).SetValue(null, null);
         typeof(CCBehavior).GetField("m_SessionNumber", Any).SetValue(null, 0);
+        typeof(CCBehavior).GetField("m_SecondsBefore", Any).SetValue(null, -1f);
         typeof(GameMainController).GetField("m_SceneStaus", Any).SetValue(null, SceneStatus.Play);
         RankTableData.UserLastIndex = -1;
+        SceneLockManager.ClearShowTime();
+        RankPopControl.ShowEnable = false;
+        MiniStoreManager.MiniStoreType = CCStoreType.ItemMini;
+        MiniStoreManager.MiniType = CCMiniStoreType.Normal;
+        GameData.TestMode = false;
+        typeof(CCSound).GetField("m_SoundEnable", Any).SetValue(null, true);
     }
 
     public static T Get<T>(this GameContextView view)

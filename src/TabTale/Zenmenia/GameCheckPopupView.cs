@@ -32,7 +32,7 @@ namespace TabTale.Zenmenia
             }
 
             ProcressImage.fillAmount = procress;
-            ProcressText.text = Mathf.CeilToInt(procress * 100) + "%";
+            ProcressText.text = Mathf.CeilToInt(Mathf.RoundToInt(procress * items.Length) * 100f / items.Length) + "%";
         }
 
         private void SetItem(GameCheckListItem pItem)
