@@ -434,7 +434,6 @@ public class MakeupControl : GameView
     {
         // Needs a current executor with an item. The saved entry removed is for that item's
         // category, not necessarily m_CurrCategoryData.
-        if (m_CurrControlExecutor == null || m_CurrControlExecutor.ItemData == null) return;
         m_CurrControlExecutor.ClearPatting();
         PlayFaceEffect();
 

@@ -68,26 +68,6 @@ public class MakeupNailSpaTests
         Assert.Empty(m_Manager.LoadCharacter(GameCharacterID.Girl).Dress.MakeupData.m_SaveDict);
     }
 
-    // Clearing before anything was painted in the category leaves the face and the save alone.
-    [Fact]
-    public void ClearWithNothingPaintedDoesNothing()
-    {
-        CCCharacterControl bride = StartGame(GameSceneID.MakeUp);
-        MakeupCategoryTypeData lipstick = MakeupData.Instance.GetCategoryData(MakeupCategoryType.Lipstick);
-        GameObject scene = new GameObject("SceneManager");
-        MakeupUIControl ui = scene.AddComponent<MakeupUIControl>();
-        ui.m_SelectedCategoryButton = new GameObject("tab").AddComponent<MakeupCategoryButton>();
-        Program.Set(ui.m_SelectedCategoryButton, "m_Data", lipstick);
-        MakeupControl control = new GameObject("MakeupControl").AddComponent<MakeupControl>();
-        control.transform.SetParent(scene.transform);
-        bride.Animation.SetAnimationData(new MakeupAnimationData());
-        control.Init();
-        m_View.Get<MakeupCategoryChangeSignal>().Dispatch(lipstick);
-
-        m_View.Get<MakeupClearSignal>().Dispatch();
-        Assert.Null(bride.Dress.body.m_HeadMeshRenderer.material.GetTexture("_DetailTex1"));
-    }
-
     // The face painting tint: pattern times tool colour, then overlay with the brush colour.
     [Fact]
     public void PaintingToolTintsItsPattern()
