@@ -27,11 +27,12 @@ namespace UnityEngine
 			}
 		}
 
+		// A cache folder beside the saved data, so runs with their own data folder keep their own cache.
 		public static string temporaryCachePath
 		{
 			get
 			{
-				string path = Path.Combine(Path.GetTempPath(), "game-cache");
+				string path = Path.Combine(persistentDataPath, "cache");
 				Directory.CreateDirectory(path);
 				return path;
 			}

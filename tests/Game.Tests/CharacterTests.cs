@@ -176,7 +176,6 @@ public class CharacterTests
     public void MapHouseTapAsksForItsScene()
     {
         GameContextView view = TestGame.Start(GameSceneID.Map);
-        GameMainController.sceneSwitchControl = null;
         GameData.Instance.lastSceneId = GameSceneID.Spa;
         // No tutorial on this visit.
         foreach (string guide in new[] { "firstguide_map_intro", "firstguide_map_dressup", "firstguide_map_party" })

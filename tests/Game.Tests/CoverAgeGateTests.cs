@@ -117,7 +117,6 @@ public class CoverAgeGateTests
         PlayerPrefs.SetInt("GameAgeKey", 15);
         PlayerPrefs.SetString("AgeGatePopupShowed", "AgeGatePopupShowed");
         TransitionPrefab();
-        GameMainController.sceneSwitchControl = null;
         GameContextView view = Program.OpenFirstScene();
         TestGame.Run(2f);
         Assert.False(Open("GameAgeGatePopup"));
@@ -267,7 +266,6 @@ public class CoverAgeGateTests
     {
         GameContextView view = TestGame.Start(GameSceneID.Map);
         TransitionPrefab();
-        GameMainController.sceneSwitchControl = null;
         typeof(CCBehavior).GetField("m_SessionNumber", TestGame.Any).SetValue(null, 2);
         ((LocationManager)view.Get<ILocationManager>()).Ready = true;
         GameObject scene = new GameObject("SceneManager");

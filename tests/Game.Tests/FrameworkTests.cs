@@ -11,16 +11,6 @@ using Xunit;
 // Jobs 3-6: the scene base, popups, buttons and touch, sound.
 public class FrameworkTests
 {
-    // CCSound keeps one facade (and its sound manager) for the app's life; a fresh install starts
-    // with none, and with sound on.
-    static GameContextView Start(GameSceneID scene)
-    {
-        typeof(CCSound).GetField("_this", TestGame.Any).SetValue(null, null);
-        typeof(CCSound).GetField("m_SoundEnable", TestGame.Any).SetValue(null, true);
-        CCDragButton.Clear();
-        return TestGame.Start(scene);
-    }
-
     static PointerEventData Pointer(Vector2 position)
     {
         return new PointerEventData(null) { position = position };
@@ -88,7 +78,7 @@ public class FrameworkTests
     [Fact]
     public void SceneBaseKeepsTheBrideAndEndsThroughItsBackButton()
     {
-        GameContextView view = Start(GameSceneID.MakeUp);
+        GameContextView view = TestGame.Start(GameSceneID.MakeUp);
         TransitionPrefab();
         PopupPrefab("TestPopup");
         GameData.Instance.lastSceneId = GameSceneID.Map;
@@ -137,14 +127,14 @@ public class FrameworkTests
     [Fact]
     public void LockedSceneOpensTheLockPopupButNotAtThePartyEntrance()
     {
-        GameContextView view = Start(GameSceneID.PartyEntrance);
+        GameContextView view = TestGame.Start(GameSceneID.PartyEntrance);
         CCButton back;
         CreateScene(GameSceneID.Map, out back);
         Assert.True(view.m_StoreData.IsCurSceneLock);
         Assert.Equal(new List<string> { "bg/prom_queen_activities_music" }, Playing(view, SoundLayer.Music));
         Assert.Equal(0, Open("Panel_SceneLock"));
 
-        view = Start(GameSceneID.HairSalon);
+        view = TestGame.Start(GameSceneID.HairSalon);
         CreateScene(GameSceneID.Map, out back);
         Assert.Equal(1, Open("Panel_SceneLock"));
         // A locked scene is not counted towards rate-us.
@@ -161,7 +151,7 @@ public class FrameworkTests
     [Fact]
     public void PopupGrowsOpenAndReportsItsKeyWhenClosed()
     {
-        GameContextView view = Start(GameSceneID.Map);
+        GameContextView view = TestGame.Start(GameSceneID.Map);
         PopupPrefab("TestPopup");
         List<string> closed = new List<string>();
         view.Get<OnPopupClosedSingnal>().AddListener(closed.Add);
@@ -193,7 +183,7 @@ public class FrameworkTests
     [Fact]
     public void BackKeyClosesThePopupOnlyWithTouchOn()
     {
-        GameContextView view = Start(GameSceneID.Map);
+        GameContextView view = TestGame.Start(GameSceneID.Map);
         PopupPrefab("TestPopup");
         PopupPrefab("OtherPopup");
         List<string> closed = new List<string>();
@@ -231,7 +221,7 @@ public class FrameworkTests
     [Fact]
     public void ButtonsClickWithSoundAndTheSoundButtonMutes()
     {
-        GameContextView view = Start(GameSceneID.Map);
+        GameContextView view = TestGame.Start(GameSceneID.Map);
         GameObject root = new GameObject("Panel");
         root.SetActive(false);
         CCItemButton item = Program.Add<CCItemButton>(root, "item");
@@ -283,7 +273,7 @@ public class FrameworkTests
     [Fact]
     public void DragButtonFollowsThePointerAndGlidesBack()
     {
-        Start(GameSceneID.Map);
+        TestGame.Start(GameSceneID.Map);
         GameMainController main = GameMainController.Instance;
         GameObject root = new GameObject("Panel");
         root.SetActive(false);
@@ -333,7 +323,7 @@ public class FrameworkTests
     [Fact]
     public void SoundPlaysMusicEffectsAndObjectClipsUntilMuted()
     {
-        GameContextView view = Start(GameSceneID.Map);
+        GameContextView view = TestGame.Start(GameSceneID.Map);
         CCSound.PlayBgMusic(GameSceneID.Map);
         Assert.Equal(new List<string> { "bg/prom_queen_map_music" }, Playing(view, SoundLayer.Music));
         CCSound.PlayBgMusic(GameSceneID.Spa);

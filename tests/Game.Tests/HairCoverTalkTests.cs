@@ -13,14 +13,11 @@ public class HairCoverTalkTests
     CCCharacterManager m_Manager;
     List<int> m_Stars = new List<int>();
 
-    // The game started in the scene, with the stars it gives heard. A drag or a scene switch begun
-    // by another test must not hold the pointer or stand for one made here.
+    // The game started in the scene, with the stars it gives heard.
     void StartGame(GameSceneID scene)
     {
         m_View = TestGame.Start(scene);
         m_Manager = m_View.Get<CCCharacterManager>();
-        CCDragButton.Clear();
-        GameMainController.sceneSwitchControl = null;
         m_View.Get<ProcessBarAddSignal>().AddListener(star => m_Stars.Add(star));
     }
 

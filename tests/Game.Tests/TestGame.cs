@@ -40,6 +40,8 @@ static class TestGame
         MiniStoreManager.MiniStoreType = CCStoreType.ItemMini;
         MiniStoreManager.MiniType = CCMiniStoreType.Normal;
         GameData.TestMode = false;
+        GameMainController.sceneSwitchControl = null;
+        CCDragButton.Clear();
         typeof(CCSound).GetField("m_SoundEnable", Any).SetValue(null, true);
     }
 
