@@ -182,11 +182,7 @@ public class CharacterTests
             view.Get<GameRecordStateModel>().SetGuideFinished(guide);
         // The prefabs the map loads: the head snapshot camera and the transition.
         Resources.Load<GameObject>("CharacterSnapshotPrefab").AddComponent<Camera>();
-        GameObject transition = Resources.Load<GameObject>("UI Scene Transition");
-        transition.SetActive(false);
-        SceneSwitchControl switcher = transition.AddComponent<SceneSwitchControl>();
-        foreach (string part in new[] { "m_LeftTrans", "m_RightTrans", "m_Logo" })
-            Program.Set(switcher, part, Program.Add<Image>(transition, part).transform);
+        TestGame.TransitionPrefab().gameObject.SetActive(false);
 
         GameObject root = new GameObject("Map");
         root.SetActive(false);

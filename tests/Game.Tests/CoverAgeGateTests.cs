@@ -49,18 +49,6 @@ public class CoverAgeGateTests
     }
 
     // The transition prefab the scene switch loads.
-    static void TransitionPrefab()
-    {
-        SceneSwitchControl transition = Resources.Load<SceneSwitchControl>("UI Scene Transition");
-        GameObject prefab = transition.gameObject;
-        foreach (string part in new[] { "m_LeftTrans", "m_RightTrans", "m_Logo" })
-            Program.Set(transition, part, Part<RectTransform>(prefab, part));
-        Program.Set(transition, "m_Loading", Part<RectTransform>(prefab, "loading").gameObject);
-        SceneSwitchUISetting setting = prefab.AddComponent<SceneSwitchUISetting>();
-        setting.centerPoint = setting.leftPoint = setting.rightPoint = Part<RectTransform>(prefab, "point").gameObject;
-        setting.leftPatternUIs = setting.leftLineUIs = setting.rightPatternUIs = setting.rightLineUIs = new GameObject[0];
-    }
-
     // The age gate popup prefab: the wheel under the scroll rect with its centre marker, the
     // background that takes drags, the arrows, OK and the cover over OK; the age item prefab.
     static void AgeGatePrefab()
@@ -116,7 +104,7 @@ public class CoverAgeGateTests
         TestGame.Reset();
         PlayerPrefs.SetInt("GameAgeKey", 15);
         PlayerPrefs.SetString("AgeGatePopupShowed", "AgeGatePopupShowed");
-        TransitionPrefab();
+        TestGame.TransitionPrefab();
         GameContextView view = Program.OpenFirstScene();
         TestGame.Run(2f);
         Assert.False(Open("GameAgeGatePopup"));
@@ -265,7 +253,7 @@ public class CoverAgeGateTests
     public void SceneSwitchShowsTheTransitionInterstitial()
     {
         GameContextView view = TestGame.Start(GameSceneID.Map);
-        TransitionPrefab();
+        TestGame.TransitionPrefab();
         typeof(CCBehavior).GetField("m_SessionNumber", TestGame.Any).SetValue(null, 2);
         ((LocationManager)view.Get<ILocationManager>()).Ready = true;
         GameObject scene = new GameObject("SceneManager");

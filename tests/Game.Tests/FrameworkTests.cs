@@ -44,19 +44,6 @@ public class FrameworkTests
         close.AddComponent<CCButton>().ButtonID = GameButtonID.Popup_Close;
     }
 
-    // The transition prefab the scene switch loads.
-    static void TransitionPrefab()
-    {
-        GameObject prefab = Resources.Load<GameObject>("UI Scene Transition");
-        SceneSwitchControl transition = prefab.AddComponent<SceneSwitchControl>();
-        foreach (string part in new[] { "m_LeftTrans", "m_RightTrans", "m_Logo" })
-            Program.Set(transition, part, Program.Add<RectTransform>(prefab, part));
-        Program.Set(transition, "m_Loading", new GameObject("loading"));
-        SceneSwitchUISetting setting = prefab.AddComponent<SceneSwitchUISetting>();
-        setting.centerPoint = setting.leftPoint = setting.rightPoint = new GameObject("point");
-        setting.leftPatternUIs = setting.leftLineUIs = setting.rightPatternUIs = setting.rightLineUIs = new GameObject[0];
-    }
-
     // A scene's manager with its back button, as the scene file holds it.
     static CCSceneBase CreateScene(GameSceneID next, out CCButton back)
     {
@@ -79,7 +66,7 @@ public class FrameworkTests
     public void SceneBaseKeepsTheBrideAndEndsThroughItsBackButton()
     {
         GameContextView view = TestGame.Start(GameSceneID.MakeUp);
-        TransitionPrefab();
+        TestGame.TransitionPrefab();
         PopupPrefab("TestPopup");
         GameData.Instance.lastSceneId = GameSceneID.Map;
         CCButton back;

@@ -287,10 +287,7 @@ public class HairCoverTalkTests
             bone = child;
         }
         CreateResultPrefab();
-        SceneSwitchControl transition = Prefab("UI Scene Transition").AddComponent<SceneSwitchControl>();
-        Program.Set(transition, "m_LeftTrans", Program.Add<RectTransform>(transition.gameObject, "left"));
-        Program.Set(transition, "m_RightTrans", Program.Add<RectTransform>(transition.gameObject, "right"));
-        Program.Set(transition, "m_Logo", Program.Add<RectTransform>(transition.gameObject, "logo"));
+        TestGame.TransitionPrefab().gameObject.SetActive(false);
 
         GameObject root = new GameObject("CoverShoot");
         root.SetActive(false);

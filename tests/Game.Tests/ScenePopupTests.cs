@@ -52,14 +52,6 @@ public class ScenePopupTests
         return root;
     }
 
-    static void TransitionPrefab()
-    {
-        SceneSwitchControl transition = Resources.Load<SceneSwitchControl>("UI Scene Transition");
-        foreach (string part in new[] { "m_LeftTrans", "m_RightTrans", "m_Logo" })
-            Program.Set(transition, part, Part(transition.gameObject, part).transform);
-        Program.Set(transition, "m_Loading", Part(transition.gameObject, "loading"));
-    }
-
     static void MiniStorePrefab()
     {
         GameObject prefab = Resources.Load<GameObject>("Panel_MiniStore");
@@ -211,7 +203,7 @@ public class ScenePopupTests
         Program.Set(lockPopup, "m_BackButton", Button(prefab, "back", GameButtonID.Scene_Back));
         Button(prefab, "store", GameButtonID.Store_Ministore);
         MiniStorePrefab();
-        TransitionPrefab();
+        TestGame.TransitionPrefab();
 
         Scene(root => { });
         Assert.Equal(1, Open("Panel_SceneLock"));
@@ -251,7 +243,7 @@ public class ScenePopupTests
         prefab.AddComponent<PausePopup>().popupkey = "PausePopup";
         Part<CCButton>(prefab, "Resume");
         Part<CCButton>(prefab, "LevelScene");
-        TransitionPrefab();
+        TestGame.TransitionPrefab();
         Scene(root => { });
         string closed = null;
         game.Get<OnPopupClosedSingnal>().AddListener(key => closed = key);

@@ -65,14 +65,7 @@ public class StartTests
     public void EnterSceneSwitchesThroughTheTransition()
     {
         GameContextView view = Open();
-        GameObject prefab = Resources.Load<GameObject>("UI Scene Transition");
-        SceneSwitchControl transition = prefab.AddComponent<SceneSwitchControl>();
-        foreach (string part in new[] { "m_LeftTrans", "m_RightTrans", "m_Logo" })
-            Program.Set(transition, part, Program.Add<RectTransform>(prefab, part));
-        Program.Set(transition, "m_Loading", new GameObject("loading"));
-        SceneSwitchUISetting setting = prefab.AddComponent<SceneSwitchUISetting>();
-        setting.centerPoint = setting.leftPoint = setting.rightPoint = new GameObject("point");
-        setting.leftPatternUIs = setting.leftLineUIs = setting.rightPatternUIs = setting.rightLineUIs = new GameObject[0];
+        TestGame.TransitionPrefab();
         bool finished = false;
         view.context.injectionBinder.GetInstance<GameLoadLevelFinishedSignal>().AddListener(() => finished = true);
 

@@ -50,6 +50,24 @@ static class TestGame
         return view.context.injectionBinder.GetInstance<T>();
     }
 
+    // The transition prefab that GameMainController.EnterScene loads, with the parts it moves.
+    public static SceneSwitchControl TransitionPrefab()
+    {
+        SceneSwitchControl transition = Resources.Load<SceneSwitchControl>("UI Scene Transition");
+        GameObject prefab = transition.gameObject;
+        foreach (string part in new[] { "m_LeftTrans", "m_RightTrans", "m_Logo", "m_Loading", "point" })
+        {
+            GameObject go = Resources.Load<GameObject>(prefab.name + "/" + part);
+            go.transform.SetParent(prefab.transform, false);
+            if (part.StartsWith("m_"))
+                Program.Set(transition, part, part == "m_Loading" ? (object)go : go.transform);
+        }
+        SceneSwitchUISetting setting = prefab.AddComponent<SceneSwitchUISetting>();
+        setting.centerPoint = setting.leftPoint = setting.rightPoint = prefab.transform.Find("point").gameObject;
+        setting.leftPatternUIs = setting.leftLineUIs = setting.rightPatternUIs = setting.rightLineUIs = new GameObject[0];
+        return transition;
+    }
+
     // Runs the engine's frames for the given time.
     public static void Run(float seconds)
     {
