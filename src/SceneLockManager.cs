@@ -96,6 +96,7 @@ public class SceneLockManager : CCPopupView
         base.OnShow();
         StartCoroutine(ShowMiniStore());
         StartCoroutine(ShowBackGuide());
+        StartCoroutine(InitCountDown());
     }
 
     /// <summary>

@@ -233,6 +233,38 @@ public class ScenePopupTests
         Assert.Equal("From_Other", CCBehavior.sceneEnterEvent);
     }
 
+    // Job 15: on the cover page the lock popup counts down to the daily unlock; once it is due the
+    // popup asks for new prices and closes.
+    [Fact]
+    public void SceneLockCountsDownOnTheCoverPageThenRefreshesPrices()
+    {
+        GameContextView game = TestGame.Start(GameSceneID.CoverPage);
+        GameObject prefab = Resources.Load<GameObject>("Panel_SceneLock");
+        SceneLockManager lockPopup = prefab.AddComponent<SceneLockManager>();
+        Program.Set(lockPopup, "m_ScaleRoot", Part(prefab, "root"));
+        Program.Set(lockPopup, "m_BackButton", Button(prefab, "back", GameButtonID.Scene_Back));
+        Part<Text>(prefab, "countdown");
+        Program.Set(lockPopup, "m_TimeCountDown", prefab.transform.Find("countdown").gameObject);
+        int refreshed = 0;
+        game.Get<StoreUpdatePriceSignal>().AddListener(() => refreshed++);
+        typeof(SceneLockManager).GetField("ShowTime", TestGame.Any).SetValue(null, 1);
+
+        game.Get<GameRecordStateModel>().SetData("Personal_LockTime", System.DateTime.Now.AddHours(1).ToString("G"));
+        GameMainController.Instance.ShowPopup("Panel_SceneLock");
+        TestGame.Run(1f);
+        Assert.Matches("^00:59:[0-5][0-9]$", Object.FindObjectOfType<SceneLockManager>().GetComponentInChildren<Text>().text);
+        Assert.Equal(0, refreshed);
+
+        Object.FindObjectOfType<SceneLockManager>().ClosePopup();
+        TestGame.Run(1f);
+        typeof(DailySceneLockData).GetField("_this", TestGame.Any).SetValue(null, null);
+        game.Get<GameRecordStateModel>().SetData("Personal_LockTime", System.DateTime.Now.AddHours(-1).ToString("G"));
+        GameMainController.Instance.ShowPopup("Panel_SceneLock");
+        TestGame.Run(1f);
+        Assert.Equal(1, refreshed);
+        Assert.Equal(0, Open("Panel_SceneLock"));
+    }
+
     // Job 16: the pause popup stops time until it closes and reports its key; during the first
     // party guide "LevelScene" only closes it, after the guide it leaves for the map.
     [Fact]
