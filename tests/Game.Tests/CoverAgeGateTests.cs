@@ -8,6 +8,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
+using static TestGame;
 
 // Jobs 7, 8, 9 and 12: the cover page's start and sign-in, the age gate, the game centre buttons,
 // the transition interstitial.
@@ -28,14 +29,6 @@ public class CoverAgeGateTests
             Console.SetOut(stdout);
         }
         return log.ToString();
-    }
-
-    // A part of a prefab: outside the scene until the prefab is instantiated.
-    static T Part<T>(GameObject prefab, string name) where T : Component
-    {
-        GameObject go = Resources.Load<GameObject>(prefab.name + "/" + name);
-        go.transform.SetParent(prefab.transform, false);
-        return go.AddComponent<T>();
     }
 
     static void Click(CCButton button)

@@ -7,6 +7,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
+using static TestGame;
 
 // Jobs 23-25: the dress scenes, the face-morph scene and the "my dances" popup, played through
 // their own buttons.
@@ -39,14 +40,6 @@ public class DressFaceTests
     static void Click(IPointerClickHandler button)
     {
         button.OnPointerClick(new PointerEventData(null));
-    }
-
-    // A part of a prefab: outside the scene until the prefab is instantiated.
-    static GameObject Part(Component prefab, string name)
-    {
-        GameObject go = Resources.Load<GameObject>(prefab.name + "/" + name);
-        go.transform.SetParent(prefab.transform, false);
-        return go;
     }
 
     static CCScrollControl List(GameObject parent, string name)

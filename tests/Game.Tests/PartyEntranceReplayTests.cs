@@ -6,6 +6,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
+using static TestGame;
 
 // Jobs 33 and 35: the party entrance (limit popup, vehicle picker, arrival and vote, photo) and the
 // replay of an own video on the map.
@@ -34,14 +35,6 @@ public class PartyEntranceReplayTests
     static void Click(Component button)
     {
         button.GetComponent<CCButton>().OnPointerClick(new PointerEventData(null));
-    }
-
-    // A part of a prefab: outside the scene until the prefab is instantiated.
-    static GameObject Part(Component prefab, string name)
-    {
-        GameObject go = Resources.Load<GameObject>(prefab.name + "/" + name);
-        go.transform.SetParent(prefab.transform, false);
-        return go;
     }
 
     static T Popup<T>(string name) where T : CCPopupView

@@ -5,24 +5,12 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
+using static TestGame;
 
 // Jobs 13 to 16: the hint bubble, the checklist popup, the scene-lock popup with its mini store,
 // and the pause and not-enough-gold popups.
 public class ScenePopupTests
 {
-    // A part of a prefab: outside the scene until the prefab is instantiated.
-    static GameObject Part(GameObject prefab, string name)
-    {
-        GameObject go = Resources.Load<GameObject>(prefab.name + "/" + name);
-        go.transform.SetParent(prefab.transform, false);
-        return go;
-    }
-
-    static T Part<T>(GameObject prefab, string name) where T : Component
-    {
-        return Part(prefab, name).AddComponent<T>();
-    }
-
     static CCButton Button(GameObject prefab, string name, GameButtonID id)
     {
         CCButton button = Part<CCButton>(prefab, name);

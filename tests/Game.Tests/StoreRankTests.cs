@@ -7,25 +7,13 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
+using static TestGame;
 
 public class StoreRankTests
 {
     const string SpaKey = "com.zenmenia.promqueen.spa";
 
     GameContextView m_Game;
-
-    // A part of a prefab: outside the scene until the prefab is instantiated.
-    static GameObject Part(GameObject prefab, string name)
-    {
-        GameObject go = Resources.Load<GameObject>(prefab.name + "/" + name);
-        go.transform.SetParent(prefab.transform, false);
-        return go;
-    }
-
-    static T Part<T>(GameObject prefab, string name) where T : Component
-    {
-        return Part(prefab, name).AddComponent<T>();
-    }
 
     // An object of the running scene, set up while inactive as the scene file would hold it.
     static GameObject Child(GameObject parent, string name)

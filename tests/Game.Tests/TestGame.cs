@@ -50,6 +50,24 @@ static class TestGame
         return view.context.injectionBinder.GetInstance<T>();
     }
 
+    // A part of a prefab: outside the scene until the prefab is instantiated.
+    public static GameObject Part(GameObject prefab, string name)
+    {
+        GameObject go = Resources.Load<GameObject>(prefab.name + "/" + name);
+        go.transform.SetParent(prefab.transform, false);
+        return go;
+    }
+
+    public static GameObject Part(Component prefab, string name)
+    {
+        return Part(prefab.gameObject, name);
+    }
+
+    public static T Part<T>(GameObject prefab, string name) where T : Component
+    {
+        return Part(prefab, name).AddComponent<T>();
+    }
+
     // The transition prefab that GameMainController.EnterScene loads, with the parts it moves.
     public static SceneSwitchControl TransitionPrefab()
     {
@@ -57,8 +75,7 @@ static class TestGame
         GameObject prefab = transition.gameObject;
         foreach (string part in new[] { "m_LeftTrans", "m_RightTrans", "m_Logo", "m_Loading", "point" })
         {
-            GameObject go = Resources.Load<GameObject>(prefab.name + "/" + part);
-            go.transform.SetParent(prefab.transform, false);
+            GameObject go = Part(prefab, part);
             if (part.StartsWith("m_"))
                 Program.Set(transition, part, part == "m_Loading" ? (object)go : go.transform);
         }
