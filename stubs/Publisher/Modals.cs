@@ -55,6 +55,10 @@ namespace TabTale
 				// shrinks away and reports its key.
 				canvas = new GameObject("DialogCanvas").AddComponent<ModalsCanvas>();
 				Object.DontDestroyOnLoad(canvas.gameObject);
+				// The camera the popup layer is drawn with.
+				GameObject camera = new GameObject("DialogCanvas Camera");
+				camera.transform.SetParent(canvas.transform, false);
+				camera.AddComponent<Camera>().orthographic = true;
 			}
 
 			GameObject popup = Object.Instantiate(prefab, canvas.transform);

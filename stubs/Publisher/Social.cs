@@ -1,5 +1,5 @@
-// Stand-in for the publisher's social (game centre / Google Play games) service: never signed in,
-// every sign-in attempt reports failure; scores go to the log.
+// Stand-in for the publisher's social (game centre / Google Play games) service: a sign-in attempt
+// reports failure unless a test has made sign-in available; scores go to the log.
 using System;
 using strange.extensions.signal.impl;
 using UnityEngine;
@@ -19,7 +19,12 @@ namespace TabTale
 	{
 		public event Action<bool> onAuthenticateEvent;
 
-		public bool IsAuthenticated { get { return false; } }
+		// Only a test's own call sets this: a sign-in then succeeds.
+		public bool SignInAvailable { get; set; }
+
+		bool m_SignedIn;
+
+		public bool IsAuthenticated { get { return m_SignedIn; } }
 
 		public void Init()
 		{
@@ -28,14 +33,15 @@ namespace TabTale
 
 		public void Authenticate()
 		{
-			Debug.Log("SocialService: sign-in unavailable");
+			m_SignedIn = SignInAvailable;
+			Debug.Log("SocialService: sign-in " + (m_SignedIn ? "done" : "unavailable"));
 			if (onAuthenticateEvent != null)
-				onAuthenticateEvent(false);
+				onAuthenticateEvent(m_SignedIn);
 		}
 
 		public void SetPlayerScore(string leaderboardId, int score)
 		{
-			Debug.Log("SocialService: score " + score + " for " + leaderboardId + " not sent (not signed in)");
+			Debug.Log("SocialService: score " + score + " for " + leaderboardId + (m_SignedIn ? " sent" : " not sent (not signed in)"));
 		}
 	}
 

@@ -6,9 +6,22 @@ namespace UnityEngine
 {
 	public enum RuntimePlatform { OSXEditor = 0, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
 
+	public enum LogType { Error = 0, Assert = 1, Warning = 2, Log = 3, Exception = 4 }
+
 	public static class Application
 	{
 		internal static string s_LoadedLevel = "";
+
+		public delegate void LogCallback(string condition, string stackTrace, LogType type);
+
+		// Every Debug message, as Unity hands it on.
+		public static event LogCallback logMessageReceived;
+
+		internal static void CallLogCallback(string condition, string stackTrace, LogType type)
+		{
+			if (logMessageReceived != null)
+				logMessageReceived(condition, stackTrace, type);
+		}
 
 		public static string version { get { return "1.0"; } }
 

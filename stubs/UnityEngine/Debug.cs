@@ -5,14 +5,20 @@ namespace UnityEngine
 {
 	public static class Debug
 	{
-		public static void Log(object message) { Console.WriteLine(message); }
+		public static void Log(object message) { Write(message, "", LogType.Log); }
 
-		public static void LogWarning(object message) { Console.WriteLine("Warning: " + message); }
+		public static void LogWarning(object message) { Write("Warning: " + message, "", LogType.Warning); }
 
-		public static void LogError(object message) { Console.WriteLine("Error: " + message); }
+		public static void LogError(object message) { Write("Error: " + message, "", LogType.Error); }
 
 		public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
 
-		public static void LogException(Exception exception) { Console.WriteLine("Exception: " + exception); }
+		public static void LogException(Exception exception) { Write("Exception: " + exception, exception.StackTrace, LogType.Exception); }
+
+		static void Write(object message, string stackTrace, LogType type)
+		{
+			Console.WriteLine(message);
+			Application.CallLogCallback(message + "", stackTrace, type);
+		}
 	}
 }

@@ -1,4 +1,5 @@
-// Stand-in for Unity's device calls (Handheld, Caching, the Android Java bridge): they do nothing here.
+// Stand-in for Unity's device calls (Handheld, Caching, the Android Java bridge): they do nothing
+// here but the Android activity's name filter.
 namespace UnityEngine
 {
 	public enum AndroidActivityIndicatorStyle { Small = 2 }
@@ -17,10 +18,17 @@ namespace UnityEngine
 		public static bool ClearCache() { return true; }
 	}
 
-	// There is no Android activity here: calls answer the type's default.
+	// There is no Android activity here. Its name filter, filterCharacterName, accepts every name
+	// but the empty one (the device's list of refused words is not here); other calls answer the
+	// type's default.
 	public class AndroidJavaObject
 	{
-		public T Call<T>(string methodName, params object[] args) { return default(T); }
+		public T Call<T>(string methodName, params object[] args)
+		{
+			if (methodName == "filterCharacterName" && typeof(T) == typeof(bool))
+				return (T)(object)!string.IsNullOrEmpty(args[0] as string);
+			return default(T);
+		}
 	}
 
 	public class AndroidJavaClass : AndroidJavaObject

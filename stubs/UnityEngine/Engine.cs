@@ -187,13 +187,14 @@ namespace UnityEngine
 			var go = obj as GameObject;
 			if (go != null)
 			{
-				foreach (Transform child in go.transform.m_Children.ToList())
-					DestroyNow(child.gameObject);
+				// The object's own OnDestroy runs first, with its children still whole.
 				foreach (Component c in go.m_Components.ToList())
 				{
 					if (!(c is Transform))
 						DestroyNow(c);
 				}
+				foreach (Transform child in go.transform.m_Children.ToList())
+					DestroyNow(child.gameObject);
 				go.transform.m_Destroyed = true;
 				go.m_Destroyed = true;
 				if (go.transform.m_Parent != null)

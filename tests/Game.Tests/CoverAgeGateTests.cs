@@ -67,7 +67,6 @@ public class CoverAgeGateTests
         TestGame.Reset();
         AgeGatePrefab();
         Program.OpenFirstScene();
-        new GameObject("DialogCanvas Camera").AddComponent<Camera>();
         TestGame.Run(1f);
         return UnityEngine.Object.FindObjectOfType<GameAgeGateManagerView>();
     }
@@ -203,11 +202,11 @@ public class CoverAgeGateTests
     }
 
     // Job 9: the achievements and leaderboard buttons check the network first; offline they open
-    // the no-internet popup and ask the social service for nothing. (The view shows the buttons
+    // the no-internet popup and ask the social service for nothing; online they sign in first. (The view shows the buttons
     // only on Android or iPhone for ages above 13; on this platform it hides them, and the test
     // presses them as a phone would show them.)
     [Fact]
-    public void GameCentreButtonsOfflineShowNoInternet()
+    public void GameCentreButtonsCheckNetworkThenSignIn()
     {
         GameContextView view = TestGame.Start(GameSceneID.Map);
         view.Get<GameRecordStateModel>().SetData("GameAgeKey", 15);
@@ -236,6 +235,20 @@ public class CoverAgeGateTests
         TestGame.Run(0.1f);
         Assert.True(Open("Store_NoInternet"));
         Assert.False(asked);
+
+        // Online and not signed in: a sign-in is tried and the no-service popup opens.
+        view.Get<NetworkCheck>().Connected = true;
+        Assert.Contains("sign-in unavailable", Logged(() => Click(centre.GameCenterGP.GetComponent<CCButton>())));
+        TestGame.Run(0.1f);
+        Assert.True(Open("NoSocialServicePopup"));
+        Assert.False(asked);
+
+        // Signed in: the fans go to the leaderboard, and the buttons show the service's pages.
+        ((SocialService)view.Get<ISocialService>()).SignInAvailable = true;
+        GameData.Instance.CharacterFans = 7;
+        Assert.Contains("score 7 for leaderboard_prom_queen sent", Logged(() => view.Get<GameMainController>().ProcessAuthenticateGameCenter()));
+        Click(centre.LeaderBoardGP.GetComponent<CCButton>());
+        Assert.True(asked);
     }
 
     // Job 12: leaving a scene (not the cover page) in a later session with a ready transition ad

@@ -227,7 +227,7 @@ public class DressFaceTests
 
     // Job 24: the first tab (eye colour) lists its items with the worn one marked; a free item is
     // put on the face and saved, a locked one is not; another tab refills the list; the name
-    // button opens the rename popup, whose OK sends the typed name; Next leads to the map.
+    // button opens the rename popup, whose OK sends the typed name, shown and saved; Next leads to the map.
     [Fact]
     public void FaceMorphItemIsSavedRenamePopupSendsTheNameNextGoesToTheMap()
     {
@@ -290,10 +290,13 @@ public class DressFaceTests
         open.GetComponentInChildren<InputField>().text = "Bella";
         Click(open.GetComponentInChildren<CCButton>());
         Assert.Equal("Bella", sent);
-        // GameFaceMorphScene.SetCharacterName only takes a name the Android activity approves:
-        // off Android (the stand-in answers false) it is never taken.
         TestGame.Run(1f);
         Assert.Null(Object.FindObjectOfType<FacemorphNameControl>());
+        Assert.Equal("Bella", scene.transform.Find("name").GetComponent<Text>().text);
+        Assert.Equal("Bella", m_View.Get<GameRecordStateModel>().GetString("character_name"));
+        // The activity's filter refuses the empty name: the old one stays.
+        m_View.Get<FaceMorphNameSignal>().Dispatch("");
+        Assert.Equal("Bella", GameData.Instance.CharacterName);
 
         Click(m_Next);
         Assert.Equal(GameSceneID.Map, Asked());

@@ -212,7 +212,7 @@ public class StoreRankTests
     SceneGoldPlayControl CreatePurse()
     {
         FlyNumberControl fly = Resources.Load<FlyNumberControl>("FlyNumber");
-        Program.Set(fly, "m_text", Part<Text>(fly.gameObject, "text"));
+        Program.Set(fly, "m_text", fly.gameObject.AddComponent<Text>());
 
         GameObject go = new GameObject("Gold_Bag_Canvas");
         go.SetActive(false);
