@@ -27,10 +27,7 @@ public class CCCharacterAnimation : MonoBehaviour
 
     private void Awake()
     {
-        // A placeholder prefab has no Animator; one is added so callers always have one.
         animator = GetComponentInChildren<Animator>();
-        if (animator == null)
-            animator = gameObject.AddComponent<Animator>();
     }
 
     public void SetAnimatorController(string name)

@@ -13,7 +13,7 @@ public class CCCharacterBoneControl : MonoBehaviour
     [SerializeField]
     private GameObject[] m_HeadDecos;
 
-    public GameObject MainBone { get { return m_MainBone != null ? m_MainBone : gameObject; } }
+    public GameObject MainBone { get { return m_MainBone; } }
     public GameObject Head { get { return m_Head; } }
     public GameObject[] HeadDecos { get { return m_HeadDecos; } }
 }

@@ -100,7 +100,7 @@ public class CCCharacterControl : MonoBehaviour
     public static CCCharacterControl CreateCharacter(GameCharacterID ID, Transform parent)
     {
         GameObject go = CCLoad.LoadGameObject(ID.GetPrefabsName(), parent, true);
-        CCCharacterControl character = CCCharacterDress.GetCharacter(go);
+        CCCharacterControl character = go.GetComponent<CCCharacterControl>();
         character.CharacterID = ID;
 
         character.Dress.LoadBody(ID);
@@ -234,7 +234,7 @@ public class CCCharacterControl : MonoBehaviour
         // creates.
         GameCharacterID ID = saveData.characterID ;
         GameObject go = CCLoad.LoadGameObject(ID.GetPrefabsName(), parent, true);
-        CCCharacterControl character = CCCharacterDress.GetCharacter(go);
+        CCCharacterControl character = go.GetComponent<CCCharacterControl>();
         character.CharacterID = ID;
         character.Dress.HairColor = saveData.m_HairColor;
         character.Dress.LoadBody(ID);

@@ -38,69 +38,12 @@ public class CCCharacterDress : MonoBehaviour
     }
 
     /// <summary>
-    /// The control of a loaded character prefab. The engine stand-in hands a blank object for a
-    /// prefab that is not here; it then gets an empty bone root and the control, which adds its
-    /// animation and dress parts as it wakes.
-    /// </summary>
-    public static CCCharacterControl GetCharacter(GameObject go)
-    {
-        CCCharacterControl character = go.GetComponent<CCCharacterControl>();
-        if (character != null)
-            return character;
-        if (go.GetComponentInChildren<CCCharacterBoneControl>() == null)
-            FindPart(go.transform, "Bone").AddComponent<CCCharacterBoneControl>();
-        return go.AddComponent<CCCharacterControl>();
-    }
-
-    /// <summary>
-    /// Takes the body from the prefab. A blank prefab's body parts are found by name and made
-    /// empty where missing, so morph, makeup and tattoo have renderers to work on.
+    /// Takes the body from the prefab.
     /// </summary>
     public void LoadBody(GameCharacterID ID)
     {
         m_CharacterID = ID;
         m_Body = GetComponentInChildren<CCCharacterBody>(true);
-        if (m_Body != null)
-            return;
-        m_Body = gameObject.AddComponent<CCCharacterBody>();
-        m_Body.Body = FindPart(transform, "Body");
-        m_Body.Head = FindPart(transform, "Head");
-        m_Body.Eye = FindPart(transform, "Eye");
-        m_Body.EyeBlow = FindPart(transform, "EyeBlow");
-        m_Body.Eyelash = FindPart(transform, "Eyelash");
-        m_Body.m_bodyMeshRenderer = GetRenderer(m_Body.Body, null);
-        m_Body.m_HeadMeshRenderer = GetRenderer(m_Body.Head, null);
-        m_Body.m_EyeMeshRenderer = GetRenderer(m_Body.Eye, null);
-        m_Body.m_EyelashMeshRenderer = GetRenderer(m_Body.Eyelash, null);
-        GetRenderer(m_Body.EyeBlow, null);
-        m_Body.m_ShotHeadPosition = m_Body.Head.transform;
-    }
-
-    private static GameObject FindPart(Transform root, string name)
-    {
-        foreach (Transform t in root.GetComponentsInChildren<Transform>(true))
-        {
-            if (t.name == name)
-                return t.gameObject;
-        }
-        GameObject part = new GameObject(name);
-        part.transform.SetParent(root, false);
-        return part;
-    }
-
-    /// <summary>
-    /// The part's skinned renderer; a blank part gets one with an empty mesh and the given
-    /// material.
-    /// </summary>
-    private static SkinnedMeshRenderer GetRenderer(GameObject part, Material material)
-    {
-        SkinnedMeshRenderer renderer = part.GetComponentInChildren<SkinnedMeshRenderer>(true);
-        if (renderer != null)
-            return renderer;
-        renderer = part.AddComponent<SkinnedMeshRenderer>();
-        renderer.sharedMesh = new Mesh();
-        renderer.material = material != null ? material : new Material(Shader.Find("CUSTOM/Toon/Basic"));
-        return renderer;
     }
 
     /// <summary>
@@ -131,12 +74,6 @@ public class CCCharacterDress : MonoBehaviour
             RemoveSlot(slot);
         }
         GameObject go = CCLoad.LoadGameObject("dress/" + item.GetDressItemName(), transform, true);
-        // Hair is recoloured through its renderer's material, the bride's through a procedural
-        // one, so a blank hair prefab gets such a renderer.
-        if (item.category == DressCategory.HairFront || item.category == DressCategory.HairBack)
-            GetRenderer(go, Resources.Load<ProceduralMaterial>("dress/" + item.GetDressItemName()));
-        else if (item.category == DressCategory.Hair)
-            GetRenderer(go, null);
         BindDress(go);
         m_DressItems[item.category] = item;
         m_DressObjects[item.category] = go;
