@@ -16,6 +16,9 @@ public abstract class MakeupControlExecutorBase
     MakeupItemData m_ItemData;
     // Set when paint lands; read and cleared at the end of the stroke.
     bool m_Painted;
+    // Paint executors: rays hit the mesh as it is posed now, and land at the second UV set.
+    protected bool m_BakeMesh;
+    protected bool m_UseUV2;
 
     protected MakeupControlExecutorBase(GameObject target, string materialProperty)
     {
@@ -138,11 +141,17 @@ public abstract class MakeupControlExecutorBase
     /// </summary>
     protected bool GetTargetUV(Vector2 screenPos, out Vector2 uv)
     {
+        if (m_BakeMesh)
+        {
+            Mesh posed = new Mesh();
+            m_Collider.GetComponentInChildren<SkinnedMeshRenderer>().BakeMesh(posed);
+            m_Collider.sharedMesh = posed;
+        }
         RaycastHit hit;
         Ray ray = Camera.main.ScreenPointToRay(screenPos);
         if (m_Collider.Raycast(ray, out hit, 10f))
         {
-            uv = hit.textureCoord;
+            uv = m_UseUV2 ? hit.textureCoord2 : hit.textureCoord;
             return true;
         }
         uv = Vector2.zero;

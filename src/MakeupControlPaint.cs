@@ -2,9 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Paint executor: a picked item is put on whole, a tool paints its pattern stroke by stroke.
-/// The sample texture masks where paint may land (the eyelid, the lips, the lashes). Baking the
-/// posed mesh and the second UV set are not available from the engine stand-in (no BakeMesh, no
-/// textureCoord2), so rays hit the shared mesh and paint at the first UV set.
+/// The sample texture masks where paint may land (the eyelid, the lips, the lashes).
 /// </summary>
 public class MakeupControlPaint : MakeupControlExecutorBase
 {
@@ -12,6 +10,8 @@ public class MakeupControlPaint : MakeupControlExecutorBase
         : base(target, materialProperty)
     {
         PaintKit.CanvasMask = sampleTexture;
+        m_BakeMesh = bakeMesh;
+        m_UseUV2 = useUV2;
     }
 
     /// <summary>

@@ -462,6 +462,12 @@ namespace UnityEngine
 		public Transform[] bones = new Transform[0];
 		public Transform rootBone;
 
+		// The meshes here hold no vertices: the posed copy is an empty mesh with the same shapes.
+		public void BakeMesh(Mesh mesh)
+		{
+			mesh.blendShapeCount = sharedMesh != null ? sharedMesh.blendShapeCount : 0;
+		}
+
 		public void SetBlendShapeWeight(int index, float value)
 		{
 			while (m_BlendShapeWeights.Count <= index)

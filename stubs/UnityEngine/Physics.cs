@@ -23,6 +23,7 @@ namespace UnityEngine
 		public Collider collider;
 		public Vector3 point;
 		public Vector2 textureCoord;
+		public Vector2 textureCoord2;
 	}
 
 	public class Collider : Component
