@@ -21,5 +21,9 @@ public class GameShowRateUsCommand : Command
 
 	public override void Execute()
 	{
+		if (TabTale.Zenmenia.GameData.Instance.FinishRateusShowedLimit())
+			m_MainCtrl.ShowPopup("RateUsPopup");
+		else
+			closeRateUsSignal.Dispatch();
 	}
 }

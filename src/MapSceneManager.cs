@@ -280,7 +280,8 @@ public class MapSceneManager : CCSceneBase
         }
         else
         {
-            m_PartyStarManager.Play(null);
+            // With no rank popup or guide to play, the map offers rate-us once the stars have flown.
+            m_PartyStarManager.Play(() => StartCoroutine(ShowPopup()));
         }
     }
 

@@ -21,6 +21,22 @@ public class RateUsPopupView : CCPopupView
 		
 	protected override void OnButtonClick (CCButton button)
 	{
+		switch (button.ButtonID) {
+		case GameButtonID.Popup_Sure:
+			// Sure on the "do you like it?" page turns to the rate page; Sure there goes to rate.
+			if (!askStatus)
+			{
+				askStatus = true;
+				break;
+			}
+			rateUsService.RateUs ();
+			ClosePopup ();
+			break;
+		case GameButtonID.Popup_False:
+		case GameButtonID.Popup_Close:
+			ClosePopup ();
+			break;
+		}
 	}
 
 	[Inject]

@@ -1,5 +1,6 @@
 // Stand-in for the publisher's social (game centre / Google Play games) service: never signed in,
-// every sign-in attempt reports failure; scores go to the log.
+// every sign-in attempt reports failure; scores go to the log. Also the rate-us service: a rating
+// request goes to the log.
 using System;
 using strange.extensions.signal.impl;
 using UnityEngine;
@@ -54,9 +55,14 @@ namespace TabTale
 
 	public interface IRateUsService
 	{
+		void RateUs();
 	}
 
 	public class RateUsService : IRateUsService
 	{
+		public void RateUs()
+		{
+			Debug.Log("RateUsService: rating request not sent (no store page here)");
+		}
 	}
 }

@@ -15,7 +15,7 @@ using static TestGame;
 public class CoverAgeGateTests
 {
     // What the action wrote to the log.
-    static string Logged(Action action)
+    internal static string Logged(Action action)
     {
         StringWriter log = new StringWriter();
         TextWriter stdout = Console.Out;

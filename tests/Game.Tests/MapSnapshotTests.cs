@@ -190,4 +190,28 @@ public class MapSnapshotTests
         Assert.Equal(300, icon.sprite.texture.width);
         Assert.Equal(new Vector2(55f, 55f), icon.rectTransform.sizeDelta);
     }
+
+    // Job 20: with three counted scenes played, the map opens the rate-us popup once it has slid in;
+    // on a later arrival, even after three more scenes, it does not open again.
+    [Fact]
+    public void MapOpensRateUsOnceTheCountIsReachedAndNotAgain()
+    {
+        OpenMap("firstguide_map_intro", "firstguide_map_dressup", "firstguide_map_party");
+        PartyTests.RateUsPrefab();
+        PartyTests.PlayScenes(GameSceneID.MakeUp, GameSceneID.Dress_Girl);
+        LoadingFinished();
+        Assert.Null(Object.FindObjectOfType<RateUsPopupView>());
+
+        PartyTests.PlayScenes(GameSceneID.FaceMorph);
+        LoadingFinished();
+        RateUsPopupView popup = Object.FindObjectOfType<RateUsPopupView>();
+        Assert.NotNull(popup);
+        PartyTests.Click(popup, GameButtonID.Popup_Close);
+        TestGame.Run(1f);
+        Assert.True(popup == null);
+
+        PartyTests.PlayScenes(GameSceneID.MakeUp, GameSceneID.Dress_Girl, GameSceneID.FaceMorph);
+        LoadingFinished();
+        Assert.Null(Object.FindObjectOfType<RateUsPopupView>());
+    }
 }

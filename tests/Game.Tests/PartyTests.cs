@@ -338,4 +338,82 @@ public class PartyTests
         Assert.Equal(new[] { -1, -1, 5, 9, -1, -1, -1, -1 }, party.designDanceDataArray);
         Assert.Null(slot0.GetComponent<Image>().sprite);
     }
+
+    // The rate-us popup as its prefab holds it: the ask page, the rate page, its three buttons.
+    internal static void RateUsPrefab()
+    {
+        GameObject prefab = Resources.Load<GameObject>("RateUsPopup");
+        RateUsPopupView popup = prefab.AddComponent<RateUsPopupView>();
+        popup.popupkey = "RateUs";
+        Program.Set(popup, "m_AskFalse", TestGame.Part(prefab, "ask"));
+        Program.Set(popup, "m_AskTrue", TestGame.Part(prefab, "rate"));
+        foreach (GameButtonID id in new[] { GameButtonID.Popup_Sure, GameButtonID.Popup_False, GameButtonID.Popup_Close })
+            TestGame.Part<CCButton>(prefab, id.ToString()).ButtonID = id;
+    }
+
+    // Scenes that count toward rate-us, each played as its scene manager starts it.
+    internal static void PlayScenes(params GameSceneID[] scenes)
+    {
+        GameSceneID current = GameData.Instance.CurSceneID;
+        foreach (GameSceneID id in scenes)
+        {
+            GameData.Instance.CurSceneID = id;
+            GameObject scene = new GameObject(id.ToString());
+            scene.AddComponent<CCSceneBase>();
+            Engine.Step(0.05f);
+            Object.Destroy(scene);
+        }
+        GameData.Instance.CurSceneID = current;
+    }
+
+    internal static void Click(Component popup, GameButtonID button)
+    {
+        popup.transform.Find(button.ToString()).GetComponent<CCButton>().OnPointerClick(new PointerEventData(null));
+    }
+
+    // Job 20: at the party's end, short of three counted scenes the party is sent on at once; after
+    // three the rate-us popup opens, Sure turns to the rate page, Sure there asks the rate-us
+    // service, and the popup's close takes the party to the map.
+    [Fact]
+    public void RateUsOpensAfterThreeScenesAndItsCloseLeadsToTheMap()
+    {
+        GameContextView view = TestGame.Start(GameSceneID.Party);
+        RateUsPrefab();
+        TestGame.TransitionPrefab();
+        int sentOn = 0;
+        view.Get<GameCloseRateUsSignal>().AddListener(() => sentOn++);
+        PlayScenes(GameSceneID.MakeUp, GameSceneID.Dress_Girl);
+        view.Get<GameShowRateUsSignal>().Dispatch();
+        Assert.Equal(1, sentOn);
+        TestGame.Run(1f);
+        Assert.Null(Object.FindObjectOfType<RateUsPopupView>());
+
+        PlayScenes(GameSceneID.FaceMorph);
+        GameObject root = new GameObject("Party");
+        root.SetActive(false);
+        PartySceneManager scene = root.AddComponent<PartySceneManager>();
+        GameObject judge = Child(root, "judge");
+        Child(judge, "video");
+        Child(judge, "score");
+        Program.Set(scene, "JudjeParent", judge);
+        Program.Set(scene, "environmentParent", Child(root, "stage"));
+        PartyLyoutControl layout = Program.Add<PartyLyoutControl>(root, "layout");
+        layout.gameObject.SetActive(false);
+        Program.Set(scene, "layoutControl", layout);
+        root.SetActive(true);
+        TestGame.Run(0.5f);
+
+        view.Get<GameShowRateUsSignal>().Dispatch();
+        TestGame.Run(1f);
+        RateUsPopupView popup = Object.FindObjectOfType<RateUsPopupView>();
+        Assert.True(popup.transform.Find("ask").gameObject.activeSelf);
+        Click(popup, GameButtonID.Popup_Sure);
+        Assert.True(popup.transform.Find("rate").gameObject.activeSelf);
+        Assert.False(popup.transform.Find("ask").gameObject.activeSelf);
+        Assert.Contains("RateUsService", CoverAgeGateTests.Logged(() => Click(popup, GameButtonID.Popup_Sure)));
+        TestGame.Run(4f);
+        Assert.Null(Object.FindObjectOfType<RateUsPopupView>());
+        Assert.Equal("Map", Application.loadedLevelName);
+        Assert.Equal(1, sentOn);
+    }
 }
