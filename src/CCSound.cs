@@ -231,7 +231,7 @@ public class CCSound
 
         }
 
-        if (audio.clip != null && audio.clip.name == pAudioName)
+        if (audio.clip != null && audio.clip.name == clip.name)
         {
       
 

@@ -13,9 +13,6 @@ public class DressColorButton : CCButton
     private int colorIndex = 1;
 
     [Inject]
-    public CCCharacterManager m_MainDress{ get; set;}
-
-    [Inject]
     public GameMainController m_MainCtrl{ get; set; }
 
     [Inject]
@@ -95,12 +92,12 @@ public class DressColorButton : CCButton
     }
 
     /// <summary>
-    /// The category signal goes out before the dress is added to the main character.
+    /// The category signal goes out before the dress is added to the scene's character.
     /// </summary>
-    public void AddDress()
+    public void AddDress(CCCharacterControl character)
     {
         dressChange.Dispatch(dressItemData.category);
-        m_MainDress.MainCharacter.Dress.AddDress(dressItemData);
+        character.Dress.AddDress(dressItemData);
     }
 
     public void Init(CCDressItemData data){
@@ -128,6 +125,7 @@ public class DressColorButton : CCButton
             var choose = dressItemData.category.ToString()+"_index_"+dressItemData.itemIndex+"_color_"+dressItemData.colorIndex;
             var name = string.Format ("{0}_{1:D3}_{2:D3}", dressItemData.category.ToString(),
                 dressItemData.itemIndex, dressItemData.colorIndex);
+            m_StateControl.InitRVInfo(GameProductID.AllItems, name, CCMiniStoreType.Normal);
         }
     }
 }

@@ -26,6 +26,13 @@ public class DressColorControl : TabTale.GameView
 
     private Coroutine m_MoveCoroutine;
     private DressColorButton[] m_buttons;
+    private CCCharacterControl m_CharacterControl;
+
+    public void SetCharacter(CCCharacterControl character)
+    {
+        m_CharacterControl = character;
+    }
+
 	protected override void AddListeners ()
 	{
 	    base.AddListeners ();
@@ -61,8 +68,8 @@ public class DressColorControl : TabTale.GameView
         if(!InShow)
             return;
         button.SetSelected ();
-	    button.AddDress();
-        m_CharacterManager.SaveCharacterDress(m_CharacterManager.MainCharacter);
+	    button.AddDress(m_CharacterControl);
+        m_CharacterManager.SaveCharacterDress(m_CharacterControl);
 	}
 
     private bool InShow = true;

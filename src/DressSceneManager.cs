@@ -193,6 +193,7 @@ public class DressSceneManager : CCSceneBase   {
         m_DressUIControl = GetComponentInChildren<DressUIControl>();
         
         m_DressUIControl.SetCharacter(m_CharacterControl);
+        FindObjectOfType<DressColorControl>().SetCharacter(m_CharacterControl);
         m_DressUIControl.InitCategory(m_SceneType);
 
         // The hint arrow is placed per character. For the groom it is also rotated to lie flat by

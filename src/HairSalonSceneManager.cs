@@ -6,8 +6,8 @@ using TabTale.Zenmenia;
 /// <summary>
 /// Hair salon scene. The bride wears a fake hair while the tools are used one after another, in
 /// the scene's order (shampoo, shower, dryer, curler, scissors or bug comb). Each finished step
-/// gives its stars once and brings out the next tool; after the last the style panel opens, and
-/// its first hairstyle takes the fake hair off.
+/// counts once as a hair-do for the achievements, gives its stars and brings out the next tool;
+/// after the last the style panel opens, and its first hairstyle takes the fake hair off.
 /// </summary>
 public class HairSalonSceneManager : CCSceneBase
 {
@@ -114,6 +114,7 @@ public class HairSalonSceneManager : CCSceneBase
             return;
         m_FinishedSteps.Add(step);
         stepFinishSignal.Dispatch(step);
+        m_MainController.SetHairSalonAchievements(1);
         GameSignal.Instance.ProcessBarAdd(m_GameData.GetSceneStar(GameSceneID.HairSalon, SceneStarState.Released));
         StartCoroutine(ShowNextStep());
     }

@@ -193,21 +193,17 @@ public class PartyEntranceTransportControl : GameView
 		this.m_CharactrolGirl.Animation.PlayAnimation(this.m_GameData.CA_Entrance_06);
 		yield return this.m_CameraAnimaitons[4].Play(string.Empty);
 
-		// Runs twice, so the last shot, the talk popup and its callback are each set up twice.
-		for (int i = 0; i < 2; i++)
+		this.m_CharactrolBoy.Animation.PlayAnimation(this.m_GameData.CA_Entrance_Boy_07);
+		this.m_CharactrolGirl.Animation.PlayAnimation(this.m_GameData.CA_Entrance_Girl_07);
+		yield return base.StartCoroutine(this.m_CameraAnimaitons[5].Play(string.Empty));
+		TalkGuideControl guideCtrl = TalkGuideControl.Create();
+		guideCtrl.PlayTalk("guide_party_entrance_03");
+		guideCtrl.onFinished = delegate()
 		{
-			this.m_CharactrolBoy.Animation.PlayAnimation(this.m_GameData.CA_Entrance_Boy_07);
-			this.m_CharactrolGirl.Animation.PlayAnimation(this.m_GameData.CA_Entrance_Girl_07);
-			yield return base.StartCoroutine(this.m_CameraAnimaitons[5].Play(string.Empty));
-			TalkGuideControl guideCtrl = TalkGuideControl.Create();
-			guideCtrl.PlayTalk("guide_party_entrance_03");
-			guideCtrl.onFinished = delegate()
-			{
-				// The vote score is stored as the Like category before the Party scene loads.
-				PartyData.Instance.SetCategoryScore(PartyScoreCategory.Like, this.m_VoteControl.GetScore());
-				GameMainController.EnterScene(GameSceneID.Party);
-			};
-		}
+			// The vote score is stored as the Like category before the Party scene loads.
+			PartyData.Instance.SetCategoryScore(PartyScoreCategory.Like, this.m_VoteControl.GetScore());
+			GameMainController.EnterScene(GameSceneID.Party);
+		};
 	}
 
 	private void EnterScene()

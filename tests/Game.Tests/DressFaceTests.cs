@@ -174,7 +174,8 @@ public class DressFaceTests
     }
 
     // A dress offered for a video is not put on by the tap that plays the video; once watched it
-    // goes on with its stars, and leaving the scene gives the bride's style 20 points.
+    // goes on with its stars, and so does its colour 2; leaving the scene gives the bride's style
+    // 20 points.
     [Fact]
     public void VideoUnlockedDressCountsForTheBridesStyle()
     {
@@ -195,12 +196,17 @@ public class DressFaceTests
         Click(video);
         Assert.Equal(video.ItemData, m_Manager.MainCharacter.Dress.GetDressItem(DressCategory.Dress));
         Assert.Equal(new List<int> { GameData.Instance.GetSceneStar(GameSceneID.Dress, SceneStarState.RV) }, m_Stars);
+        DressColorButton second = bar.GetComponentsInChildren<DressColorButton>()[1];
+        Click(second);
+        Assert.Equal(video.ItemData, m_Manager.MainCharacter.Dress.GetDressItem(DressCategory.Dress));
+        Click(second);
+        Assert.Equal(2, m_Manager.MainCharacter.Dress.GetDressItem(DressCategory.Dress).colorIndex);
         scene.OnChangeScene();
         Assert.Equal(20, PartyData.Instance.GetCategoryScore(PartyScoreCategory.GirlStyle));
     }
 
-    // Job 23, groom: the bride is put away and a groom loaded; what he is given is his and saved
-    // as his; Next leads on to the spa.
+    // Job 23, groom: the bride is put away and a groom loaded; what he is given, from the list or
+    // the colour bar, is his and saved as his; Next leads on to the spa.
     [Fact]
     public void GroomIsDressedAndSavedApartThenGoesToTheSpa()
     {
@@ -219,6 +225,10 @@ public class DressFaceTests
         Click(suit);
         Assert.Equal(suit.ItemData, groom.Dress.GetDressItem(DressCategory.Suit));
         Assert.Equal(suit.ItemData, m_Manager.LoadCharacter(GameCharacterID.Boy).Dress.GetDressItem(DressCategory.Suit));
+        Click(bar.GetComponentsInChildren<DressColorButton>()[2]);
+        CCDressItemData third = new CCDressItemData(DressType.Boy, DressCategory.Suit, suit.ItemData.itemIndex, 3);
+        Assert.Equal(third, groom.Dress.GetDressItem(DressCategory.Suit));
+        Assert.Equal(third, m_Manager.LoadCharacter(GameCharacterID.Boy).Dress.GetDressItem(DressCategory.Suit));
         Assert.Equal(0, m_Manager.LoadCharacter(GameCharacterID.Girl).Dress.GetDressItem(DressCategory.Suit).itemIndex);
 
         Click(m_Next);

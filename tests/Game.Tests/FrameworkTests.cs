@@ -305,8 +305,8 @@ public class FrameworkTests
     }
 
     // Job 6: background music per scene on the music layer, one at a time; effects on the main
-    // layer; a clip played on an object loads from Sounds/ into its AudioSource and pauses with
-    // the game. Muting stops what plays; music asked for while muted is remembered but not played.
+    // layer; a clip played on an object loads from Sounds/ into its AudioSource, pauses with the
+    // game and, looping, plays on when asked again. Muting stops what plays; music asked for while muted is remembered but not played.
     [Fact]
     public void SoundPlaysMusicEffectsAndObjectClipsUntilMuted()
     {
@@ -328,6 +328,9 @@ public class FrameworkTests
         Assert.False(source.isPlaying);
         CCSound.UnPauseSound();
         Assert.True(source.isPlaying);
+        TestGame.Run(0.5f);
+        CCSound.Play(speaker, GameAudioType.Button_Normal, true);
+        Assert.InRange(source.time, 0.4f, 0.6f);
 
         CCSound.SetSoundEnable(false);
         Assert.Null(source.clip);

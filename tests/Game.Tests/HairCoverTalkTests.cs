@@ -132,8 +132,8 @@ public class HairCoverTalkTests
     }
 
     // Job 30: the shampoo finished on every spot ends its step once, gives the salon's stars and
-    // brings out the shower; after the shower the style panel opens, and a colour picked there is
-    // worn and saved with the bride.
+    // brings out the shower; after the shower (the second hair-do: the first hair achievement, 5
+    // fans) the style panel opens, and a colour picked there is worn and saved with the bride.
     [Fact]
     public void HairSalonStepGoesOnAndColourIsSaved()
     {
@@ -145,6 +145,7 @@ public class HairCoverTalkTests
         HairSalonUIControl panel;
         CreateSalon(out shampoo, out shower, out panel);
         CCCharacterControl bride = m_Manager.MainCharacter;
+        int fans = GameData.Instance.CharacterFans;
         Assert.NotNull(HairSalonData.Instance.fakeHair);
         Assert.False(bride.Dress.GetDressObject(DressCategory.HairBack).activeSelf);
         Assert.True(shampoo.gameObject.activeSelf);
@@ -156,6 +157,7 @@ public class HairCoverTalkTests
         int star = GameData.Instance.GetSceneStar(GameSceneID.HairSalon, SceneStarState.Released);
         Assert.Equal(new List<int> { star }, m_Stars);
         Assert.Equal(new List<HairSalonStepType> { HairSalonStepType.Shampoo }, finished);
+        Assert.Equal(fans, GameData.Instance.CharacterFans);
         TestGame.Run(1.2f);
         Assert.False(shampoo.gameObject.activeSelf);
         Assert.True(shower.gameObject.activeSelf);
@@ -170,6 +172,7 @@ public class HairCoverTalkTests
         TestGame.Run(2.5f);
         Assert.Equal(2, m_Stars.Count);
         Assert.Equal(HairSalonStepType.Shower, finished[1]);
+        Assert.Equal(fans + 5, GameData.Instance.CharacterFans);
         Assert.False(shower.gameObject.activeSelf);
         Assert.True(panel.gameObject.activeSelf);
 

@@ -122,6 +122,7 @@ public class PartyEntranceReplayTests
     // Job 33: with the star earned, the picker opens; the horse is taken, the blur goes and the
     // photo button shows; the photo pauses the game and is saved to the gallery; the arrival starts
     // the vote, whose likes light the bar, and Next carries the share (0..80) to the party as Like.
+    // The last camera shot ends in one closing talk.
     [Fact]
     public void VehicleArrivalVoteAndPhotoLeadToTheParty()
     {
@@ -193,6 +194,9 @@ public class PartyEntranceReplayTests
         Click(scene.transform.Find("next"));
         Assert.Equal(lit * 8, PartyData.Instance.GetCategoryScore(PartyScoreCategory.Like));
         Assert.Equal(GameSceneID.Party, Asked());
+        TestGame.Run(5f);
+        object closing = StoryData.Instance.GetStory("guide_party_entrance_03");
+        Assert.Single(Object.FindObjectsOfType<TalkGuideControl>(), t => typeof(TalkGuideControl).GetField("m_Datas", Any).GetValue(t) == closing);
     }
 
     static int Open(string popup)

@@ -169,13 +169,7 @@ public class StoreRankTests
         StoreButton(root, "spa", GameProductID.Spa);
         Program.Set(mini, "m_Spa", root.transform.Find("spa").gameObject);
 
-        GameObject itemGo = new GameObject("item");
-        itemGo.SetActive(false);
-        ButtonStateControl item = itemGo.AddComponent<ButtonStateControl>();
-        Program.Set(item, "m_FreeObj", Child(itemGo, "free"));
-        Program.Set(item, "m_LockObj", Child(itemGo, "lock"));
-        itemGo.SetActive(true);
-        item.InitRVInfo(GameProductID.Spa, "spa_mask_3");
+        ButtonStateControl item = LockedItem(GameProductID.Spa, "spa_mask_3", false);
         Assert.True(item.StoreState);
         Assert.True(item.ShowRV());
         TestGame.Run(1f);
@@ -227,7 +221,8 @@ public class StoreRankTests
         return purse;
     }
 
-    ButtonStateControl GoldItem(string key)
+    // A locked item's state part, as its prefab holds it; a gold one is bought with coins.
+    ButtonStateControl LockedItem(GameProductID product, string key, bool gold)
     {
         GameObject go = new GameObject(key);
         go.SetActive(false);
@@ -236,9 +231,21 @@ public class StoreRankTests
         Program.Set(item, "m_LockObj", Child(go, "lock"));
         item.m_GoldObj = Child(go, "gold");
         go.SetActive(true);
-        item.isGoldLock = true;
-        item.InitRVInfo(GameProductID.AllItems, key);
+        item.isGoldLock = gold;
+        item.InitRVInfo(product, key);
         return item;
+    }
+
+    // Job 11: an item of the all-items pack stays locked until billing reports the pack bought.
+    [Fact]
+    public void BoughtPackUnlocksItsItems()
+    {
+        m_Game = TestGame.Start(GameSceneID.MakeUp);
+        ButtonStateControl item = LockedItem(GameProductID.AllItems, "makeup_lipstick_3", false);
+        Assert.True(item.StoreState);
+        ((BillingService)m_Game.Get<IBillingService>()).SimulatePurchase("com.zenmenia.promqueen.allitems");
+        Assert.False(item.IsLocked);
+        Assert.False(item.transform.Find("lock").gameObject.activeSelf);
     }
 
     // Jobs 11 and 18: a coin-locked lipstick costs the makeup room's 40 coins: two coins fly, the
@@ -253,7 +260,7 @@ public class StoreRankTests
         Text count = purse.transform.Find("count").GetComponent<Text>();
         Assert.Equal("50", count.text);
 
-        ButtonStateControl lipstick = GoldItem("makeup_lipstick_7");
+        ButtonStateControl lipstick = LockedItem(GameProductID.AllItems, "makeup_lipstick_7", true);
         Assert.True(lipstick.m_GoldObj.activeSelf);
         Assert.True(lipstick.ShowRV());
         Assert.Equal("10", count.text);
@@ -269,7 +276,7 @@ public class StoreRankTests
         Assert.False(lipstick.m_GoldObj.activeSelf);
         Assert.False(lipstick.ShowRV());
 
-        ButtonStateControl blush = GoldItem("makeup_blush_2");
+        ButtonStateControl blush = LockedItem(GameProductID.AllItems, "makeup_blush_2", true);
         Assert.True(blush.ShowRV());
         TestGame.Run(2f);
         Assert.Equal(1, Open("unenough_gold"));
