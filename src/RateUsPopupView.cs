@@ -12,6 +12,7 @@ public class RateUsPopupView : CCPopupView
 	protected override void OnRegister ()
 	{
 		base.OnRegister ();
+		popupkey = "RateUs";
 		// Limit data is cleared each time the popup registers, before the ask state is applied.
 		GameData.Instance.ClearRateusLimitData ();
 		// Applies the initial state through the setter so exactly one of the two ask objects is

@@ -306,7 +306,8 @@ public class FrameworkTests
 
     // Job 6: background music per scene on the music layer, one at a time; effects on the main
     // layer; a clip played on an object loads from Sounds/ into its AudioSource, pauses with the
-    // game and, looping, plays on when asked again. Muting stops what plays; music asked for while muted is remembered but not played.
+    // game and, looping, plays on when asked again. Muting stops what plays; music asked for while
+    // muted is remembered but not played.
     [Fact]
     public void SoundPlaysMusicEffectsAndObjectClipsUntilMuted()
     {

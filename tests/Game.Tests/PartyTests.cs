@@ -344,7 +344,6 @@ public class PartyTests
     {
         GameObject prefab = Resources.Load<GameObject>("RateUsPopup");
         RateUsPopupView popup = prefab.AddComponent<RateUsPopupView>();
-        popup.popupkey = "RateUs";
         Program.Set(popup, "m_AskFalse", TestGame.Part(prefab, "ask"));
         Program.Set(popup, "m_AskTrue", TestGame.Part(prefab, "rate"));
         foreach (GameButtonID id in new[] { GameButtonID.Popup_Sure, GameButtonID.Popup_False, GameButtonID.Popup_Close })
