@@ -1,5 +1,6 @@
-// The start: does the engine's part of opening the game. It builds the objects that the first
-// scene (the cover page) would hold, then runs frames until the cover page has begun.
+// The start: does the engine's part of opening the game. It builds the character prefabs that the
+// scenes load and the objects that the first scene (the cover page) would hold, then runs frames
+// until the cover page has begun.
 using System;
 using System.Reflection;
 using UnityEngine;
@@ -8,6 +9,7 @@ public static class Program
 {
     static int Main()
     {
+        CharacterPrefabs();
         OpenFirstScene();
         for (int frame = 0; frame < 120; frame++)
             Engine.Step(1f / 30f);
@@ -63,6 +65,56 @@ public static class Program
         new GameObject("Canvas_UI").tag = "Canvas_UI";
         new GameObject("Main Camera").AddComponent<Camera>().gameObject.tag = "MainCamera";
         return contextView;
+    }
+
+    // Art and prefabs are not here: the bride's and the groom's prefabs are built with the parts
+    // the game looks up (every scene, the cover page too, loads the bride): the control, the
+    // animator, the bone root and the body with its skinned parts (the head with the face's blend
+    // shapes); and the bride's hair prefabs, recoloured through procedural materials.
+    public static void CharacterPrefabs()
+    {
+        int shapes = 0;
+        foreach (FaceMorphType type in Enum.GetValues(typeof(FaceMorphType)))
+            shapes = Mathf.Max(shapes, type.GetMorphStartIndex() + type.GetItemCount());
+        foreach (GameCharacterID id in new[] { GameCharacterID.Girl, GameCharacterID.Boy })
+        {
+            GameObject prefab = Resources.Load<GameObject>(id.GetPrefabsName());
+            prefab.AddComponent<CCCharacterControl>();
+            prefab.AddComponent<Animator>();
+            Set(Part(prefab, "Bone").AddComponent<CCCharacterBoneControl>(), "m_MainBone", Part(prefab, "Root"));
+            CCCharacterBody body = prefab.AddComponent<CCCharacterBody>();
+            body.m_bodyMeshRenderer = Skinned(body.Body = Part(prefab, "Body"), new Material(Shader.Find("CUSTOM/Toon/Basic")));
+            body.m_HeadMeshRenderer = Skinned(body.Head = Part(prefab, "Head"), new Material(Shader.Find("CUSTOM/Toon/Basic")));
+            body.m_HeadMeshRenderer.sharedMesh.blendShapeCount = shapes;
+            body.m_EyeMeshRenderer = Skinned(body.Eye = Part(prefab, "Eye"), new Material(Shader.Find("CUSTOM/Toon/Basic")));
+            body.m_EyelashMeshRenderer = Skinned(body.Eyelash = Part(prefab, "Eyelash"), new Material(Shader.Find("CUSTOM/Toon/Basic")));
+            Skinned(body.EyeBlow = Part(prefab, "EyeBlow"), new Material(Shader.Find("CUSTOM/Toon/Basic")));
+            body.m_ShotHeadPosition = body.Head.transform;
+        }
+        for (int i = 1; i <= 8; i++)
+        {
+            foreach (DressCategory hair in new[] { DressCategory.HairBack, DressCategory.HairFront })
+            {
+                string name = "dress/" + new CCDressItemData(DressType.Girl, hair, i, 1).GetDressItemName();
+                Skinned(Resources.Load<GameObject>(name), Resources.Load<ProceduralMaterial>(name));
+            }
+        }
+    }
+
+    static SkinnedMeshRenderer Skinned(GameObject part, Material material)
+    {
+        SkinnedMeshRenderer renderer = part.AddComponent<SkinnedMeshRenderer>();
+        renderer.sharedMesh = new Mesh();
+        renderer.material = material;
+        return renderer;
+    }
+
+    // A part of a prefab: outside the scene until the prefab is instantiated.
+    public static GameObject Part(GameObject prefab, string name)
+    {
+        GameObject go = Resources.Load<GameObject>(prefab.name + "/" + name);
+        go.transform.SetParent(prefab.transform, false);
+        return go;
     }
 
     public static T Add<T>(GameObject parent, string name) where T : Component

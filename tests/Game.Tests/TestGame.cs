@@ -43,48 +43,7 @@ static class TestGame
         GameMainController.sceneSwitchControl = null;
         CCDragButton.Clear();
         typeof(CCSound).GetField("m_SoundEnable", Any).SetValue(null, true);
-        CharacterPrefabs();
-    }
-
-    // The bride's and the groom's prefabs with the parts the game looks up: the control, the
-    // animator, the bone root and the body with its skinned parts (the head with the face's blend
-    // shapes); and the bride's hair prefabs, recoloured through procedural materials.
-    static void CharacterPrefabs()
-    {
-        int shapes = 0;
-        foreach (FaceMorphType type in System.Enum.GetValues(typeof(FaceMorphType)))
-            shapes = Mathf.Max(shapes, type.GetMorphStartIndex() + type.GetItemCount());
-        foreach (GameCharacterID id in new[] { GameCharacterID.Girl, GameCharacterID.Boy })
-        {
-            GameObject prefab = Resources.Load<GameObject>(id.GetPrefabsName());
-            prefab.AddComponent<CCCharacterControl>();
-            prefab.AddComponent<Animator>();
-            Program.Set(Part<CCCharacterBoneControl>(prefab, "Bone"), "m_MainBone", Part(prefab, "Root"));
-            CCCharacterBody body = prefab.AddComponent<CCCharacterBody>();
-            body.m_bodyMeshRenderer = Skinned(body.Body = Part(prefab, "Body"), new Material(Shader.Find("CUSTOM/Toon/Basic")));
-            body.m_HeadMeshRenderer = Skinned(body.Head = Part(prefab, "Head"), new Material(Shader.Find("CUSTOM/Toon/Basic")));
-            body.m_HeadMeshRenderer.sharedMesh.blendShapeCount = shapes;
-            body.m_EyeMeshRenderer = Skinned(body.Eye = Part(prefab, "Eye"), new Material(Shader.Find("CUSTOM/Toon/Basic")));
-            body.m_EyelashMeshRenderer = Skinned(body.Eyelash = Part(prefab, "Eyelash"), new Material(Shader.Find("CUSTOM/Toon/Basic")));
-            Skinned(body.EyeBlow = Part(prefab, "EyeBlow"), new Material(Shader.Find("CUSTOM/Toon/Basic")));
-            body.m_ShotHeadPosition = body.Head.transform;
-        }
-        for (int i = 1; i <= 8; i++)
-        {
-            foreach (DressCategory hair in new[] { DressCategory.HairBack, DressCategory.HairFront })
-            {
-                string name = "dress/" + new CCDressItemData(DressType.Girl, hair, i, 1).GetDressItemName();
-                Skinned(Resources.Load<GameObject>(name), Resources.Load<ProceduralMaterial>(name));
-            }
-        }
-    }
-
-    static SkinnedMeshRenderer Skinned(GameObject part, Material material)
-    {
-        SkinnedMeshRenderer renderer = part.AddComponent<SkinnedMeshRenderer>();
-        renderer.sharedMesh = new Mesh();
-        renderer.material = material;
-        return renderer;
+        Program.CharacterPrefabs();
     }
 
     public static T Get<T>(this GameContextView view)
@@ -95,9 +54,7 @@ static class TestGame
     // A part of a prefab: outside the scene until the prefab is instantiated.
     public static GameObject Part(GameObject prefab, string name)
     {
-        GameObject go = Resources.Load<GameObject>(prefab.name + "/" + name);
-        go.transform.SetParent(prefab.transform, false);
-        return go;
+        return Program.Part(prefab, name);
     }
 
     public static GameObject Part(Component prefab, string name)
