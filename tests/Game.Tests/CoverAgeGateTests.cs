@@ -252,9 +252,7 @@ public class CoverAgeGateTests
     }
 
     // Job 12: leaving a scene (not the cover page) in a later session with a ready transition ad
-    // shows it, muted, and brings the sound back when it closes. It shows nothing:
-    // SceneSwitchControl.cs:120 yields Interstitial.Show(), the stub (CCInterstitialControl.cs:51);
-    // the flow is in Show1, which nothing calls. With Show1 there this test passes.
+    // shows it, muted, and brings the sound back when it closes.
     [Fact]
     public void SceneSwitchShowsTheTransitionInterstitial()
     {
