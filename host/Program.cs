@@ -83,12 +83,12 @@ public static class Program
             prefab.AddComponent<Animator>();
             Set(Part(prefab, "Bone").AddComponent<CCCharacterBoneControl>(), "m_MainBone", Part(prefab, "Root"));
             CCCharacterBody body = prefab.AddComponent<CCCharacterBody>();
-            body.m_bodyMeshRenderer = Skinned(body.Body = Part(prefab, "Body"), new Material(Shader.Find("CUSTOM/Toon/Basic")));
-            body.m_HeadMeshRenderer = Skinned(body.Head = Part(prefab, "Head"), new Material(Shader.Find("CUSTOM/Toon/Basic")));
+            body.m_bodyMeshRenderer = Skinned(body.Body = Part(prefab, "Body"));
+            body.m_HeadMeshRenderer = Skinned(body.Head = Part(prefab, "Head"));
             body.m_HeadMeshRenderer.sharedMesh.blendShapeCount = shapes;
-            body.m_EyeMeshRenderer = Skinned(body.Eye = Part(prefab, "Eye"), new Material(Shader.Find("CUSTOM/Toon/Basic")));
-            body.m_EyelashMeshRenderer = Skinned(body.Eyelash = Part(prefab, "Eyelash"), new Material(Shader.Find("CUSTOM/Toon/Basic")));
-            Skinned(body.EyeBlow = Part(prefab, "EyeBlow"), new Material(Shader.Find("CUSTOM/Toon/Basic")));
+            body.m_EyeMeshRenderer = Skinned(body.Eye = Part(prefab, "Eye"));
+            body.m_EyelashMeshRenderer = Skinned(body.Eyelash = Part(prefab, "Eyelash"));
+            Skinned(body.EyeBlow = Part(prefab, "EyeBlow"));
             body.m_ShotHeadPosition = body.Head.transform;
         }
         for (int i = 1; i <= 8; i++)
@@ -101,11 +101,12 @@ public static class Program
         }
     }
 
-    static SkinnedMeshRenderer Skinned(GameObject part, Material material)
+    // A skinned renderer with an empty mesh and the given material, or the toon one.
+    static SkinnedMeshRenderer Skinned(GameObject part, Material material = null)
     {
         SkinnedMeshRenderer renderer = part.AddComponent<SkinnedMeshRenderer>();
         renderer.sharedMesh = new Mesh();
-        renderer.material = material;
+        renderer.material = material ?? new Material(Shader.Find("CUSTOM/Toon/Basic"));
         return renderer;
     }
 
