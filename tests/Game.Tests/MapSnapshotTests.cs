@@ -214,4 +214,23 @@ public class MapSnapshotTests
         LoadingFinished();
         Assert.Null(Object.FindObjectOfType<RateUsPopupView>());
     }
+
+    // Job 22: a tapped house zooms the map in and then asks for its own scene.
+    [Fact]
+    public void MapHouseTapAsksForItsScene()
+    {
+        OpenMap("firstguide_map_intro", "firstguide_map_dressup", "firstguide_map_party");
+        TestGame.TransitionPrefab().gameObject.SetActive(false);
+
+        m_DressHouse.OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
+        Engine.Step(0.05f);
+        Assert.Null(GameMainController.sceneSwitchControl);
+        TestGame.Run(1f);
+
+        // Zoomed so that the house lands near the middle, then the dress scene is asked for.
+        Assert.Equal(new Vector3(-540f, -300f, 0f), m_Map.transform.localPosition);
+        SceneSwitchControl asked = GameMainController.sceneSwitchControl;
+        Assert.NotNull(asked);
+        Assert.Equal(GameSceneID.Dress_Girl, (GameSceneID)typeof(SceneSwitchControl).GetField("m_EnterSceneID", TestGame.Any).GetValue(asked));
+    }
 }
