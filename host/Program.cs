@@ -70,7 +70,8 @@ public static class Program
     // Art and prefabs are not here: the bride's and the groom's prefabs are built with the parts
     // the game looks up (every scene, the cover page too, loads the bride): the control, the
     // animator, the bone root and the body with its skinned parts (the head with the face's blend
-    // shapes); and the bride's hair prefabs, recoloured through procedural materials.
+    // shapes, the eye and eyelash with the eye shapes); and the bride's hair prefabs, recoloured
+    // through procedural materials.
     public static void CharacterPrefabs()
     {
         int shapes = 0;
@@ -88,6 +89,7 @@ public static class Program
             body.m_HeadMeshRenderer.sharedMesh.blendShapeCount = shapes;
             body.m_EyeMeshRenderer = Skinned(body.Eye = Part(prefab, "Eye"));
             body.m_EyelashMeshRenderer = Skinned(body.Eyelash = Part(prefab, "Eyelash"));
+            body.m_EyeMeshRenderer.sharedMesh.blendShapeCount = body.m_EyelashMeshRenderer.sharedMesh.blendShapeCount = FaceMorphType.c_Eye.GetItemCount();
             Skinned(body.EyeBlow = Part(prefab, "EyeBlow"));
             body.m_ShotHeadPosition = body.Head.transform;
         }

@@ -291,6 +291,18 @@ public class DressFaceTests
         Assert.Equal(6, items.Length);
         Assert.All(items, b => Assert.Equal(FaceMorphType.d_Nose, b.type));
 
+        // Eye shape n is weight 100 at index n-1 on the eye and the eyelash, every other shape 0.
+        Click(Items<FaceMorphCategoryButton>(tabs).Single(t => t.m_Category == FaceMorphType.c_Eye));
+        TestGame.Run(1f);
+        FaceMorphItemButton eye = Items<FaceMorphItemButton>(list)[3];
+        Click(eye);
+        CCCharacterBody body = m_Manager.MainCharacter.Dress.body;
+        foreach (SkinnedMeshRenderer eyePart in new[] { body.m_EyeMeshRenderer, body.m_EyelashMeshRenderer })
+        {
+            var weights = (System.Collections.Generic.List<float>)typeof(SkinnedMeshRenderer).GetField("m_BlendShapeWeights", TestGame.Any).GetValue(eyePart);
+            Assert.Equal(Enumerable.Range(1, FaceMorphType.c_Eye.GetItemCount()).Select(n => n == eye.index ? 100f : 0f), weights);
+        }
+
         string sent = null;
         m_View.Get<FaceMorphNameSignal>().AddListener(name => sent = name);
         Click(nameButton);
