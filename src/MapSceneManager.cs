@@ -570,6 +570,7 @@ public class MapSceneManager : CCSceneBase
         {
             yield return new WaitForEndOfFrame();
         }
+        StartCoroutine(ShowWeddingPop());
     }
 
     void SetUIEnable(bool pEnable)

@@ -191,28 +191,40 @@ public class MapSnapshotTests
         Assert.Equal(new Vector2(55f, 55f), icon.rectTransform.sizeDelta);
     }
 
-    // Job 20: with three counted scenes played, the map opens the rate-us popup once it has slid in;
-    // on a later arrival, even after three more scenes, it does not open again.
+    // Job 20: with three counted scenes played, the map opens the rate-us popup once it has slid in,
+    // and the daily gift card once rate-us has closed; the card marks itself shown. On a later
+    // arrival, even after three more scenes, neither opens again.
     [Fact]
-    public void MapOpensRateUsOnceTheCountIsReachedAndNotAgain()
+    public void MapOpensRateUsOnceTheCountIsReachedThenTheGiftCardAndNotAgain()
     {
         OpenMap("firstguide_map_intro", "firstguide_map_dressup", "firstguide_map_party");
         PartyTests.RateUsPrefab();
-        PartyTests.PlayScenes(GameSceneID.MakeUp, GameSceneID.Dress_Girl);
-        LoadingFinished();
-        Assert.Null(Object.FindObjectOfType<RateUsPopupView>());
-
-        PartyTests.PlayScenes(GameSceneID.FaceMorph);
+        GameObject card = Resources.Load<GameObject>("DailyGiftCard");
+        DailyGiftPopupView gift = card.AddComponent<DailyGiftPopupView>();
+        foreach (string part in new[] { "m_LaterBtn", "m_GoBtn" })
+            Program.Set(gift, part, TestGame.Part(card, part));
+        TestGame.Part<CCButton>(card, GameButtonID.Popup_Close.ToString()).ButtonID = GameButtonID.Popup_Close;
+        PartyTests.PlayScenes(GameSceneID.MakeUp, GameSceneID.Dress_Girl, GameSceneID.FaceMorph);
         LoadingFinished();
         RateUsPopupView popup = Object.FindObjectOfType<RateUsPopupView>();
         Assert.NotNull(popup);
+        Assert.Null(Object.FindObjectOfType<DailyGiftPopupView>());
         PartyTests.Click(popup, GameButtonID.Popup_Close);
         TestGame.Run(1f);
         Assert.True(popup == null);
 
+        gift = Object.FindObjectOfType<DailyGiftPopupView>();
+        Assert.NotNull(gift);
+        PartyTests.Click(gift, GameButtonID.Popup_Close);
+        TestGame.Run(1f);
+        Assert.True(gift == null);
+        Assert.True(m_View.Get<GameRecordStateModel>().GetBool("Personal_LockTime_Showed"));
+
         PartyTests.PlayScenes(GameSceneID.MakeUp, GameSceneID.Dress_Girl, GameSceneID.FaceMorph);
         LoadingFinished();
+        TestGame.Run(1f);
         Assert.Null(Object.FindObjectOfType<RateUsPopupView>());
+        Assert.Null(Object.FindObjectOfType<DailyGiftPopupView>());
     }
 
     // Job 22: a tapped house zooms the map in and then asks for its own scene.
