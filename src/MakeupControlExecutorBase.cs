@@ -16,8 +16,9 @@ public abstract class MakeupControlExecutorBase
     MakeupItemData m_ItemData;
     // Set when paint lands; read and cleared at the end of the stroke.
     bool m_Painted;
-    // Paint executors: rays hit the mesh as it is posed now, and land at the second UV set.
-    protected bool m_BakeMesh;
+    // Paint executors: rays hit the mesh as it is posed now, baked into this one mesh each time,
+    // and land at the second UV set.
+    protected Mesh m_PosedMesh;
     protected bool m_UseUV2;
 
     protected MakeupControlExecutorBase(GameObject target, string materialProperty)
@@ -141,11 +142,10 @@ public abstract class MakeupControlExecutorBase
     /// </summary>
     protected bool GetTargetUV(Vector2 screenPos, out Vector2 uv)
     {
-        if (m_BakeMesh)
+        if (m_PosedMesh != null)
         {
-            Mesh posed = new Mesh();
-            m_Collider.GetComponentInChildren<SkinnedMeshRenderer>().BakeMesh(posed);
-            m_Collider.sharedMesh = posed;
+            m_Collider.GetComponentInChildren<SkinnedMeshRenderer>().BakeMesh(m_PosedMesh);
+            m_Collider.sharedMesh = m_PosedMesh;
         }
         RaycastHit hit;
         Ray ray = Camera.main.ScreenPointToRay(screenPos);

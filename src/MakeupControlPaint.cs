@@ -10,7 +10,7 @@ public class MakeupControlPaint : MakeupControlExecutorBase
         : base(target, materialProperty)
     {
         PaintKit.CanvasMask = sampleTexture;
-        m_BakeMesh = bakeMesh;
+        m_PosedMesh = bakeMesh ? new Mesh() : null;
         m_UseUV2 = useUV2;
     }
 
