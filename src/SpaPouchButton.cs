@@ -92,7 +92,7 @@ public class SpaPouchButton : SpaDragButton
         base.OnCCDragEnd (eventData);
         m_Shadow.SetActive(true);
         SpaData.CharacterControl.SetEyeOpenEnable(true);
-        SpaData.CharacterControl.HidePimpleGuide();
+        SpaData.CharacterControl.HidePouchGuide();
         SpaData.CharacterControl.Character.Animation.PlayAnimation(GameData.Instance.CA_Spa_Standby_Loop);
         SpaData.Instance.canDrag = true;
         if (!m_Finished && IsFinished())

@@ -247,6 +247,33 @@ public class MakeupNailSpaTests
         Assert.Equal(0.125f, steps.GetFinisehdScore());
     }
 
+    // The pouch tool shows the pouch guide while it is dragged and hides it on release.
+    [Fact]
+    public void SpaPouchGuideIsHiddenWhenTheDragEnds()
+    {
+        StartGame(GameSceneID.Spa).gameObject.SetActive(false);
+        SpaCharacterControl character = new GameObject("SpaCharacter").AddComponent<SpaCharacterControl>();
+        CCCharacterControl.CreateCharacter(GameCharacterID.Girl, character.transform);
+        GameObject guide = new GameObject("PouchGuide");
+        guide.SetActive(false);
+        Program.Set(character, "m_PouchGuides", new[] { guide });
+        character.Init();
+
+        SpaPouchButton pouch = new GameObject("Pouch").AddComponent<SpaPouchButton>();
+        Program.Set(pouch, "m_Icon", new GameObject("icon").transform);
+        Program.Set(pouch, "m_DragRoot", new GameObject("dragRoot").transform);
+        Program.Set(pouch, "m_IconPos", new GameObject("iconPos"));
+        Program.Set(pouch, "m_Shadow", new GameObject("shadow"));
+        TestGame.Run(0.1f);
+
+        pouch.OnPointerDown(Pointer(Vector2.zero));
+        pouch.OnBeginDrag(Pointer(Vector2.zero));
+        Assert.True(guide.activeSelf);
+        pouch.OnPointerUp(Pointer(Vector2.zero));
+        pouch.OnEndDrag(Pointer(Vector2.zero));
+        Assert.False(guide.activeSelf);
+    }
+
     [Fact]
     public void SpaStepsRunInOrderAndTheLastStaysLast()
     {
