@@ -22,8 +22,11 @@ public class GameMakeupController:TabTale.GameView
             return;
         }
         mMakeupTarget = pTarget;
-        // Adds a new MeshCollider on each call, built from the skinned mesh's shared mesh, so the
-        // surface can be hit for painting.
+        // Replaces the collider of the previous call with a new MeshCollider, built from the
+        // skinned mesh's shared mesh, so the surface can be hit for painting.
+        if (mMeshCollider != null) {
+            Destroy (mMeshCollider);
+        }
         mMeshCollider = mMakeupTarget.gameObject.AddComponent<MeshCollider> ();
         SkinnedMeshRenderer render = mMakeupTarget.GetComponent<SkinnedMeshRenderer> ();
         mMeshCollider.sharedMesh = render.sharedMesh;

@@ -64,9 +64,8 @@ public class MakeupAnimationData : ISceneAnimationData
         else
         {
             count = 0;
-            // Random.Range on ints excludes the upper bound, so only the first four poses can be
-            // picked.
-            return m_PoseData[Random.Range(0, 4)];
+            // Random.Range on ints excludes the upper bound, so every pose can be picked.
+            return m_PoseData[Random.Range(0, m_PoseData.Count)];
         }
     }
 

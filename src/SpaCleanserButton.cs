@@ -99,7 +99,7 @@ public class SpaCleanserButton : SpaDragButton {
 	{
 		base.OnCCDragEnd(eventData);
 		this.PlayAudioEffect(false);
-		this.m_Shadow.SetActive(false);
+		this.m_Shadow.SetActive(true);
 		if (this.iconImage != null)
 		{
 			this.iconImage.transform.localEulerAngles = new Vector3(0f, 180f, 0f);

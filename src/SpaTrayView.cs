@@ -26,11 +26,13 @@ public class SpaTrayView : MonoBehaviour {
     {
         // Show always restarts from the start position so the slide-in looks the same each time.
         transform.localPosition = m_StartPos;
+        StopAllCoroutines();
         StartCoroutine(MoveTo(m_TartetPos, endAction));
     }
 
     public void Hide(Action endAction = null)
     {
+        StopAllCoroutines();
         StartCoroutine(MoveTo(m_EndPos, endAction));
     }
 
@@ -40,8 +42,8 @@ public class SpaTrayView : MonoBehaviour {
         // Half a second per 768 units, e.g. 384 units takes 0.25 s.
         float time = 0.5f * Vector3.Distance(transform.localPosition, pos) / 768.0f;
         LeanTween.moveLocal(gameObject, pos, time).setEase(LeanTweenType.easeOutQuad);
-        // endAction runs after the tween time, so a second move started meanwhile cancels the
-        // tween but not this callback.
+        // endAction runs after the tween time; a second move started meanwhile cancels both the
+        // tween and this callback.
         yield return new WaitForSeconds(time);
 
         if (endAction != null)
