@@ -28,6 +28,7 @@ public class RankNumber : MonoBehaviour
         else if (number>=100)
         {
             m_Number_03.gameObject.SetActive(true);
+            m_Number_02.gameObject.SetActive(true);
 
             m_Number_03.transform.SetLocal_X(-24);
             m_Number_01.transform.SetLocal_X(0);

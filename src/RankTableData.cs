@@ -96,6 +96,9 @@ public class RankTableData
         //存储所有数据
         m_AllData = tempList;
         character_Index = insertIndex;
+        // The 100 rows make up the one table, so the player is always in table 0.
+        m_RankData = new Dictionary<int, List<RecordVideoData>> { { 0, tempList } };
+        character_TableIndex = 0;
     }
     public static void AddOtherFuns(int otherIndex, int funsNum)
     {

@@ -381,6 +381,7 @@ public class StoreRankTests
         GameObject template = Child(mapGo, "star");
         template.SetActive(false);
         map.m_endPos = Program.Add<Transform>(mapGo, "end");
+        map.m_endPos.localPosition = new Vector3(200f, 100f, 0f);
         map.fillImage = Program.Add<Image>(mapGo, "fill");
         Program.Add<ParticleSystem>(map.fillImage.gameObject, "particle");
         map.m_Text = Program.Add<Text>(mapGo, "text");
@@ -391,7 +392,12 @@ public class StoreRankTests
         Assert.Equal("0/1", map.m_Text.text);
         bool played = false;
         map.Play(() => played = true);
-        TestGame.Run(2f);
+        // With no house on this map the star sets off from the origin towards the bar's end point.
+        TestGame.Run(0.8f);
+        Vector3 flying = map.m_endPos.Find("star(Clone)").position;
+        Assert.InRange(flying.x, 100f, 200f);
+        Assert.InRange(flying.y, 50f, 100f);
+        TestGame.Run(1.2f);
         Assert.True(played);
         Assert.Equal("1/1", map.m_Text.text);
         Assert.Empty(StarData.Instance.forceID);
@@ -457,6 +463,10 @@ public class StoreRankTests
 
         GameData.Instance.CharacterFans = rivals[0].fansNum + 1;
         Assert.Equal(0, new RankTableData().character_Index);
+
+        // The 100 rows are the one table there is.
+        table = new RankTableData();
+        Assert.Equal(table.m_AllData, table.GetTableList(table.character_TableIndex));
     }
 
     RankPopControl CreateRankPopup()
@@ -540,5 +550,22 @@ public class StoreRankTests
         Assert.Equal(85, rows[85].transform.GetSiblingIndex());
         Assert.Equal(Vector3.one, rows[85].transform.localScale);
         Assert.Equal(fans, GameData.Instance.CharacterFans);
+    }
+
+    // Job 20: a climb from last into the top ten first shows the player's row with the old rank,
+    // all three digits of 100.
+    [Fact]
+    public void RankClimbIntoTopTenShowsTheOldRankInThreeDigits()
+    {
+        m_Game = TestGame.Start(GameSceneID.Map);
+        m_Game.Get<GameRecordStateModel>().SetData("rank_last_index", 99);
+        GameData.Instance.CharacterFans = VideoData.Instance.AllVideosData.rankVideoData[3].fansNum + 1;
+        RankPopControl pop = CreateRankPopup();
+
+        pop.Show();
+        TestGame.Run(0.7f);
+        Transform number = pop.GetComponentsInChildren<RankItemButton>().Single(r => r.Index == 4).transform.Find("number");
+        foreach (string digit in new[] { "1", "2", "3" })
+            Assert.True(number.Find(digit).gameObject.activeSelf);
     }
 }

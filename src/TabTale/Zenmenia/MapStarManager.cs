@@ -118,7 +118,7 @@ public class MapStarManager : GameView
 		s.transform.localScale = Vector3.one;
 		s.transform.position = starPos;
 		//确定位置
-		CCAction.MoveLocal (s, m_endPos.position, 1f, LeanTweenType.linear);
+		CCAction.Move (s, m_endPos.position, 1f, LeanTweenType.linear);
 		yield return new WaitForSeconds (1f);
 		CCAction.ScaleTo (m_endPos.gameObject, Vector3.one * 1.3f, 0.2f, LeanTweenType.linear);
 		CCSound.Play ("1.07_star");
