@@ -249,7 +249,7 @@ public class DressData
 			// The range end is exclusive, so with a count of 12 this picks from 1 to 12.
 			int count = CCRandom.Range(1,(this.GetCount(_SceneType, category))+1);
 			int color = CCRandom.Range(1,_SceneType.GetColorCount(category)+1);
-			list_return.Add(new CCDressItemData(_SceneType,category,count,1));
+			list_return.Add(new CCDressItemData(_SceneType,category,count,color));
         }
         return list_return;
     }

@@ -41,7 +41,7 @@ public class FlyNumberControl : GameView {
         CCAction.MoveLocalY(gameObject, transform.localPosition.y + 60, animeTime, LeanTweenType.linear); //文字飛行
         yield return new WaitForSeconds(0.3f);
 
-        Color color = CCTool.Color255To1(246, 244, 99, 255);
+        Color color = m_text.color;
         color.a = 0;
         LeanTween.textColor(gameObject.GetComponent<RectTransform>(), color, animeTime - 0.3f); //淡出
         yield return new WaitForSeconds(animeTime);

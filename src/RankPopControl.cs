@@ -173,6 +173,7 @@ public class RankPopControl : CCGameView
 
         if (foceUpdateRank)
         {
+            foceUpdateRank = false;
             m_LevelChangedSingal.Dispatch();
         }
     }

@@ -165,7 +165,9 @@ public class MapStarManager : GameView
 		// CurStar is clamped to NeedStarCount on set, so equality means the party can be entered.
 		if (StarData.Instance.CurStar == StarData.Instance.NeedStarCount) {
 			PartyImage.color = normalColor;
-			StartCoroutine (play ());
+			// Restarted rather than stacked, so only one pulse loop drives the circle.
+			StopCoroutine ("play");
+			StartCoroutine ("play");
 		}
 
 	}
