@@ -146,6 +146,7 @@ public class ButtonStateControl : TabTale.GameView
 				}
 				else
 				{
+					IsLocked = false;
 					SetReleasedState();
 				}
 				return;
@@ -266,7 +267,7 @@ public class ButtonStateControl : TabTale.GameView
 		}
 
 		// 是否被金币购买
-		if (isGoldLock) {
+		if (isGoldLock && IsLocked) {
 			if(!m_gold.ContainsItem(m_RVKey))
 			{
 				Debug.LogWarning ("ShowRV gold lock");

@@ -242,10 +242,13 @@ public class StoreRankTests
     {
         m_Game = TestGame.Start(GameSceneID.MakeUp);
         ButtonStateControl item = LockedItem(GameProductID.AllItems, "makeup_lipstick_3", false);
+        ButtonStateControl coins = LockedItem(GameProductID.AllItems, "makeup_lipstick_7", true);
         Assert.True(item.StoreState);
         ((BillingService)m_Game.Get<IBillingService>()).SimulatePurchase("com.zenmenia.promqueen.allitems");
         Assert.False(item.IsLocked);
         Assert.False(item.transform.Find("lock").gameObject.activeSelf);
+        // A coin-locked item of the pack opens too, without a coin purchase.
+        Assert.False(coins.ShowRV());
     }
 
     // Jobs 11 and 18: a coin-locked lipstick costs the makeup room's 40 coins: two coins fly, the
@@ -274,6 +277,8 @@ public class StoreRankTests
         Assert.Equal(10, saved.Gold);
         Assert.True(saved.ContainsItem("makeup_lipstick_7"));
         Assert.False(lipstick.m_GoldObj.activeSelf);
+        // Unlocked also for the item buttons that check IsLocked before ShowRV.
+        Assert.False(lipstick.IsLocked);
         Assert.False(lipstick.ShowRV());
 
         ButtonStateControl blush = LockedItem(GameProductID.AllItems, "makeup_blush_2", true);
