@@ -232,8 +232,8 @@ public class GameCoverPageManager : CCSceneBase
     {
         if (recordStateModel.HasKey("AgeGatePopupShowed"))
         {
-            // Sign-in to the game service only for stored ages above 12.
-            if (recordStateModel.GetInt("GameAgeKey") > 12)
+            // Sign-in to the game service only for stored ages above 13.
+            if (recordStateModel.GetInt("GameAgeKey") > 13)
             {
                 m_MainController.ProcessAuthenticateGameCenter();
             }

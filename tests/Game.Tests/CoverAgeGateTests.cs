@@ -116,18 +116,22 @@ public class CoverAgeGateTests
         Assert.Equal(GameSceneID.Map, GameData.Instance.CurSceneID);
     }
 
-    // Job 7, the age rule: a stored age of 12 is not signed in.
+    // Job 7, the age rule: as with the game centre buttons, a stored age of 12 or 13 is not
+    // signed in.
     [Fact]
-    public void CoverDoesNotSignInAStoredTwelveYearOld()
+    public void CoverDoesNotSignInAStoredAgeOfThirteenOrLess()
     {
-        TestGame.Reset();
-        PlayerPrefs.SetInt("GameAgeKey", 12);
-        PlayerPrefs.SetString("AgeGatePopupShowed", "AgeGatePopupShowed");
-        GameContextView view = Program.OpenFirstScene();
-        TestGame.Run(2f);
+        foreach (int age in new[] { 12, 13 })
+        {
+            TestGame.Reset();
+            PlayerPrefs.SetInt("GameAgeKey", age);
+            PlayerPrefs.SetString("AgeGatePopupShowed", "AgeGatePopupShowed");
+            GameContextView view = Program.OpenFirstScene();
+            TestGame.Run(2f);
 
-        Assert.False(Open("GameAgeGatePopup"));
-        Assert.False(SignInStarted(view));
+            Assert.False(Open("GameAgeGatePopup"));
+            Assert.False(SignInStarted(view));
+        }
     }
 
     // Taps an age item: the wheel turns it to the centre.
