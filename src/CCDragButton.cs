@@ -149,15 +149,14 @@ public class CCDragButton : GameView, IPointerDownHandler, IPointerUpHandler, IP
 		if (InMoveBack) return;
 		if (InDrag) return;
 
+		// Cancels the press scale as the drag begins, before InDrag is set and would block it.
+		OnButtonPress (false);
+
 		InDrag = true;
 
 		// Touch is disabled for the whole drag and the glide back; IMoveBack re-enables it when
 		// finished.
 		m_MainCtrl.SetTouchEnable (false);
-
-		// Cancels the press scale as the drag begins; this runs before InDrag would block it only
-		// because OnButtonPress checks the flag set just above.
-		OnButtonPress (false);
 	}
 
 	protected virtual void OnCCDragMove (PointerEventData eventData)

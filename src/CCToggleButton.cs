@@ -42,8 +42,8 @@ public class CCToggleButton : CCButton
 
 	protected virtual void UpdateSprite()
     {
-        // With either sprite missing, the state still flips but the image stays unchanged.
-        if(onSprite == null || offSprite == null) return;
+        // With either sprite or the image missing, the state still flips but no image changes.
+        if(onSprite == null || offSprite == null || m_IconImage == null) return;
 
         m_IconImage.sprite = (isOn?onSprite:offSprite);
         m_IconImage.SetNativeSize();

@@ -12,7 +12,8 @@ public class GameAgeGateDragView : GameView , IPointerClickHandler,IBeginDragHan
 {
     public int targetAge;
     /// <summary>
-    /// Set by a drag and cleared by the next click event, which it swallows.
+    /// Set by a drag and cleared by the click that ends it, which it swallows, or else by the end
+    /// of the drag.
     /// </summary>
     bool haveDraged = false;
     public bool enableClick = true;
@@ -72,6 +73,9 @@ public class GameAgeGateDragView : GameView , IPointerClickHandler,IBeginDragHan
     }
     public void OnEndDrag(PointerEventData eventData)
     {
+        // The event system sends the click before the drag's end; a drag released elsewhere gets
+        // no click, so the flag is cleared here.
+        haveDraged = false;
         onEndDragSignal.Dispatch(eventData);
     }
 }

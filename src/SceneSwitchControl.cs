@@ -138,6 +138,7 @@ public class SceneSwitchControl : TabTale.GameView
         GameMainController.SceneStaus = SceneStatus.Play;
         GameMainController.Instance.SetTouchEnable(true);
         this.m_FishedSignal.Dispatch();
+        this.m_KeepSignal.RemoveListener(OnKeepTransition);
         UnityEngine.Object.Destroy(this.gameObject);
     }
 
