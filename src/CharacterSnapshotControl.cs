@@ -235,7 +235,11 @@ public static class CharacterSnapshotControl
         Texture2D textured = CCLoad.GetScreenShotWithRect(new Rect(0f, 0f, num2 * pRatio, num2), pCamera, TextureFormat.RGB24);
         byte[] bytes = textured.EncodeToPNG();
         File.WriteAllBytes(pPath, bytes);
-        UnityEngine.Object.Destroy(pCamera.gameObject);
+        // Only the shot cameras made by ShotCamera are removed; the scene's main camera stays.
+        if (pCamera != Camera.main)
+        {
+            UnityEngine.Object.Destroy(pCamera.gameObject);
+        }
         UnityEngine.Object.Destroy(textured);
         textured = null;
         bytes = null;

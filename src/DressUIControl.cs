@@ -217,11 +217,11 @@ public class DressUIControl : GameView
 
             m_CharacterControl.Dress.AddDressEffect(_Data.category);
 
-            // Both locked kinds set only the rewarded-ad flag, so GetDressScore adds 20 for either
-            // and never adds 35.
+            // A purchase-locked item sets the purchase flag (35 in GetDressScore), a rewarded-ad
+            // item the ad flag (20).
             if (m_IapButtonList.Contains(button))
             {
-                m_RvButtonClicked = true;
+                m_IapButtonClicked = true;
             }
             else if (m_RvButtonList.Contains(button))
             {

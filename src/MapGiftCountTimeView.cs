@@ -4,6 +4,7 @@ using UnityEngine;
 using TabTale;
 using UnityEngine.UI;
 using System;
+using System.Globalization;
 
 /// <summary>
 /// Lazily created singleton for the locked scene's unlock time. The time and a "popup shown" flag
@@ -43,7 +44,7 @@ public class DailySceneLockData
         // popup counts as not shown. E.g. at 10:00 it stores 9:00, and IsReady is true.
         if (string.IsNullOrEmpty(time))
         {
-            string iTime = DateTime.Now.AddHours(-1).ToString("G");
+            string iTime = DateTime.Now.AddHours(-1).ToString("G", CultureInfo.InvariantCulture);
             GameMainController.Record.SetData("Personal_LockTime", iTime);
             GameMainController.Record.SetData("Personal_LockTime_Showed", false);
 
@@ -51,8 +52,9 @@ public class DailySceneLockData
             m_PopShowed = false;
         }
 
-        // Read back with DateTime.Parse, matching the "G" text written with the current culture.
-        m_UnlockTime = DateTime.Parse(time);
+        // Read back with DateTime.Parse, matching the "G" text written with the invariant culture,
+        // so a change of the device's language between sessions reads the same time.
+        m_UnlockTime = DateTime.Parse(time, CultureInfo.InvariantCulture);
     }
 
     public DateTime GetTime() { return m_UnlockTime; }
@@ -64,7 +66,7 @@ public class DailySceneLockData
     public void SaveTime()
     {
         m_UnlockTime = DateTime.Now.AddHours(1);
-        string iTime = m_UnlockTime.ToString("G");
+        string iTime = m_UnlockTime.ToString("G", CultureInfo.InvariantCulture);
 
         GameMainController.Record.SetData("Personal_LockTime", iTime);
         m_PopShowed = false;

@@ -252,14 +252,14 @@ public class MapSceneManager : CCSceneBase
 
         if (pre_index > RankTableData.UserLastIndex)
         {
-            // Refreshes the rank text only when the rank improved; otherwise SetLastRankText's
-            // value stays.
+            // Refreshes the rank text when the rank dropped. A climb opens the rank popup below,
+            // which refreshes it once the climb is shown.
             rankLevelChangedSingal.Dispatch();
         }
 
         // The rank popup takes the place of the guide; OnPopupClosed runs ShowGuide once it
-        // closes.
-        if (pre_index < RankTableData.UserLastIndex || RankPopControl.ShowEnable)
+        // closes. Story 4 plays inside the rank popup, so it opens the popup too.
+        if (pre_index < RankTableData.UserLastIndex || RankPopControl.ShowEnable || m_GuideKey == "guide_map_story_004")
         {
             m_PartyStarManager.Play(() =>
             {

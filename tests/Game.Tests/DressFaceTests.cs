@@ -175,9 +175,9 @@ public class DressFaceTests
 
     // A dress offered for a video is not put on by the tap that plays the video; once watched it
     // goes on with its stars, and so does its colour 2; leaving the scene gives the bride's style
-    // 20 points.
+    // 20 points. A bought dress, worn after the all-items pack is paid, gives 35.
     [Fact]
-    public void VideoUnlockedDressCountsForTheBridesStyle()
+    public void VideoUnlockedAndBoughtDressesCountForTheBridesStyle()
     {
         StartGame(GameSceneID.Dress_Girl);
         m_View.Get<GameRecordStateModel>().SetGuideFinished("firstguide_map_dressup");
@@ -203,6 +203,13 @@ public class DressFaceTests
         Assert.Equal(2, m_Manager.MainCharacter.Dress.GetDressItem(DressCategory.Dress).colorIndex);
         scene.OnChangeScene();
         Assert.Equal(20, PartyData.Instance.GetCategoryScore(PartyScoreCategory.GirlStyle));
+
+        ((BillingService)m_View.Get<IBillingService>()).SimulatePurchase("com.zenmenia.promqueen.allitems");
+        DressItemButton bought = Items<DressItemButton>(list)[2];
+        Click(bought);
+        Assert.Equal(bought.ItemData, m_Manager.MainCharacter.Dress.GetDressItem(DressCategory.Dress));
+        scene.OnChangeScene();
+        Assert.Equal(35, PartyData.Instance.GetCategoryScore(PartyScoreCategory.GirlStyle));
     }
 
     // Job 23, groom: the bride is put away and a groom loaded; what he is given, from the list or

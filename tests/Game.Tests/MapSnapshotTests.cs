@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.IO;
 using TabTale.Zenmenia;
 using UnityEngine;
@@ -17,8 +18,14 @@ public class MapSnapshotTests
     // and face icon. The map's first frames run; the scene is not yet told that loading finished.
     void OpenMap(params string[] finishedGuides)
     {
+        OpenMap(0, finishedGuides);
+    }
+
+    void OpenMap(int parties, params string[] finishedGuides)
+    {
         m_View = TestGame.Start(GameSceneID.Map);
         GameData.Instance.lastSceneId = GameSceneID.Dress_Girl;
+        PlayerPrefs.SetInt("party_finished_count", parties);
         foreach (string guide in finishedGuides)
             m_View.Get<GameRecordStateModel>().SetGuideFinished(guide);
         // The last visit left the player 42nd; with 3 fans the player is now last of 100.
@@ -191,6 +198,20 @@ public class MapSnapshotTests
         Assert.Equal(new Vector2(55f, 55f), icon.rectTransform.sizeDelta);
     }
 
+    // Job 26: the hair salon's wedding-book shot is taken through the scene's camera, which the
+    // scene keeps.
+    [Fact]
+    public void HairSalonShotIsSavedAndTheSceneCameraStays()
+    {
+        TestGame.Start(GameSceneID.HairSalon);
+        Camera main = Camera.main;
+        CharacterSnapshotControl.ShotHairSalonScene();
+        Engine.Step(0.05f);
+        Assert.True(File.Exists(CharacterSnapshotControl.WeddingBookSnapPath(GameSceneID.HairSalon, SnapShotPathModel.Read)));
+        Assert.True(main != null);
+        Assert.Same(main, Camera.main);
+    }
+
     // Job 20: with three counted scenes played, the map opens the rate-us popup once it has slid in,
     // and the daily gift card once rate-us has closed; the card marks itself shown. On a later
     // arrival, even after three more scenes, neither opens again.
@@ -225,6 +246,46 @@ public class MapSnapshotTests
         TestGame.Run(1f);
         Assert.Null(Object.FindObjectOfType<RateUsPopupView>());
         Assert.Null(Object.FindObjectOfType<DailyGiftPopupView>());
+    }
+
+    // Job 22, guides: after four parties with story 4 still to see, the map opens the rank popup,
+    // where story 4 plays, even though the player's rank dropped.
+    [Fact]
+    public void StoryFourOpensTheRankPopupWhereItPlays()
+    {
+        OpenMap(4, "firstguide_map_intro", "firstguide_map_dressup", "firstguide_map_party", "firstguide_map_nail",
+            "firstguide_map_face", "guide_map_story_002", "guide_map_story_003", "FirstGuide_Map_Story_001_End");
+        PartyEntranceReplayTests.TalkPrefabs();
+        RankPopControl pop = StoreRankTests.CreateRankPopup();
+        Program.Set(m_Scene, "m_RankControl", pop);
+
+        LoadingFinished();
+        TestGame.Run(3f);
+        // The popup has stored the rank it shows, and story 4's talk is on.
+        Assert.Equal(99, m_View.Get<GameRecordStateModel>().GetInt("rank_last_index"));
+        Assert.NotNull(Object.FindObjectOfType<TalkGuideControl>());
+    }
+
+    // Job 22: the daily gift card's unlock time, saved under one device language, reads back the
+    // same under another.
+    [Fact]
+    public void GiftUnlockTimeReadsBackAfterTheLanguageChanges()
+    {
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        try
+        {
+            TestGame.Start(GameSceneID.Map);
+            CultureInfo.CurrentCulture = new CultureInfo("th-TH");
+            DailySceneLockData.Instance.SaveTime();
+            System.DateTime unlock = DailySceneLockData.Instance.GetTime();
+            typeof(DailySceneLockData).GetField("_this", TestGame.Any).SetValue(null, null);
+            CultureInfo.CurrentCulture = new CultureInfo("en-US");
+            Assert.Equal(unlock, DailySceneLockData.Instance.GetTime(), System.TimeSpan.FromSeconds(1));
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
     }
 
     // Job 22: a tapped house zooms the map in and then asks for its own scene.

@@ -43,7 +43,7 @@ public class PartyEntranceReplayTests
         return Resources.Load<GameObject>(name).AddComponent<T>();
     }
 
-    static void TalkPrefabs()
+    internal static void TalkPrefabs()
     {
         TalkGuideControl talk = Resources.Load<TalkGuideControl>("talk_guide");
         Program.Set(talk, "m_NextButton", Part(talk, "next"));

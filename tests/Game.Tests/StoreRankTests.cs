@@ -459,7 +459,7 @@ public class StoreRankTests
         Assert.Equal(0, new RankTableData().character_Index);
     }
 
-    RankPopControl CreateRankPopup()
+    internal static RankPopControl CreateRankPopup()
     {
         GameObject go = new GameObject("RankPop");
         go.SetActive(false);
