@@ -171,8 +171,8 @@ public class CCCharacterControl : MonoBehaviour
     /// </summary>
     public void SetLayer(int layer)
     {
-        // Without includeInactive this skips inactive children, and they keep their old layer.
-        Transform[] trans = this.GetComponentsInChildren<Transform>();
+        // Inactive children are included, so parts shown later are already on the layer.
+        Transform[] trans = this.GetComponentsInChildren<Transform>(true);
         foreach (Transform t in trans)
         {
             t.gameObject.layer = layer;

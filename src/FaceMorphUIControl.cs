@@ -94,7 +94,7 @@ public class FaceMorphUIControl : GameView {
 
     /// <summary>
     /// Input and scrolling stay off while the old items slide down 768 for 0.3 s and are cleared,
-    /// so no click lands on a button being removed. On first load nothing is selected yet and the
+    /// so no click lands on a button being removed. On first load the grid is still empty and the
     /// slide is skipped.
     /// </summary>
     IEnumerator UpdateItemList(FaceMorphType category)
@@ -104,7 +104,7 @@ public class FaceMorphUIControl : GameView {
 
         RectTransform gridRect = m_ItemScroll.GridGroup.GetComponent<RectTransform>();
 
-		if(m_SelectedCategoryButton != null)
+		if(m_ItemScroll.GridGroup.transform.childCount > 0)
 		{
 			CCAction.MoveLocalY(m_ItemScroll.GridGroup.gameObject, -768, 0.3f, LeanTweenType.linear);
 			yield return new WaitForSeconds(0.3f);

@@ -184,6 +184,8 @@ public class GameFaceMorphScene : CCSceneBase {
             m_GameData.CharacterName =name;
             m_CharacterName.text = m_GameData.CharacterName;
         }
+        obj_Activity.Dispose();
+        cls_UnityPlayer.Dispose();
 	}
 
     IEnumerator ShowNameGuide()

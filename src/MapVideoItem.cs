@@ -36,6 +36,9 @@ public class MapVideoItem : CCScrollDragButton
     
 	RecordVideoData recordVideo;
 
+	// The preview loaded for this item alone; destroyed with the item.
+	Texture2D m_Preview;
+
     public  Action OnDeletedItem;
 	
 	public RecordVideoData ItemRecordVideo {
@@ -87,6 +90,15 @@ public class MapVideoItem : CCScrollDragButton
 			yield return www;
 			var texture = www.texture;
 			recordVideoImage.texture = texture;
+			m_Preview = texture;
+		}
+	}
+
+	protected override void OnDestroy ()
+	{
+		base.OnDestroy ();
+		if (m_Preview != null) {
+			Destroy (m_Preview);
 		}
 	}
 	

@@ -21,7 +21,7 @@ namespace UnityEngine
 	// There is no Android activity here. Its name filter, filterCharacterName, accepts every name
 	// but the empty one (the device's list of refused words is not here); other calls answer the
 	// type's default.
-	public class AndroidJavaObject
+	public class AndroidJavaObject : System.IDisposable
 	{
 		public T Call<T>(string methodName, params object[] args)
 		{
@@ -29,6 +29,9 @@ namespace UnityEngine
 				return (T)(object)!string.IsNullOrEmpty(args[0] as string);
 			return default(T);
 		}
+
+		// No Java reference is held here, so there is nothing to release.
+		public void Dispose() { }
 	}
 
 	public class AndroidJavaClass : AndroidJavaObject
