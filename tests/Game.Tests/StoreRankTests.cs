@@ -474,7 +474,7 @@ public class StoreRankTests
         Assert.Equal(table.m_AllData, table.GetTableList(table.character_TableIndex));
     }
 
-    RankPopControl CreateRankPopup()
+    internal static RankPopControl CreateRankPopup()
     {
         GameObject go = new GameObject("RankPop");
         go.SetActive(false);
