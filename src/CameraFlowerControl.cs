@@ -43,7 +43,7 @@ public class CameraFlowerControl : MonoBehaviour
         {
             animation.Play(aniName);
         }
-        var aniLen = CCTool.GetAnimLength(gameObject, animation.clip.name);
+        var aniLen = CCTool.GetAnimLength(gameObject, aniName == string.Empty ? animation.clip.name : aniName);
         float timeStamp = Time.time;
         while (Time.time - timeStamp <= aniLen)
         {

@@ -143,13 +143,14 @@ public class PartyEffectControl : GameView
 
 	/// <summary>
 	/// Slides the old layer out to x = 131, then slides the new one in from 131 to 0 in 0.3 s; the
-	/// swap of m_SelectedLayer waits for the outgoing tween to finish.
+	/// swap of m_SelectedLayer waits for the outgoing tween to finish, so a layer asked for again
+	/// while it still slides out is slid out and back in.
 	/// </summary>
 	private void SetLayer(PartyCategory category)
 	{
 		GameObject layer = GetLayer(category);
 
-		if (layer == m_SelectedLayer)
+		if (layer == m_SelectedLayer && !LeanTween.isTweening(layer))
 			return;
 
         float guideDelayTime = 0.0f;

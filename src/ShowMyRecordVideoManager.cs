@@ -176,13 +176,13 @@ public class ShowMyRecordVideoManager : TabTale.GameView, TabTale.IBackButtonLis
         CrewCharacterControl = new List<CCCharacterControl>();
         int index = 0;
         // Crew members are stored in pairs in crewCharacterData, at indices 2n and 2n+1 for
-        // position n. Building stops at the first position with no full pair, which also skips the
-        // gray tint and the main couple below.
+        // position n. Building stops at the first position with no full pair; the gray tint and the
+        // main couple below still follow.
         foreach (Vector3 pos in gameData.crewsPosData)
         {
             if ((index * 2 + 1) >= recordVideoData.crewCharacterData.Count)
             {
-                return;
+                break;
             }
             Transform trans = new GameObject("crews_").transform;
             trans.position = pos;
@@ -492,6 +492,8 @@ public class ShowMyRecordVideoManager : TabTale.GameView, TabTale.IBackButtonLis
         {
             StopCoroutine(playDanceCoro);
         }
+        // The effect loop restarts with the dance, so only one ticks.
+        StopCoroutine("StartPlayDanceEffect");
         playDanceCoro = StartCoroutine(StartPlayDance());
     }
 

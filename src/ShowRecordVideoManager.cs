@@ -549,10 +549,10 @@ public class ShowRecordVideoManager : GameView, IBackButtonListener
 		foreach (var child in PartyData.Instance.crewsPosData) 
 		{
 			// Each crew position takes a boy/girl pair from consecutive entries; stops once there
-			// is no complete pair left, which also skips the grey tint pass and the main couple
-			// below.
+			// is no complete pair left, and the grey tint pass and the main couple below still
+			// follow.
 			if(index*2+1>=recordVideoData.crewCharacterData.Count)
-				return;
+				break;
 			Transform targetTransform = new GameObject("crews_").transform;
 			targetTransform.position = child;
 			CCCharacterSaveData boySaveData = new CCCharacterSaveData(JsonMapper.ToObject(recordVideoData.crewCharacterData[index*2]));
@@ -984,10 +984,11 @@ public class ShowRecordVideoManager : GameView, IBackButtonListener
 	{
 		if( playDanceCoro!= null)
 		{
-			// Stopping only the dance coroutine leaves the effect and camera coroutines it
-			// started, so a replay can run them in parallel.
+			// The camera coroutines the dance started are left, so a replay runs them in
+			// parallel; the effect loop is stopped below so only one ticks.
 			StopCoroutine(playDanceCoro);
 		}
+		StopCoroutine("StartPlayDanceEffect");
 		
 		playDanceCoro =StartCoroutine(StartPlayDance());
 		

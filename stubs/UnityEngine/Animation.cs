@@ -7,12 +7,30 @@ namespace UnityEngine
 
 	public class AnimationClip : Object
 	{
+		private float m_Length = -1f;
+
 		internal AnimationClip() { }
 
-		// Clips carry no curves here, so every clip lasts one second.
-		public float length { get { return 1f; } }
+		// A clip without curves lasts one second here; one with curves lasts until its last curve ends.
+		public float length { get { return m_Length < 0f ? 1f : m_Length; } }
+
+		public void SetCurve(string relativePath, System.Type type, string propertyName, AnimationCurve curve)
+		{
+			m_Length = Mathf.Max(m_Length, curve.m_End);
+		}
 
 		public void SampleAnimation(GameObject go, float time) { }
+	}
+
+	// Only a curve's end time is kept: it gives the clip's length.
+	public class AnimationCurve
+	{
+		internal float m_End;
+
+		public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
+		{
+			return new AnimationCurve { m_End = timeEnd };
+		}
 	}
 
 	public class RuntimeAnimatorController : Object
@@ -24,12 +42,24 @@ namespace UnityEngine
 	{
 		private string m_Playing;
 		private float m_StartTime;
+		// Clips added by name; lists so that Instantiate gives the copy its own.
+		private List<string> m_ClipNames = new List<string>();
+		private List<AnimationClip> m_Clips = new List<AnimationClip>();
 
 		public AnimationClip clip;
 
 		public AnimationClip GetClip(string name)
 		{
+			int i = m_ClipNames.IndexOf(name);
+			if (i >= 0)
+				return m_Clips[i];
 			return clip != null && clip.name == name ? clip : null;
+		}
+
+		public void AddClip(AnimationClip clip, string newName)
+		{
+			m_ClipNames.Add(newName);
+			m_Clips.Add(clip);
 		}
 
 		public bool Play()
@@ -53,7 +83,7 @@ namespace UnityEngine
 
 		public bool IsPlaying(string name)
 		{
-			return m_Playing == name && clip != null && Time.time - m_StartTime < clip.length;
+			return m_Playing == name && GetClip(name) != null && Time.time - m_StartTime < GetClip(name).length;
 		}
 	}
 

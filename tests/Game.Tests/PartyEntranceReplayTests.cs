@@ -199,6 +199,34 @@ public class PartyEntranceReplayTests
         Assert.Single(Object.FindObjectsOfType<TalkGuideControl>(), t => typeof(TalkGuideControl).GetField("m_Datas", Any).GetValue(t) == closing);
     }
 
+    // Job 33: a camera shot asked for by its clip's name follows that clip to its end, not the
+    // default clip's.
+    [Fact]
+    public void CameraShotByNameFollowsItsOwnClip()
+    {
+        StartGame(GameSceneID.PartyEntrance);
+        CameraFlowerControl shot = new GameObject("camera").AddComponent<CameraFlowerControl>();
+        Animation animation = shot.gameObject.AddComponent<Animation>();
+        animation.clip = Resources.Load<AnimationClip>("entrance_camera0");
+        AnimationClip close = Resources.Load<AnimationClip>("entrance_camera_close");
+        close.SetCurve("", typeof(Transform), "localPosition.z", AnimationCurve.Linear(0f, 0f, 3f, 1f));
+        animation.AddClip(close, "close");
+        Transform move = Program.Add<Transform>(shot.gameObject, "move");
+        Program.Set(shot, "m_MoveTrans", move);
+        Program.Set(shot, "m_LookTrans", Program.Add<Transform>(shot.gameObject, "look"));
+        Engine.Step(0.05f);
+
+        shot.StartCoroutine(shot.Play("close"));
+        TestGame.Run(2f);
+        move.localPosition = new Vector3(1f, 2f, 3f);
+        TestGame.Run(0.2f);
+        Assert.Equal(move.localPosition, Camera.main.transform.localPosition);
+        TestGame.Run(1f);
+        move.localPosition = Vector3.zero;
+        TestGame.Run(0.2f);
+        Assert.Equal(new Vector3(1f, 2f, 3f), Camera.main.transform.localPosition);
+    }
+
     static int Open(string popup)
     {
         return Object.FindObjectsOfType<AppModalView>().Count(view => view.name == popup + "(Clone)");
@@ -250,14 +278,9 @@ public class PartyEntranceReplayTests
         TestGame.Run(0.2f);
     }
 
-    // Job 35: an own video asked for from the map list is rebuilt on a stage 1000 to the right:
-    // after the 2 s transition its moves (empty slots left out) play on every dancer, its effect
-    // fires at its tick, pause and the hardware back button hold time, and at the end all is torn
-    // down and the map comes back.
-    [Fact]
-    public void OwnVideoReplaysItsMovesAndEffectsThenTheMapReturns()
+    // The replay stage's camera rig and camera path, as the judge and the map's replay load them.
+    internal static void ShowCameraPrefabs()
     {
-        StartGame(GameSceneID.Map);
         GameObject rig = Resources.Load<GameObject>("Show/ShowRecordCamera");
         Part(rig.transform, "camera").AddComponent<Camera>();
         GameObject cameraAnim = Resources.Load<GameObject>("Show/cameraAnim");
@@ -265,7 +288,12 @@ public class PartyEntranceReplayTests
         path.AddComponent<Animator>();
         Part(path.transform, "Camera001");
         Part(path.transform, "Camera001.Target");
+    }
 
+    // The map's replay view as its prefab holds it: transition, video panel with back and pause.
+    static ShowMyRecordVideoManager ReplayView()
+    {
+        ShowCameraPrefabs();
         GameObject root = new GameObject("ShowMyRecordVideo");
         root.SetActive(false);
         ShowMyRecordVideoManager replay = root.AddComponent<ShowMyRecordVideoManager>();
@@ -277,10 +305,23 @@ public class PartyEntranceReplayTests
         CCButton pause = Program.Add<CCButton>(replay.videoUIPanel, "pause");
         pause.gameObject.AddComponent<Image>();
         Program.Set(replay, "pauseButton", pause);
-        Sprite[] sprites = { Resources.Load<Sprite>("btn_pause"), Resources.Load<Sprite>("btn_play") };
-        Program.Set(replay, "pauseButtonSprite", sprites);
+        Program.Set(replay, "pauseButtonSprite", new[] { Resources.Load<Sprite>("btn_pause"), Resources.Load<Sprite>("btn_play") });
         root.SetActive(true);
         Engine.Step(0.05f);
+        return replay;
+    }
+
+    // Job 35: an own video asked for from the map list is rebuilt on a stage 1000 to the right:
+    // after the 2 s transition its moves (empty slots left out) play on every dancer, its effect
+    // fires at its tick, pause and the hardware back button hold time, and at the end all is torn
+    // down and the map comes back.
+    [Fact]
+    public void OwnVideoReplaysItsMovesAndEffectsThenTheMapReturns()
+    {
+        StartGame(GameSceneID.Map);
+        ShowMyRecordVideoManager replay = ReplayView();
+        CCButton pause = replay.videoUIPanel.transform.Find("pause").GetComponent<CCButton>();
+        Sprite[] sprites = { Resources.Load<Sprite>("btn_pause"), Resources.Load<Sprite>("btn_play") };
 
         RecordVideoData video = RecordVideoData.CreateRandomVideoData();
         video.animOrderIndex = new System.Collections.Generic.List<int> { 4, -1, 9 };
@@ -327,5 +368,42 @@ public class PartyEntranceReplayTests
         Assert.True(replay.hideTargetParent.activeSelf);
         Assert.Equal(Vector3.zero, replay.videoUIPanel.transform.localScale);
         Assert.Equal(new[] { true, false }, processing);
+    }
+
+    // Job 35: an own video recorded without crew still brings the couple on stage, and it dances.
+    [Fact]
+    public void OwnVideoWithoutCrewStillShowsTheCoupleDancing()
+    {
+        StartGame(GameSceneID.Map);
+        ReplayView();
+        RecordVideoData video = RecordVideoData.CreateRandomVideoData();
+        video.crewCharacterData.Clear();
+        PartyData.Instance.playFullVideoDataSgnal.Dispatch(video);
+        TestGame.Run(3f);
+
+        Transform couple = GameObject.Find("environmentParent_New").transform.Find("maincharacters");
+        Animator girl = couple.GetComponentInChildren<CCCharacterControl>().Animation.animator;
+        Assert.Equal(video.animOrderIndex[0], girl.GetFloat("Blend"));
+    }
+
+    // Job 35: replaying an own video while it plays restarts its effect clock at the usual pace.
+    [Fact]
+    public void OwnVideoReplayedKeepsItsEffectsOnTime()
+    {
+        StartGame(GameSceneID.Map);
+        ShowMyRecordVideoManager replay = ReplayView();
+        RecordVideoData video = RecordVideoData.CreateRandomVideoData();
+        video.danceEffectData = new System.Collections.Generic.List<string> { "20,7,2" };
+        PartyData.Instance.playFullVideoDataSgnal.Dispatch(video);
+        TestGame.Run(2.5f);
+        replay.ReplayVideo();
+
+        string light = PartyCategory.SceneLight.GetItemScenePrefabsName(2);
+        light = light.Substring(light.LastIndexOf('/') + 1);
+        Transform stage = GameObject.Find("environmentParent_New").transform;
+        TestGame.Run(1.6f);
+        Assert.DoesNotContain(stage.GetComponentsInChildren<Transform>(), t => t.name.StartsWith(light));
+        TestGame.Run(2.4f);
+        Assert.Contains(stage.GetComponentsInChildren<Transform>(), t => t.name.StartsWith(light));
     }
 }

@@ -203,8 +203,38 @@ public class PartyTests
         }
         Program.Set(judge, "StarButtons", buttons);
         Program.Set(judge, "VotePanel", Child(root, "vote"));
+        judge.randomNameTxt = Program.Add<Text>(root, "name");
+        judge.progressFillBar = Program.Add<Image>(root, "progress");
+        judge.progressFillBarBg = Program.Add<Image>(root, "progressBg");
+        judge.timeText = Program.Add<Text>(root, "time");
+        judge.replayButton = Child(root, "replay");
+        judge.startPlayButton = Child(root, "play");
+        judge.grayBgImage = Child(root, "grayImage");
+        judge.videoImage = Program.Add<RawImage>(root, "video");
+        judge.storeUIParent = Child(root, "store");
+        Child(judge.storeUIParent, "RightPoint");
+        judge.bottomLeftAnchor = Child(root, "bottomLeft");
+        judge.videoUIParent = Child(root, "videoUI");
         root.SetActive(true);
         return buttons;
+    }
+
+    // Job 34: a recording without crew is judged with its couple on stage, dancing its first move.
+    [Fact]
+    public void RecordingWithoutCrewIsJudgedWithTheCoupleDancing()
+    {
+        TestGame.Start(GameSceneID.Party);
+        PartyEntranceReplayTests.ShowCameraPrefabs();
+        CreateJudge();
+        Engine.Step(0.05f);
+        RecordVideoData video = RecordVideoData.CreateRandomVideoData();
+        video.crewCharacterData.Clear();
+        PartyData.Instance.playRecordVideoByVideoDataSignal.Dispatch(video);
+        TestGame.Run(0.5f);
+
+        Transform couple = GameObject.Find("environmentParent_New").transform.Find("maincharacters");
+        Animator girl = couple.GetComponentInChildren<CCCharacterControl>().Animation.animator;
+        Assert.Equal(video.animOrderIndex[0], girl.GetFloat("Blend"));
     }
 
     // Job 34: another player's random video is judged with stars, then the sixth show is scored at
@@ -289,6 +319,48 @@ public class PartyTests
         Assert.True(listTold);
     }
 
+    // Job 34 (dance): tapping back to the shown effect category while it slides out leaves it
+    // shown, as its button is.
+    [Fact]
+    public void EffectCategoryTappedBackWhileSlidingOutStaysShown()
+    {
+        TestGame.Start(GameSceneID.Party).Get<GameRecordStateModel>().SetGuideFinished("firstguide_map_party");
+        GameObject root = new GameObject("PartyEffect");
+        root.SetActive(false);
+        PartyEffectControl effects = root.AddComponent<PartyEffectControl>();
+        GameObject categories = Child(root, "categories");
+        Program.Set(effects, "m_CategoryRoot", categories);
+        Program.Set(effects, "mainPanel", Child(root, "panel"));
+        Program.Set(effects, "PauseButton", Child(root, "pause"));
+        Dictionary<PartyCategory, PartyCategoryButton> buttons = new Dictionary<PartyCategory, PartyCategoryButton>();
+        Dictionary<PartyCategory, GameObject> layers = new Dictionary<PartyCategory, GameObject>();
+        foreach (PartyCategory category in new[] { PartyCategory.BodyEffect, PartyCategory.SceneLight })
+        {
+            layers[category] = Child(root, "layer" + category);
+            layers[category].SetActive(false);
+            Program.Set(effects, "m_" + category, layers[category]);
+            buttons[category] = Program.Add<PartyCategoryButton>(categories, category.ToString());
+            Program.Set(buttons[category], "m_Category", category);
+            foreach (string image in new[] { "m_Icon", "m_IconSelected", "m_Bg" })
+                Program.Set(buttons[category], image, Program.Add<Image>(buttons[category].gameObject, image));
+        }
+        root.SetActive(true);
+        Engine.Step(0.05f);
+
+        PartyCategoryButton light = buttons[PartyCategory.SceneLight];
+        light.onCategoryClick(light);
+        TestGame.Run(0.5f);
+        PartyCategoryButton body = buttons[PartyCategory.BodyEffect];
+        body.onCategoryClick(body);
+        TestGame.Run(0.1f);
+        light.onCategoryClick(light);
+        TestGame.Run(1f);
+        Assert.True(light.transform.Find("m_IconSelected").gameObject.activeSelf);
+        Assert.True(layers[PartyCategory.SceneLight].activeSelf);
+        Assert.False(layers[PartyCategory.BodyEffect].activeSelf);
+        Assert.Equal(0f, layers[PartyCategory.SceneLight].transform.localPosition.x, 3);
+    }
+
     // Drags a slot by 100 pixels and lets it go over the target slot.
     static void DragSlot(DesignDanceListItemView slot, Transform target)
     {
@@ -304,7 +376,8 @@ public class PartyTests
     [Fact]
     public void DroppedMoveFillsItsSlotAndSlotsTradePlaces()
     {
-        TestGame.Start(GameSceneID.Party).Get<GameRecordStateModel>().SetGuideFinished("firstguide_map_party");
+        GameContextView view = TestGame.Start(GameSceneID.Party);
+        view.Get<GameRecordStateModel>().SetGuideFinished("firstguide_map_party");
         PartyData party = PartyData.Instance;
         List<DesignDanceSkillItemView> cards = CreateDanceDesign(new[] { 5, 9 });
         Engine.Step(0.05f);
@@ -337,6 +410,19 @@ public class PartyTests
         DragSlot(view0, party.danceListItemPosArray[3]);
         Assert.Equal(new[] { -1, -1, 5, 9, -1, -1, -1, -1 }, party.designDanceDataArray);
         Assert.Null(slot0.GetComponent<Image>().sprite);
+
+        // a store price refresh keeps the advanced move's flag
+        view.Get<StoreUpdatePriceSignal>().Dispatch();
+        Assert.True(party.designDanceAdvancedArray[3]);
+        // slot 3's remove button empties it; a later selection shows no effect on the empty slot
+        DesignDanceListItemView view3 = party.danceListItemPosArray[3].GetComponent<DesignDanceListItemView>();
+        DesignDanceListItemRemoveView remove = view3.deleteButton.AddComponent<DesignDanceListItemRemoveView>();
+        remove.targetIndex = 3;
+        remove.OnPointerClick(new PointerEventData(null));
+        party.curDanceListSelectSignal.Dispatch(3);
+        Assert.Equal(-1, party.designDanceDataArray[3]);
+        Assert.False(view3.deleteButton.activeSelf);
+        Assert.False(view3.selectEffectObj.activeSelf);
     }
 
     // The rate-us popup as its prefab holds it: the ask page, the rate page, its three buttons.

@@ -225,8 +225,9 @@ namespace TabTale.Zenmenia
         private void Init()
         {
             // A slot holds a move index only if unlocked and filled; otherwise -1 marks it empty.
+            // The move's advanced flag is kept only as long as the move is.
             gameData.designDanceDataArray[targetIndex] = !isLocked && isInit ? targetAnimIndex : -1;
-            gameData.designDanceAdvancedArray[targetIndex] = false;
+            gameData.designDanceAdvancedArray[targetIndex] = !isLocked && isInit && gameData.designDanceAdvancedArray[targetIndex];
             gameData.danceListItemPosArray[targetIndex] = transform;
             // Avoids duplicate entries, since Init runs again on every store price refresh. A slot
             // that becomes locked is not removed here.
@@ -302,6 +303,7 @@ namespace TabTale.Zenmenia
                 deleteButton.SetActive(false);
                 tipEffectObj.SetActive(false);
                 isInit = false;
+                targetAnimIndex = -1;
                 return;
             }
             GetComponent<Image>().sprite = Sprite.Create(pTexture, new Rect(0, 0, pTexture.width, pTexture.height), Vector2.one * 0.5f);
