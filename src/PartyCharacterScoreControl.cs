@@ -196,8 +196,10 @@ public class PartyCharacterScoreControl : GameView
 
         NeedAddStatusValue += allStarProfit;
 
-        // Zero or negative input spawns nothing and leaves IsPlayStar as it was.
+        // Nothing queued spawns nothing; a loop stopped by PlayStar had nothing left to spawn either,
+        // so IsPlayStar is cleared.
         if (NeedAddStatusValue <= 0) {
+            IsPlayStar = false;
             yield break;
         }
         IsPlayStar = true;

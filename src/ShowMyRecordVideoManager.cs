@@ -511,11 +511,10 @@ public class ShowMyRecordVideoManager : TabTale.GameView, TabTale.IBackButtonLis
             yield break;
         }
         int effectCount = 0;
-        // Counts the enabled design slots across the length of animIndexList. Exactly 8 selects
-        // the long camera path.
+        // Counts the recording's moves in animIndexList. Exactly 8 selects the long camera path.
         for (int i = 0; i < animIndexList.Count; i++)
         {
-            if (gameData.designDanceDataArray[i] < 0)
+            if (animIndexList[i] < 0)
             {
                 continue;
             }
@@ -683,6 +682,9 @@ public class ShowMyRecordVideoManager : TabTale.GameView, TabTale.IBackButtonLis
         {
             isPause = false;
             GameMainController.Instance.ResumeGame();
+            // PauseAnimBgMusic(false) below comes after the music is cleared, so the object sounds
+            // the pause held are let go here.
+            CCSound.UnPauseGameObjectSound();
         }
         animIsPlaying = false;
         isCameraAnimPlaying = false;
@@ -718,6 +720,7 @@ public class ShowMyRecordVideoManager : TabTale.GameView, TabTale.IBackButtonLis
         closeVideo = false;
         timeRecord = 0;
         paused = false;
+        isProcessDance = false;
         // Time.timeScale is reset directly as well, in case a pause set it.
         Time.timeScale = 1;
         PauseAnimBgMusic(false);

@@ -47,7 +47,8 @@ namespace TabTale.Zenmenia
 			this.targetVideoData = videoData;
 			this.showTimesIndex = targetVideoData.showTimesIndex;
 			this.targetShowName = targetVideoData.showName;
-			this.previewTexturePath = targetVideoData.preViewTexturePath;
+			// The saved path is a file name under the persistent data folder.
+			this.previewTexturePath = Path.Combine(Application.persistentDataPath, targetVideoData.preViewTexturePath);
 			int likesNum = targetVideoData.likesNum;
 			bool isNew = targetVideoData.isNew;
 			string dataStr = targetVideoData.saveTime;
@@ -85,7 +86,9 @@ namespace TabTale.Zenmenia
 			Texture2D targetTexture2D = defaultTexture2D as Texture2D;
 			WWW www = new WWW(filePath);
 			yield return www;
-			targetTexture2D = www.texture;
+			// A failed load keeps the fallback texture, and nothing is saved over the preview.
+			if(string.IsNullOrEmpty(www.error))
+				targetTexture2D = www.texture;
 			Debug.Log(" InitPreviewTexture fpath ::"+filePath +"\n www latest state ::"+ www.error);
 			this.targetPreviwImage.texture = targetTexture2D;
 			Debug.Log("targetPreviwImage fpath ::"+filePath +"\n targetTexture2D width::"+targetTexture2D.width+" height::"+targetTexture2D.height);
@@ -99,7 +102,7 @@ namespace TabTale.Zenmenia
 			}
 			// The PlayerPrefs flag keyed by file path makes the PNG re-encode happen once per
 			// file.
-			bool canSaveFile = rectTransform!=null && targetTexture2D!=null&&(PlayerPrefs.GetInt("initPreview"+fpath)==0);
+			bool canSaveFile = string.IsNullOrEmpty(www.error) && rectTransform!=null && targetTexture2D!=null&&(PlayerPrefs.GetInt("initPreview"+fpath)==0);
 			yield return null;
 			if(canSaveFile)
 			{
