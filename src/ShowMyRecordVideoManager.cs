@@ -176,13 +176,13 @@ public class ShowMyRecordVideoManager : TabTale.GameView, TabTale.IBackButtonLis
         CrewCharacterControl = new List<CCCharacterControl>();
         int index = 0;
         // Crew members are stored in pairs in crewCharacterData, at indices 2n and 2n+1 for
-        // position n. Building stops at the first position with no full pair, which also skips the
-        // gray tint and the main couple below.
+        // position n. Building stops at the first position with no full pair; the gray tint and the
+        // main couple below still follow.
         foreach (Vector3 pos in gameData.crewsPosData)
         {
             if ((index * 2 + 1) >= recordVideoData.crewCharacterData.Count)
             {
-                return;
+                break;
             }
             Transform trans = new GameObject("crews_").transform;
             trans.position = pos;
@@ -492,6 +492,8 @@ public class ShowMyRecordVideoManager : TabTale.GameView, TabTale.IBackButtonLis
         {
             StopCoroutine(playDanceCoro);
         }
+        // The effect loop restarts with the dance, so only one ticks.
+        StopCoroutine("StartPlayDanceEffect");
         playDanceCoro = StartCoroutine(StartPlayDance());
     }
 
@@ -509,11 +511,10 @@ public class ShowMyRecordVideoManager : TabTale.GameView, TabTale.IBackButtonLis
             yield break;
         }
         int effectCount = 0;
-        // Counts the enabled design slots across the length of animIndexList. Exactly 8 selects
-        // the long camera path.
+        // Counts the recording's moves in animIndexList. Exactly 8 selects the long camera path.
         for (int i = 0; i < animIndexList.Count; i++)
         {
-            if (gameData.designDanceDataArray[i] < 0)
+            if (animIndexList[i] < 0)
             {
                 continue;
             }
@@ -681,6 +682,9 @@ public class ShowMyRecordVideoManager : TabTale.GameView, TabTale.IBackButtonLis
         {
             isPause = false;
             GameMainController.Instance.ResumeGame();
+            // PauseAnimBgMusic(false) below comes after the music is cleared, so the object sounds
+            // the pause held are let go here.
+            CCSound.UnPauseGameObjectSound();
         }
         animIsPlaying = false;
         isCameraAnimPlaying = false;
@@ -716,6 +720,7 @@ public class ShowMyRecordVideoManager : TabTale.GameView, TabTale.IBackButtonLis
         closeVideo = false;
         timeRecord = 0;
         paused = false;
+        isProcessDance = false;
         // Time.timeScale is reset directly as well, in case a pause set it.
         Time.timeScale = 1;
         PauseAnimBgMusic(false);
