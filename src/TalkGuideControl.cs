@@ -93,6 +93,9 @@ public class TalkGuideControl : CCGameView
     {
         m_NextButton.SetActive(true);
         m_Datas = StoryData.Instance.GetStory(storykey);
+        // A kept control plays the new story from its first line and reports its end again.
+        m_Index = 0;
+        m_Finished = false;
         PlayNext();
     }
 
@@ -100,6 +103,8 @@ public class TalkGuideControl : CCGameView
     {
         m_NextButton.SetActive(true);
         m_Datas = StoryData.Instance.GetStory(storykey);
+        m_Index = 0;
+        m_Finished = false;
         onFinished = finishedAction;
         PlayNext();
     }
@@ -196,7 +201,7 @@ public class TalkGuideControl : CCGameView
 
                 if (data.addGoButton)
                 {
-                    m_LeftRoot.SetSiblingIndex(100);
+                    m_rightRoot.SetSiblingIndex(100);
                 }
                 return;
             }
@@ -235,7 +240,7 @@ public class TalkGuideControl : CCGameView
 
                 if (data.addGoButton)
                 {
-                    m_LeftRoot.SetSiblingIndex(100);
+                    m_rightRoot.SetSiblingIndex(100);
                 }
             }
         }

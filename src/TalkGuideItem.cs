@@ -297,8 +297,14 @@ public class TalkGuideItem : MonoBehaviour
                 m_InAction = false;
             });
         });
-        // Starts the 4-second hint countdown right away, while the swap animation is still
-        // running.
+        // The earlier line's hint and its pending countdown go; the new one starts right away,
+        // while the swap animation is still running.
+        if (m_Guide != null)
+        {
+            m_Guide.Hide();
+            Destroy(m_Guide);
+        }
+        StopAllCoroutines();
         StartCoroutine(Guide());
     }
         
@@ -345,9 +351,7 @@ public class TalkGuideItem : MonoBehaviour
         // Waits an extra frame so the scale tween has ended before the slide starts.
         yield return new WaitForEndOfFrame();
         CCSound.Play(GameAudioType.Story_Move);
-        // No setIgnoreTimeScale here, unlike HideRight, so this slide follows the game's time
-        // scale.
-        LeanTween.moveLocalX(gameObject, -150, 0.3f);
+        LeanTween.moveLocalX(gameObject, -150, 0.3f).setIgnoreTimeScale(true);
         yield return new CCWait(0.3f);
         m_InAction = false;
         OnFinished();

@@ -411,6 +411,106 @@ public class HairCoverTalkTests
         Assert.True(talk == null);
     }
 
+    // A line the game's story table could hold, played under the given key.
+    static void AddStory(string key, params TalkItemData[] lines)
+    {
+        Dictionary<string, List<TalkItemData>> stories = (Dictionary<string, List<TalkItemData>>)typeof(StoryData).GetField("m_TalkData", TestGame.Any).GetValue(StoryData.Instance);
+        stories[key] = new List<TalkItemData>(lines);
+    }
+
+    // A right-side line with a Go button raises the right side over the left, in a new bubble
+    // and in the same speaker's reused one.
+    [Fact]
+    public void RightGoLineIsRaisedOverTheLeftSide()
+    {
+        StartGame(GameSceneID.Map);
+        CreateTalkPrefabs();
+        AddStory("right_go", TalkItemData.CreateGoData(TalkCharacterID.Character_001, TalkDirection.Right, "story_key_19"),
+            TalkItemData.CreateGoData(TalkCharacterID.Character_001, TalkDirection.Right, "story_key_24"));
+        TalkGuideControl talk = TalkGuideControl.Create();
+        Transform left = talk.transform.Find("left");
+        Transform right = talk.transform.Find("right");
+        talk.PlayTalk("right_go");
+        TestGame.Run(1f);
+        Assert.True(right.GetSiblingIndex() > left.GetSiblingIndex());
+
+        talk.GetComponentInChildren<CCButton>().OnPointerClick(Pointer(Vector2.zero));
+        TestGame.Run(1f);
+        Assert.Equal("story_key_24", talk.GetComponentInChildren<TalkGuideItem>().ItemData.msg);
+        Assert.True(right.GetSiblingIndex() > left.GetSiblingIndex());
+    }
+
+    // A dialogue kept after its story plays the next story from its first line to its finish call.
+    [Fact]
+    public void KeptDialoguePlaysASecondStory()
+    {
+        StartGame(GameSceneID.Map);
+        CreateTalkPrefabs();
+        TalkGuideControl talk = TalkGuideControl.Create();
+        talk.SetAutoDestory(false);
+        CCButton next = talk.GetComponentInChildren<CCButton>();
+        bool first = false, second = false;
+        talk.PlayTalk(StoryData.guide_map_story_005, () => first = true);
+        TestGame.Run(1f);
+        next.OnPointerClick(Pointer(Vector2.zero));
+        TestGame.Run(2f);
+        Assert.True(first);
+
+        talk.PlayTalk(StoryData.guide_map_story_003, () => second = true);
+        TestGame.Run(1f);
+        Assert.Contains(talk.GetComponentsInChildren<TalkGuideItem>(), item => item.ItemData.msg == "story_key_19");
+        next.OnPointerClick(Pointer(Vector2.zero));
+        TestGame.Run(1f);
+        next.OnPointerClick(Pointer(Vector2.zero));
+        TestGame.Run(2f);
+        Assert.True(second);
+    }
+
+    // A kept message swapped into a shown bubble drops the earlier line's timer: no hand hint
+    // comes and the message is not closed.
+    [Fact]
+    public void SwappedMessageDropsTheEarlierHint()
+    {
+        StartGame(GameSceneID.Map);
+        CreateTalkPrefabs();
+        TalkGuideControl talk = TalkGuideControl.Create();
+        talk.PlayTalk(StoryData.guide_map_story_005);
+        TestGame.Run(1f);
+        TalkGuideItem item = talk.GetComponentInChildren<TalkGuideItem>();
+        Transform box = item.transform.Find("box");
+        item.ShowMsg(TalkItemData.CreateKeepData(TalkCharacterID.Character_001, TalkDirection.Right, "story_key_19"));
+        TestGame.Run(5f);
+        Assert.Null(Object.FindObjectOfType<CCGuideManager>());
+        TestGame.Run(4f);
+        Assert.True(talk != null);
+        Assert.Equal(Vector3.one, box.localScale);
+    }
+
+    // While the game is paused the left bubble still slides out before the story ends.
+    [Fact]
+    public void LeftBubbleSlidesOutWhilePaused()
+    {
+        StartGame(GameSceneID.Map);
+        CreateTalkPrefabs();
+        TalkGuideControl talk = TalkGuideControl.Create();
+        CCButton next = talk.GetComponentInChildren<CCButton>();
+        TalkGuideItem left = null;
+        float x = 0f;
+        talk.PlayTalk(StoryData.guide_map_story_003, () => x = left.transform.localPosition.x);
+        TestGame.Run(1f);
+        next.OnPointerClick(Pointer(Vector2.zero));
+        TestGame.Run(1f);
+        foreach (TalkGuideItem item in talk.GetComponentsInChildren<TalkGuideItem>())
+            if (item.ItemData.Direction == TalkDirection.Left)
+                left = item;
+
+        Time.timeScale = 0f;
+        next.OnPointerClick(Pointer(Vector2.zero));
+        TestGame.Run(2f);
+        Time.timeScale = 1f;
+        Assert.Equal(-150f, x);
+    }
+
     // The "like" line shows the like emoji in its bubble.
     [Fact]
     public void LikeLineShowsTheLikeEmoji()
