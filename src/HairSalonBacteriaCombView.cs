@@ -76,9 +76,8 @@ public class HairSalonBacteriaCombView : HairSalonBaseItem
             return;
 
         
-        // One-sided differences: any point left of or below the trigger passes, not only points
-        // within 50 units.
-        if (paoWaterParent.position.x - Trigger.position.x < 50 && paoWaterParent.position.y - Trigger.position.y < 50)
+        // Only points within 50 units of the water bubbles pass.
+        if (Mathf.Abs(paoWaterParent.position.x - Trigger.position.x) < 50 && Mathf.Abs(paoWaterParent.position.y - Trigger.position.y) < 50)
         {
             // Time only accumulates while inside the area; leaving it keeps the total rather than
             // resetting it.

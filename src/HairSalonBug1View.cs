@@ -96,6 +96,8 @@ public class HairSalonBug1View : GameView
         float dis = Mathf.Sqrt((pos.x - bug2Pos.x)*(pos.x - bug2Pos.x) + (pos.y - bug2Pos.y)*(pos.y - bug2Pos.y));
         // Duration scales with distance at 225 units per second: a 450-unit run takes 2 s.
         float time =dis / 450 * 2;
+        // The next run starts where this one ends.
+        bug2Pos = pos;
         LeanTween.moveLocal(bug.gameObject, pos, time).setDelay(UnityEngine.Random.Range(0.1f, 0.6f)).setOnComplete(randomRun);
     }
 

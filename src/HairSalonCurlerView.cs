@@ -73,7 +73,8 @@ public class HairSalonCurlerView : HairSalonBaseItem
 
     protected override void OnCCDragMove(PointerEventData eventData)
     {
-        if (!enableDrag)
+        // A finger still down after its curler went on (and the model was destroyed) moves nothing.
+        if (!enableDrag || !InDrag)
             return;
         base.OnCCDragMove(eventData);
         // Despite the name, a collider hit shows the 2D icon and hides the 3D model.
@@ -190,8 +191,9 @@ public class HairSalonCurlerView : HairSalonBaseItem
         while (hairAnim.IsPlaying(name))
             yield return new WaitForEndOfFrame();
         CCSound.Stop(gameObject);
-        // Only the third curler placed runs the oil sequence and moves to the next step.
-        if (HairSalonData.Instance.curlyAnimList.Count == 3)
+        // Only the third curler placed runs the oil sequence and moves to the next step; an
+        // earlier clip cut short by it ends here too.
+        if (HairSalonData.Instance.curlyAnimList.Count == 3 && HairSalonData.Instance.curlyAnimList[2] == name)
         {
             HairSalonData.Instance.oil = CCLoad.LoadGameObject("salon_oil", null, false);
             CCAction.MoveLocalX(HairSalonData.Instance.oil, -0.325f, 1, LeanTweenType.linear);

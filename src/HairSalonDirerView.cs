@@ -208,6 +208,9 @@ public class HairSalonDirerView : HairSalonBaseItem
 
     protected override void OnCCDragMove(PointerEventData eventData)
     {
+        // Moves after the drag ended (the last bubble cleared under a finger still down) leave the
+        // put-away dryer alone.
+        if (!InDrag) return;
         base.OnCCDragMove(eventData);
 
         //选取3D吹风机
@@ -216,8 +219,7 @@ public class HairSalonDirerView : HairSalonBaseItem
             baseImg.color = Color.white;
             moveTarget.gameObject.SetActive(false);
 
-            // Relies on Load3DItem having run in OnCCDragStart; if a move arrives without a
-            // started drag, itemObj is null here.
+            // Load3DItem has run in OnCCDragStart, which started the drag.
             itemObj.SetActive(false);
         }
         else

@@ -27,7 +27,9 @@ public class HairSalonMirrorController : MonoBehaviour
 
     private void OnDestroy()
     {
-        // Clearing these fields does not release the render texture or the material instance.
+        // The render texture and the material instance are this mirror's own and go with it.
+        Destroy(rt);
+        Destroy(ma);
         rt = null;
         ma = null;
     }

@@ -64,9 +64,7 @@ public class HairSalonPaoWater : GameView
 		}
 		if (Mathf.Abs(rect.position.x - trigger.position.x) < 1f)
 		{
-			// Only the signed y difference is tested here, so any trigger above the spot's y minus
-			// 0.3 passes, while x is checked both ways.
-			if (rect.position.y - trigger.position.y < 0.3f)
+			if (Mathf.Abs(rect.position.y - trigger.position.y) < 0.3f)
 			{
 				showPaotime += Time.deltaTime;
 				if (showPaotime >= showPaoNeedTime)
@@ -95,11 +93,9 @@ public class HairSalonPaoWater : GameView
 		{
 			return;
 		}
-		// Both axes use signed differences with no Abs, so the box stretches without limit toward
-		// smaller x and y.
-		if (rect.position.x - trigger.position.x < 0.4f)
+		if (Mathf.Abs(rect.position.x - trigger.position.x) < 0.4f)
 		{
-			if (rect.position.y - trigger.position.y < 0.4f)
+			if (Mathf.Abs(rect.position.y - trigger.position.y) < 0.4f)
 			{
 				clearPaotime += Time.deltaTime;
 				if (clearPaotime >= clearPaoNeedTime)
@@ -108,9 +104,9 @@ public class HairSalonPaoWater : GameView
 					// This reuses showPaoComplete with parameter 1, so clearing foam dispatches
 					// (true, 1); the shower counts those true dispatches to end its step.
 					LeanTween.alpha(paoRect, 0f, 1f).setOnComplete(showPaoComplete).setOnCompleteParam(1);
-					// This fades the water image out while the foam fades; showWaterComplete then
-					// sends (false, 1), which the shampoo and shower handlers both ignore.
-					LeanTween.alpha(waterRect, 0f, 1f).onComplete = showWaterComplete;
+					// The water shows while the foam fades; showWaterComplete then sends (false, 1),
+					// which the shampoo and shower handlers both ignore.
+					LeanTween.alpha(waterRect, 1f, 1f).onComplete = showWaterComplete;
 				}
 			}
 		}
@@ -128,7 +124,7 @@ public class HairSalonPaoWater : GameView
 		{
 			return;
 		}
-		if (rect.position.x - trigger.position.x < 0.25f && rect.position.y - trigger.position.y < 0.25f)
+		if (Mathf.Abs(rect.position.x - trigger.position.x) < 0.25f && Mathf.Abs(rect.position.y - trigger.position.y) < 0.25f)
 		{
 			clearWatertime += Time.deltaTime;
 			// The ping-pong wobble is built once and then only paused and resumed, so repeated

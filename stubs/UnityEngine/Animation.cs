@@ -24,12 +24,24 @@ namespace UnityEngine
 	{
 		private string m_Playing;
 		private float m_StartTime;
+		// Lists rather than a dictionary, so that Instantiate gives the copy its own clips.
+		private List<string> m_Names = new List<string>();
+		private List<AnimationClip> m_Clips = new List<AnimationClip>();
 
 		public AnimationClip clip;
 
+		public void AddClip(AnimationClip clip, string newName)
+		{
+			m_Names.Add(newName);
+			m_Clips.Add(clip);
+		}
+
 		public AnimationClip GetClip(string name)
 		{
-			return clip != null && clip.name == name ? clip : null;
+			if (clip != null && clip.name == name)
+				return clip;
+			int i = m_Names.IndexOf(name);
+			return i >= 0 ? m_Clips[i] : null;
 		}
 
 		public bool Play()
@@ -53,7 +65,7 @@ namespace UnityEngine
 
 		public bool IsPlaying(string name)
 		{
-			return m_Playing == name && clip != null && Time.time - m_StartTime < clip.length;
+			return m_Playing == name && GetClip(name) != null && Time.time - m_StartTime < GetClip(name).length;
 		}
 	}
 

@@ -41,6 +41,8 @@ public class HairCoverTalkTests
         spot.pao = Program.Add<Image>(go, "pao");
         spot.paoRect = spot.pao.rectTransform;
         spot.water = Program.Add<Image>(go, "water");
+        // The water shows only once the shower has rinsed the foam off.
+        spot.water.color = new Color(1f, 1f, 1f, 0f);
         spot.waterRect = spot.water.rectTransform;
         spot.index = 1;
         go.SetActive(true);
@@ -56,7 +58,8 @@ public class HairCoverTalkTests
         T tool = go.AddComponent<T>();
         tool.baseImg = go.AddComponent<Image>();
         tool.Trigger = Program.Add<Image>(go, "trigger").rectTransform;
-        Program.Set(tool, "paoWaterParent", spots);
+        if (spots != null)
+            Program.Set(tool, "paoWaterParent", spots);
         return tool;
     }
 
@@ -122,6 +125,10 @@ public class HairCoverTalkTests
         backs.gameObject.AddComponent<Image>();
         Program.Set(backs, "m_icon", Program.Add<Image>(backs.gameObject, "icon"));
         backs.m_stepType = HairSalonStepType.HairBack;
+        HairSalonCategoryButton fronts = Program.Add<HairSalonCategoryButton>(panelGo, "fronts");
+        fronts.gameObject.AddComponent<Image>();
+        Program.Set(fronts, "m_icon", Program.Add<Image>(fronts.gameObject, "icon"));
+        fronts.m_stepType = HairSalonStepType.HairFront;
 
         Program.Set(scene, "m_StepTools", new HairSalonBaseItem[] { shampoo, shower });
         Program.Set(scene, "m_StylePanel", panel);
@@ -173,6 +180,7 @@ public class HairCoverTalkTests
         Assert.Equal(2, m_Stars.Count);
         Assert.Equal(HairSalonStepType.Shower, finished[1]);
         Assert.Equal(fans + 5, GameData.Instance.CharacterFans);
+        Assert.Equal(1f, Object.FindObjectOfType<HairSalonPaoWater>().water.color.a);
         Assert.False(shower.gameObject.activeSelf);
         Assert.True(panel.gameObject.activeSelf);
 
@@ -200,6 +208,13 @@ public class HairCoverTalkTests
         Assert.True(bride.Dress.GetDressObject(DressCategory.HairBack).activeSelf);
         Assert.Equal(3, m_Stars.Count);
         Assert.Equal(3, m_Manager.LoadCharacter(GameCharacterID.Girl).Dress.GetDressItem(DressCategory.HairBack).itemIndex);
+
+        // A front hairstyle, a step of its own, gives the salon's stars again.
+        panel.GetComponentsInChildren<HairSalonCategoryButton>()[2].OnPointerClick(Pointer(Vector2.zero));
+        TestGame.Run(1f);
+        styles = panel.GetComponentsInChildren<HairSalonItemButton>();
+        styles[bride.Dress.GetDressItem(DressCategory.HairFront).itemIndex % 8].OnPointerClick(Pointer(Vector2.zero));
+        Assert.Equal(new List<int> { star, star, star, star }, m_Stars);
     }
 
     // The dryer held over the head makes the bride blink until it is put down, each spot it
@@ -232,6 +247,91 @@ public class HairCoverTalkTests
         Engine.Step(0.05f);
         Assert.True(m_Manager.MainCharacter.Dress.GetDress("salon_fake_hair") == null);
         Assert.True(m_Manager.MainCharacter.Dress.GetDressObject(DressCategory.HairBack).activeSelf);
+    }
+
+    // Job 30, the dryer: once the last spot is dried the dryer is put away for good, though the
+    // finger stays down and goes on moving.
+    [Fact]
+    public void DryerStaysPutAwayAfterTheLastSpot()
+    {
+        StartGame(GameSceneID.HairSalon);
+        List<int> states = new List<int>();
+        m_View.Get<HairSalonDyeAnimationSignal>().AddListener(state => states.Add(state));
+        GameObject drop = Prefab("salon_drop_water");
+        HairSalonDropWaterControl drip = drop.AddComponent<HairSalonDropWaterControl>();
+        drip.img = drop.AddComponent<Image>();
+        drip.imgRect = drip.img.rectTransform;
+        drop.SetActive(true);
+
+        GameObject root = new GameObject("HairSalon");
+        root.SetActive(false);
+        RectTransform spots = Program.Add<RectTransform>(root, "spots");
+        Spot(spots.gameObject, CCTool.GetScreenToUIWorldPos(new Vector3(100f, 100f, 0f)));
+        HairSalonDirerView dryer = Tool<HairSalonDirerView>(root, spots);
+        dryer.moveTarget = Program.Add<RectTransform>(dryer.gameObject, "wind");
+        dryer.dropWater = drop;
+        dryer.m_3DItemName = "salon_dryer";
+        dryer.m_Collider = Program.Add<BoxCollider>(root, "frame");
+        dryer.gameObject.SetActive(true);
+        root.SetActive(true);
+        TestGame.Run(0.1f);
+
+        // The water dries off after 0.8 s on the spot and fades for a second; the finger stays on.
+        Hold(dryer, new Vector2(100f, 100f), 2.5f);
+        int putAway = states.IndexOf(3);
+        Assert.True(putAway > 0);
+        Assert.DoesNotContain(2, states.GetRange(putAway, states.Count - putAway));
+    }
+
+    // Job 30, the curlers: each goes on its own part of the head and curls it; the third, put on
+    // while the second still curls, brings the oil and ends the step once.
+    [Fact]
+    public void ThirdCurlerEndsTheStepOnce()
+    {
+        StartGame(GameSceneID.HairSalon);
+        List<HairSalonStepType> finished = new List<HairSalonStepType>();
+        m_View.Get<HairSalonToNextStepSignal>().AddListener(step => finished.Add(step));
+        HairSalonData.Instance.Reset(m_Manager.MainCharacter.Dress.HairColor);
+        GameObject hair = new GameObject("salon_fake_hair");
+        hair.AddComponent<DefaultHairMatCtrl>().mats = new Material[0];
+        Animation curls = hair.AddComponent<Animation>();
+        foreach (string clip in new[] { "hair_01", "hair_02", "hair_03", "hair_putdownhair" })
+            curls.AddClip(Resources.Load<AnimationClip>(clip), clip);
+        HairSalonData.Instance.fakeHair = hair;
+        Resources.Load<GameObject>("salon_oil").AddComponent<Animation>();
+        // The main camera looks at her head from 2 units in front.
+        Camera.main.transform.position = new Vector3(0f, 1.1f, -2f);
+
+        GameObject root = new GameObject("HairSalon");
+        root.SetActive(false);
+        GameObject mask = new GameObject("mask");
+        mask.transform.SetParent(root.transform);
+        Material[] heads = { new Material(Shader.Find("Hair")), new Material(Shader.Find("Hair")), new Material(Shader.Find("Hair")) };
+        HairSalonCurlerView[] curlers = new HairSalonCurlerView[3];
+        for (int i = 0; i < 3; i++)
+        {
+            curlers[i] = Tool<HairSalonCurlerView>(root, null);
+            curlers[i].m_3DItemName = "salon_curler";
+            curlers[i].m_Collider = Program.Add<BoxCollider>(root, "frame");
+            Program.Set(curlers[i], "mask", mask);
+            Program.Set(curlers[i], "mats", heads);
+            Program.Set(curlers[i], "oilPS", Program.Add<ParticleSystem>(root, "oil"));
+            curlers[i].gameObject.SetActive(true);
+        }
+        root.SetActive(true);
+        TestGame.Run(0.1f);
+
+        // Dragged onto the left, middle and right of the head.
+        float[] zones = { -0.01f, 0.05f, 0.11f };
+        for (int i = 0; i < 3; i++)
+        {
+            Input.mousePosition = Camera.main.WorldToScreenPoint(new Vector3(zones[i], 1.1f, -0.23f));
+            Hold(curlers[i], Input.mousePosition, 0.05f);
+            TestGame.Run(i == 0 ? 1.5f : 0.3f);
+        }
+        Assert.Equal(new List<string> { "hair_01", "hair_02", "hair_03" }, HairSalonData.Instance.curlyAnimList);
+        TestGame.Run(8f);
+        Assert.Equal(new List<HairSalonStepType> { HairSalonStepType.Curler }, finished);
     }
 
     static CCButton Button(GameObject parent, string name, GameButtonID id)
