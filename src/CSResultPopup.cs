@@ -195,12 +195,17 @@ public class CSResultPopup : CCPopupView
 	/// Blocks a second Save until the save callback runs, so one tap dispatches only one save.
 	/// </summary>
 	bool issaveImage = false;
+	bool isSelectEffect = false;
 	protected override void OnButtonClick(CCButton button)
 	{
 		base.OnButtonClick (button);
 		switch (button.ButtonID) 
 		{
 		case GameButtonID.CS_Result_OK:
+			// The select effect runs once; OK is hidden at its end.
+			if (isSelectEffect)
+				return;
+			isSelectEffect = true;
 			StartCoroutine (showSelectEffect ());
 			break;
 		case GameButtonID.CS_Result_Save:

@@ -125,14 +125,14 @@ public class CSStartPopup : CCPopupView
 
 	IEnumerator MyDelayClose()
 	{
+		// Touch is blocked from the pick on, so a second cover cannot be picked while closing.
+		m_MainCtrl.SetTouchEnable (false);
 		CCSound.Play (GameAudioType.Story_Scale);
 		CCAction.ScaleTo (m_Talk, Vector3.zero, 0.2f, LeanTweenType.linear).setEase (LeanTweenType.easeInBack);
 		yield return new WaitForSeconds (0.2f);
 
 		CCSound.Play (GameAudioType.Story_Move);
 		CCAction.MoveLocalX (m_Bottom, 0f, 0.3f, LeanTweenType.linear);
-		// Touch is blocked only for the last 0.3 s slide; the 0.2 s before it still takes input.
-		m_MainCtrl.SetTouchEnable (false);
 		yield return new WaitForSeconds (0.3f);
 		ClosePopup ();
 		m_MainCtrl.SetTouchEnable (true);

@@ -63,6 +63,9 @@ public class CoverShootPhotoView : GameView
 		// The true and false dispatches bracket the grab, so whatever listens is shown only for
 		// this capture.
 		m_CoverShowSingal.Dispatch (true);
+		// A retake replaces the slot's earlier shot, which is destroyed as on disable.
+		if (this.m_ShotTexture != null)
+			Destroy (this.m_ShotTexture);
 		this.m_ShotTexture = CCLoad.GetScreenShotWithWidth (592, null, TextureFormat.RGB24);
 		m_Photo.sprite = CCTool.TextureToSprite (this.m_ShotTexture);
 		byte[] bytes = m_ShotTexture.EncodeToPNG ();
