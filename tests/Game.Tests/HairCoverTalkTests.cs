@@ -41,6 +41,8 @@ public class HairCoverTalkTests
         spot.pao = Program.Add<Image>(go, "pao");
         spot.paoRect = spot.pao.rectTransform;
         spot.water = Program.Add<Image>(go, "water");
+        // The water shows only once the shower has rinsed the foam off.
+        spot.water.color = new Color(1f, 1f, 1f, 0f);
         spot.waterRect = spot.water.rectTransform;
         spot.index = 1;
         go.SetActive(true);
@@ -56,7 +58,8 @@ public class HairCoverTalkTests
         T tool = go.AddComponent<T>();
         tool.baseImg = go.AddComponent<Image>();
         tool.Trigger = Program.Add<Image>(go, "trigger").rectTransform;
-        Program.Set(tool, "paoWaterParent", spots);
+        if (spots != null)
+            Program.Set(tool, "paoWaterParent", spots);
         return tool;
     }
 
@@ -122,6 +125,10 @@ public class HairCoverTalkTests
         backs.gameObject.AddComponent<Image>();
         Program.Set(backs, "m_icon", Program.Add<Image>(backs.gameObject, "icon"));
         backs.m_stepType = HairSalonStepType.HairBack;
+        HairSalonCategoryButton fronts = Program.Add<HairSalonCategoryButton>(panelGo, "fronts");
+        fronts.gameObject.AddComponent<Image>();
+        Program.Set(fronts, "m_icon", Program.Add<Image>(fronts.gameObject, "icon"));
+        fronts.m_stepType = HairSalonStepType.HairFront;
 
         Program.Set(scene, "m_StepTools", new HairSalonBaseItem[] { shampoo, shower });
         Program.Set(scene, "m_StylePanel", panel);
@@ -173,6 +180,7 @@ public class HairCoverTalkTests
         Assert.Equal(2, m_Stars.Count);
         Assert.Equal(HairSalonStepType.Shower, finished[1]);
         Assert.Equal(fans + 5, GameData.Instance.CharacterFans);
+        Assert.Equal(1f, Object.FindObjectOfType<HairSalonPaoWater>().water.color.a);
         Assert.False(shower.gameObject.activeSelf);
         Assert.True(panel.gameObject.activeSelf);
 
@@ -200,6 +208,13 @@ public class HairCoverTalkTests
         Assert.True(bride.Dress.GetDressObject(DressCategory.HairBack).activeSelf);
         Assert.Equal(3, m_Stars.Count);
         Assert.Equal(3, m_Manager.LoadCharacter(GameCharacterID.Girl).Dress.GetDressItem(DressCategory.HairBack).itemIndex);
+
+        // A front hairstyle, a step of its own, gives the salon's stars again.
+        panel.GetComponentsInChildren<HairSalonCategoryButton>()[2].OnPointerClick(Pointer(Vector2.zero));
+        TestGame.Run(1f);
+        styles = panel.GetComponentsInChildren<HairSalonItemButton>();
+        styles[bride.Dress.GetDressItem(DressCategory.HairFront).itemIndex % 8].OnPointerClick(Pointer(Vector2.zero));
+        Assert.Equal(new List<int> { star, star, star, star }, m_Stars);
     }
 
     // The dryer held over the head makes the bride blink until it is put down, each spot it
@@ -232,6 +247,91 @@ public class HairCoverTalkTests
         Engine.Step(0.05f);
         Assert.True(m_Manager.MainCharacter.Dress.GetDress("salon_fake_hair") == null);
         Assert.True(m_Manager.MainCharacter.Dress.GetDressObject(DressCategory.HairBack).activeSelf);
+    }
+
+    // Job 30, the dryer: once the last spot is dried the dryer is put away for good, though the
+    // finger stays down and goes on moving.
+    [Fact]
+    public void DryerStaysPutAwayAfterTheLastSpot()
+    {
+        StartGame(GameSceneID.HairSalon);
+        List<int> states = new List<int>();
+        m_View.Get<HairSalonDyeAnimationSignal>().AddListener(state => states.Add(state));
+        GameObject drop = Prefab("salon_drop_water");
+        HairSalonDropWaterControl drip = drop.AddComponent<HairSalonDropWaterControl>();
+        drip.img = drop.AddComponent<Image>();
+        drip.imgRect = drip.img.rectTransform;
+        drop.SetActive(true);
+
+        GameObject root = new GameObject("HairSalon");
+        root.SetActive(false);
+        RectTransform spots = Program.Add<RectTransform>(root, "spots");
+        Spot(spots.gameObject, CCTool.GetScreenToUIWorldPos(new Vector3(100f, 100f, 0f)));
+        HairSalonDirerView dryer = Tool<HairSalonDirerView>(root, spots);
+        dryer.moveTarget = Program.Add<RectTransform>(dryer.gameObject, "wind");
+        dryer.dropWater = drop;
+        dryer.m_3DItemName = "salon_dryer";
+        dryer.m_Collider = Program.Add<BoxCollider>(root, "frame");
+        dryer.gameObject.SetActive(true);
+        root.SetActive(true);
+        TestGame.Run(0.1f);
+
+        // The water dries off after 0.8 s on the spot and fades for a second; the finger stays on.
+        Hold(dryer, new Vector2(100f, 100f), 2.5f);
+        int putAway = states.IndexOf(3);
+        Assert.True(putAway > 0);
+        Assert.DoesNotContain(2, states.GetRange(putAway, states.Count - putAway));
+    }
+
+    // Job 30, the curlers: each goes on its own part of the head and curls it; the third, put on
+    // while the second still curls, brings the oil and ends the step once.
+    [Fact]
+    public void ThirdCurlerEndsTheStepOnce()
+    {
+        StartGame(GameSceneID.HairSalon);
+        List<HairSalonStepType> finished = new List<HairSalonStepType>();
+        m_View.Get<HairSalonToNextStepSignal>().AddListener(step => finished.Add(step));
+        HairSalonData.Instance.Reset(m_Manager.MainCharacter.Dress.HairColor);
+        GameObject hair = new GameObject("salon_fake_hair");
+        hair.AddComponent<DefaultHairMatCtrl>().mats = new Material[0];
+        Animation curls = hair.AddComponent<Animation>();
+        foreach (string clip in new[] { "hair_01", "hair_02", "hair_03", "hair_putdownhair" })
+            curls.AddClip(Resources.Load<AnimationClip>(clip), clip);
+        HairSalonData.Instance.fakeHair = hair;
+        Resources.Load<GameObject>("salon_oil").AddComponent<Animation>();
+        // The main camera looks at her head from 2 units in front.
+        Camera.main.transform.position = new Vector3(0f, 1.1f, -2f);
+
+        GameObject root = new GameObject("HairSalon");
+        root.SetActive(false);
+        GameObject mask = new GameObject("mask");
+        mask.transform.SetParent(root.transform);
+        Material[] heads = { new Material(Shader.Find("Hair")), new Material(Shader.Find("Hair")), new Material(Shader.Find("Hair")) };
+        HairSalonCurlerView[] curlers = new HairSalonCurlerView[3];
+        for (int i = 0; i < 3; i++)
+        {
+            curlers[i] = Tool<HairSalonCurlerView>(root, null);
+            curlers[i].m_3DItemName = "salon_curler";
+            curlers[i].m_Collider = Program.Add<BoxCollider>(root, "frame");
+            Program.Set(curlers[i], "mask", mask);
+            Program.Set(curlers[i], "mats", heads);
+            Program.Set(curlers[i], "oilPS", Program.Add<ParticleSystem>(root, "oil"));
+            curlers[i].gameObject.SetActive(true);
+        }
+        root.SetActive(true);
+        TestGame.Run(0.1f);
+
+        // Dragged onto the left, middle and right of the head.
+        float[] zones = { -0.01f, 0.05f, 0.11f };
+        for (int i = 0; i < 3; i++)
+        {
+            Input.mousePosition = Camera.main.WorldToScreenPoint(new Vector3(zones[i], 1.1f, -0.23f));
+            Hold(curlers[i], Input.mousePosition, 0.05f);
+            TestGame.Run(i == 0 ? 1.5f : 0.3f);
+        }
+        Assert.Equal(new List<string> { "hair_01", "hair_02", "hair_03" }, HairSalonData.Instance.curlyAnimList);
+        TestGame.Run(8f);
+        Assert.Equal(new List<HairSalonStepType> { HairSalonStepType.Curler }, finished);
     }
 
     static CCButton Button(GameObject parent, string name, GameButtonID id)
@@ -409,6 +509,106 @@ public class HairCoverTalkTests
         TestGame.Run(2f);
         Assert.True(finished);
         Assert.True(talk == null);
+    }
+
+    // A line the game's story table could hold, played under the given key.
+    static void AddStory(string key, params TalkItemData[] lines)
+    {
+        Dictionary<string, List<TalkItemData>> stories = (Dictionary<string, List<TalkItemData>>)typeof(StoryData).GetField("m_TalkData", TestGame.Any).GetValue(StoryData.Instance);
+        stories[key] = new List<TalkItemData>(lines);
+    }
+
+    // A right-side line with a Go button raises the right side over the left, in a new bubble
+    // and in the same speaker's reused one.
+    [Fact]
+    public void RightGoLineIsRaisedOverTheLeftSide()
+    {
+        StartGame(GameSceneID.Map);
+        CreateTalkPrefabs();
+        AddStory("right_go", TalkItemData.CreateGoData(TalkCharacterID.Character_001, TalkDirection.Right, "story_key_19"),
+            TalkItemData.CreateGoData(TalkCharacterID.Character_001, TalkDirection.Right, "story_key_24"));
+        TalkGuideControl talk = TalkGuideControl.Create();
+        Transform left = talk.transform.Find("left");
+        Transform right = talk.transform.Find("right");
+        talk.PlayTalk("right_go");
+        TestGame.Run(1f);
+        Assert.True(right.GetSiblingIndex() > left.GetSiblingIndex());
+
+        talk.GetComponentInChildren<CCButton>().OnPointerClick(Pointer(Vector2.zero));
+        TestGame.Run(1f);
+        Assert.Equal("story_key_24", talk.GetComponentInChildren<TalkGuideItem>().ItemData.msg);
+        Assert.True(right.GetSiblingIndex() > left.GetSiblingIndex());
+    }
+
+    // A dialogue kept after its story plays the next story from its first line to its finish call.
+    [Fact]
+    public void KeptDialoguePlaysASecondStory()
+    {
+        StartGame(GameSceneID.Map);
+        CreateTalkPrefabs();
+        TalkGuideControl talk = TalkGuideControl.Create();
+        talk.SetAutoDestory(false);
+        CCButton next = talk.GetComponentInChildren<CCButton>();
+        bool first = false, second = false;
+        talk.PlayTalk(StoryData.guide_map_story_005, () => first = true);
+        TestGame.Run(1f);
+        next.OnPointerClick(Pointer(Vector2.zero));
+        TestGame.Run(2f);
+        Assert.True(first);
+
+        talk.PlayTalk(StoryData.guide_map_story_003, () => second = true);
+        TestGame.Run(1f);
+        Assert.Contains(talk.GetComponentsInChildren<TalkGuideItem>(), item => item.ItemData.msg == "story_key_19");
+        next.OnPointerClick(Pointer(Vector2.zero));
+        TestGame.Run(1f);
+        next.OnPointerClick(Pointer(Vector2.zero));
+        TestGame.Run(2f);
+        Assert.True(second);
+    }
+
+    // A kept message swapped into a shown bubble drops the earlier line's timer: no hand hint
+    // comes and the message is not closed.
+    [Fact]
+    public void SwappedMessageDropsTheEarlierHint()
+    {
+        StartGame(GameSceneID.Map);
+        CreateTalkPrefabs();
+        TalkGuideControl talk = TalkGuideControl.Create();
+        talk.PlayTalk(StoryData.guide_map_story_005);
+        TestGame.Run(1f);
+        TalkGuideItem item = talk.GetComponentInChildren<TalkGuideItem>();
+        Transform box = item.transform.Find("box");
+        item.ShowMsg(TalkItemData.CreateKeepData(TalkCharacterID.Character_001, TalkDirection.Right, "story_key_19"));
+        TestGame.Run(5f);
+        Assert.Null(Object.FindObjectOfType<CCGuideManager>());
+        TestGame.Run(4f);
+        Assert.True(talk != null);
+        Assert.Equal(Vector3.one, box.localScale);
+    }
+
+    // While the game is paused the left bubble still slides out before the story ends.
+    [Fact]
+    public void LeftBubbleSlidesOutWhilePaused()
+    {
+        StartGame(GameSceneID.Map);
+        CreateTalkPrefabs();
+        TalkGuideControl talk = TalkGuideControl.Create();
+        CCButton next = talk.GetComponentInChildren<CCButton>();
+        TalkGuideItem left = null;
+        float x = 0f;
+        talk.PlayTalk(StoryData.guide_map_story_003, () => x = left.transform.localPosition.x);
+        TestGame.Run(1f);
+        next.OnPointerClick(Pointer(Vector2.zero));
+        TestGame.Run(1f);
+        foreach (TalkGuideItem item in talk.GetComponentsInChildren<TalkGuideItem>())
+            if (item.ItemData.Direction == TalkDirection.Left)
+                left = item;
+
+        Time.timeScale = 0f;
+        next.OnPointerClick(Pointer(Vector2.zero));
+        TestGame.Run(2f);
+        Time.timeScale = 1f;
+        Assert.Equal(-150f, x);
     }
 
     // The "like" line shows the like emoji in its bubble.
