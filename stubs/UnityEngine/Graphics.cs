@@ -105,7 +105,7 @@ namespace UnityEngine
 		{
 			for (int j = 0; j < (int)source.height; j++)
 				for (int i = 0; i < (int)source.width; i++)
-					SetPixel(destX + i, destY + j, new Color(0f, 0f, 0f, 0f));
+					SetPixel(destX + i, destY + j, Color.clear);
 		}
 
 		public bool Resize(int width, int height)
@@ -358,7 +358,7 @@ namespace UnityEngine
 		public Material(Shader shader)
 		{
 			this.shader = shader;
-			Set("_Color", new Color(1f, 1f, 1f, 1f));
+			Set("_Color", Color.white);
 			Set("_MainTex", null);
 		}
 
