@@ -9,7 +9,7 @@ using UnityEngine.UI;
 using Xunit;
 using static TestGame;
 
-// Jobs 23-25: the dress scenes, the face-morph scene and the "my dances" popup, played through
+// The dress scenes, the face-morph scene and the "my dances" popup, played through
 // their own buttons.
 public class DressFaceTests
 {
@@ -111,7 +111,7 @@ public class DressFaceTests
         return scene;
     }
 
-    // Job 23: in the bride's first visit the first tab's list is locked by position; a free dress
+    // In the bride's first visit the first tab's list is locked by position; a free dress
     // goes on, pays its stars once, takes the colours from the bar and is saved; tapped again it
     // comes off; a tab turns the camera to its close-up; the finished bar shows Next, which leads
     // back to the map while the guide runs.
@@ -212,7 +212,7 @@ public class DressFaceTests
         Assert.Equal(35, PartyData.Instance.GetCategoryScore(PartyScoreCategory.GirlStyle));
     }
 
-    // Job 23, groom: the bride is put away and a groom loaded; what he is given, from the list or
+    // Groom: the bride is put away and a groom loaded; what he is given, from the list or
     // the colour bar, is his and saved as his; Next leads on to the spa.
     [Fact]
     public void GroomIsDressedAndSavedApartThenGoesToTheSpa()
@@ -242,7 +242,7 @@ public class DressFaceTests
         Assert.Equal(GameSceneID.Spa, Asked());
     }
 
-    // Job 24: the first tab (eye colour) lists its items with the worn one marked; a free item is
+    // The first tab (eye colour) lists its items with the worn one marked; a free item is
     // put on the face and saved, a locked one is not; another tab refills the list; the name
     // button opens the rename popup, whose OK sends the typed name, shown and saved; Next leads to the map.
     [Fact]
@@ -331,7 +331,7 @@ public class DressFaceTests
         Assert.Equal(GameSceneID.Map, Asked());
     }
 
-    // Job 25: the map's video button opens "my dances": the saved videos newest first with their
+    // The map's video button opens "my dances": the saved videos newest first with their
     // previews, then two empty cells; delete drops one from the list and the save; play clears
     // "new", saves and asks for the replay.
     [Fact]

@@ -87,7 +87,7 @@ public class MapSnapshotTests
         Engine.Step(0.05f);
     }
 
-    // Job 22: the map shows rank, fans and the head snapshot in the face icon, slides in, follows
+    // The map shows rank, fans and the head snapshot in the face icon, slides in, follows
     // a finger drag and, let go past its soft edge, springs back to it.
     [Fact]
     public void MapShowsRankFansAndFaceAndScrollsByDrag()
@@ -122,7 +122,7 @@ public class MapSnapshotTests
         Assert.Equal(140f, m_Map.transform.position.x, 3);
     }
 
-    // Job 22, guides: with the intro seen, the dress-up invite plays once the map is in; the map
+    // Guides: with the intro seen, the dress-up invite plays once the map is in; the map
     // holds still meanwhile, and after the talk the hand points at the dress house above the mask.
     [Fact]
     public void DressUpGuideTalksThenPointsAtTheDressHouse()
@@ -166,7 +166,7 @@ public class MapSnapshotTests
         Assert.Equal(160f, m_Map.transform.localPosition.x, 3);
     }
 
-    // Job 26: the map writes the bride's head shot as a 300x300 PNG with alpha, and the player's
+    // The map writes the bride's head shot as a 300x300 PNG with alpha, and the player's
     // own rank row shows that file as its head icon.
     [Fact]
     public void HeadShotIsSavedAsPngThatTheRankRowShows()
@@ -198,7 +198,7 @@ public class MapSnapshotTests
         Assert.Equal(new Vector2(55f, 55f), icon.rectTransform.sizeDelta);
     }
 
-    // Job 26: the hair salon's wedding-book shot is taken through the scene's camera, which the
+    // The hair salon's wedding-book shot is taken through the scene's camera, which the
     // scene keeps.
     [Fact]
     public void HairSalonShotIsSavedAndTheSceneCameraStays()
@@ -212,7 +212,7 @@ public class MapSnapshotTests
         Assert.Same(main, Camera.main);
     }
 
-    // Job 20: with three counted scenes played, the map opens the rate-us popup once it has slid in,
+    // With three counted scenes played, the map opens the rate-us popup once it has slid in,
     // and the daily gift card once rate-us has closed; the card marks itself shown. On a later
     // arrival, even after three more scenes, neither opens again.
     [Fact]
@@ -248,7 +248,7 @@ public class MapSnapshotTests
         Assert.Null(Object.FindObjectOfType<DailyGiftPopupView>());
     }
 
-    // Job 22, guides: after four parties with story 4 still to see, the map opens the rank popup,
+    // Guides: after four parties with story 4 still to see, the map opens the rank popup,
     // where story 4 plays, even though the player's rank dropped.
     [Fact]
     public void StoryFourOpensTheRankPopupWhereItPlays()
@@ -266,7 +266,7 @@ public class MapSnapshotTests
         Assert.NotNull(Object.FindObjectOfType<TalkGuideControl>());
     }
 
-    // Job 22: the daily gift card's unlock time, saved under one device language, reads back the
+    // The daily gift card's unlock time, saved under one device language, reads back the
     // same under another.
     [Fact]
     public void GiftUnlockTimeReadsBackAfterTheLanguageChanges()
@@ -288,7 +288,7 @@ public class MapSnapshotTests
         }
     }
 
-    // Job 22: a tapped house zooms the map in and then asks for its own scene.
+    // A tapped house zooms the map in and then asks for its own scene.
     [Fact]
     public void MapHouseTapAsksForItsScene()
     {
