@@ -50,55 +50,55 @@ public static class CharacterSnapshotControl
     /// </summary>
     private static void Shot(CCCharacterBody pBody, Transform pCameraTrans, string pPath, bool pHideBody = false)
     {
-        Texture2D screenShotWithRect;
-        Texture2D texture2 = null;
-        GameObject gameObject = CCLoad.LoadGameObject(_PrefabName, pCameraTrans.position);
-        gameObject.transform.rotation = pCameraTrans.rotation;
-        Camera componentInChildren = gameObject.GetComponentInChildren<Camera>();
+        Texture2D blackShot;
+        Texture2D whiteShot = null;
+        GameObject cameraObject = CCLoad.LoadGameObject(_PrefabName, pCameraTrans.position);
+        cameraObject.transform.rotation = pCameraTrans.rotation;
+        Camera camera = cameraObject.GetComponentInChildren<Camera>();
         if (pHideBody)
         {
             pBody.gameObject.SetActive(false);
         }
-        componentInChildren.backgroundColor = Color.black;
-        screenShotWithRect = CCLoad.GetScreenShotWithRect(new Rect(0f, 0f, 300f, 300f), componentInChildren, TextureFormat.ARGB32);
-        componentInChildren.backgroundColor = Color.white;
-        texture2 = CCLoad.GetScreenShotWithRect(new Rect(0f, 0f, 300f, 300f), componentInChildren, TextureFormat.ARGB32);
+        camera.backgroundColor = Color.black;
+        blackShot = CCLoad.GetScreenShotWithRect(new Rect(0f, 0f, 300f, 300f), camera, TextureFormat.ARGB32);
+        camera.backgroundColor = Color.white;
+        whiteShot = CCLoad.GetScreenShotWithRect(new Rect(0f, 0f, 300f, 300f), camera, TextureFormat.ARGB32);
         pBody.gameObject.SetActive(true);
-        for (int i = 0; i < texture2.width; i++)
+        for (int i = 0; i < whiteShot.width; i++)
         {
-            for (int m = 0; m < texture2.height; m++)
+            for (int m = 0; m < whiteShot.height; m++)
             {
-                Color pixel = screenShotWithRect.GetPixel(i, m);
-                Color pColorWhenWhite = texture2.GetPixel(i, m);
+                Color pixel = blackShot.GetPixel(i, m);
+                Color pColorWhenWhite = whiteShot.GetPixel(i, m);
                 // Pixels that read as Color.clear in the black pass keep their white-pass value.
                 if (pixel != Color.clear)
                 {
-                    texture2.SetPixel(i, m, GetColor(pixel, pColorWhenWhite));
+                    whiteShot.SetPixel(i, m, GetColor(pixel, pColorWhenWhite));
                 }
             }
         }
-        for (int j = 0; j < texture2.width; j++)
+        for (int j = 0; j < whiteShot.width; j++)
         {
-            for (int m = 0; m < texture2.height; m++)
+            for (int m = 0; m < whiteShot.height; m++)
             {
                 // 22500 is 150 squared, so pixels more than 150 px from the centre become
                 // transparent. On the 300x300 capture this leaves the inscribed circle.
-                if (Vector2.SqrMagnitude(new Vector2((float) (texture2.width * 0.5f), (float) (texture2.height * 0.5f)) - new Vector2((float) j, (float) m)) > 22500f)
+                if (Vector2.SqrMagnitude(new Vector2(whiteShot.width * 0.5f, whiteShot.height * 0.5f) - new Vector2(j, m)) > 22500f)
                 {
-                    Color pixel = texture2.GetPixel(j, m);
+                    Color pixel = whiteShot.GetPixel(j, m);
                     pixel.a = 0f;
-                    texture2.SetPixel(j, m, pixel);
+                    whiteShot.SetPixel(j, m, pixel);
                 }
             }
         }
-        // Encode and write before destroying the textures, since the PNG comes from texture2.
-        byte[] bytes = texture2.EncodeToPNG();
+        // Encode and write before destroying the textures, since the PNG comes from whiteShot.
+        byte[] bytes = whiteShot.EncodeToPNG();
         File.WriteAllBytes(pPath, bytes);
-        UnityEngine.Object.Destroy(componentInChildren.gameObject);
-        UnityEngine.Object.Destroy(screenShotWithRect);
-        UnityEngine.Object.Destroy(texture2);
-        screenShotWithRect = null;
-        texture2 = null;
+        UnityEngine.Object.Destroy(camera.gameObject);
+        UnityEngine.Object.Destroy(blackShot);
+        UnityEngine.Object.Destroy(whiteShot);
+        blackShot = null;
+        whiteShot = null;
         bytes = null;
         // Frees the textures and the camera prefab after each shot so repeated snapshots do not
         // build up memory.
@@ -172,21 +172,21 @@ public static class CharacterSnapshotControl
     public static void ShotSpaScene()
     {
         string pPath = WeddingBookSnapPath(GameSceneID.Spa, SnapShotPathModel.Write);
-        Texture2D textured;
+        Texture2D shot;
         float width = Screen.width;
         float height = Screen.height;
         // Centres a 130:180 full-height crop 85 px left of screen centre at height 768, scaled
         // with height. At 1024x768 the crop is about 554.7 px wide and starts at x = 427 - 277.3,
         // about 149.7.
-        float num3 = (1f - (((170f * Screen.height) / 768f) / ((float) Screen.width))) / 2f;
-        float num4 = (height * 130f) / 180f;
-        float num5 = num4 / width;
-        textured = CCLoad.GetScreenShotWithRectaa(new Rect((width * num3) - ((width * num5) / 2f), 0f, num4, height), Camera.main);
-        byte[] bytes = textured.EncodeToPNG();
+        float centreShare = (1f - (((170f * Screen.height) / 768f) / Screen.width)) / 2f;
+        float cropWidth = (height * 130f) / 180f;
+        float widthShare = cropWidth / width;
+        shot = CCLoad.GetScreenShotWithRectaa(new Rect((width * centreShare) - ((width * widthShare) / 2f), 0f, cropWidth, height), Camera.main);
+        byte[] bytes = shot.EncodeToPNG();
         File.WriteAllBytes(pPath, bytes);
         bytes = null;
-        UnityEngine.Object.Destroy(textured);
-        textured = null;
+        UnityEngine.Object.Destroy(shot);
+        shot = null;
         Resources.UnloadUnusedAssets();
         GC.Collect();
     }
@@ -194,19 +194,19 @@ public static class CharacterSnapshotControl
     public static void ShotMakeupScene()
     {
         string pPath = WeddingBookSnapPath(GameSceneID.MakeUp, SnapShotPathModel.Write);
-        Texture2D textured;
+        Texture2D shot;
         float width = Screen.width;
         float height = Screen.height;
         // Same as the spa crop but offset 170 px left at height 768. At 1024x768 it starts at x =
         // 342 - 277.3, about 64.7.
-        float num3 = (1f - (((340f * Screen.height) / 768f) / ((float) Screen.width))) / 2f;
-        float num4 = (height * 130f) / 180f;
-        float num5 = num4 / width;
-        textured = CCLoad.GetScreenShotWithRectaa(new Rect((width * num3) - ((width * num5) / 2f), 0f, num4, height), Camera.main);
-        byte[] bytes = textured.EncodeToPNG();
+        float centreShare = (1f - (((340f * Screen.height) / 768f) / Screen.width)) / 2f;
+        float cropWidth = (height * 130f) / 180f;
+        float widthShare = cropWidth / width;
+        shot = CCLoad.GetScreenShotWithRectaa(new Rect((width * centreShare) - ((width * widthShare) / 2f), 0f, cropWidth, height), Camera.main);
+        byte[] bytes = shot.EncodeToPNG();
         File.WriteAllBytes(pPath, bytes);
-        UnityEngine.Object.Destroy(textured);
-        textured = null;
+        UnityEngine.Object.Destroy(shot);
+        shot = null;
         bytes = null;
         Resources.UnloadUnusedAssets();
         GC.Collect();
@@ -228,20 +228,19 @@ public static class CharacterSnapshotControl
 
     private static void ShotByRatio(Camera pCamera, string pPath, float pRatio)
     {
-        float num = Screen.width / 2f;
-        float num2 = Screen.height / 2f;
+        float halfHeight = Screen.height / 2f;
         // The capture is half the screen height tall and pRatio times that wide. At height 768
         // with ratio 130/180 that is 384 x about 277.
-        Texture2D textured = CCLoad.GetScreenShotWithRect(new Rect(0f, 0f, num2 * pRatio, num2), pCamera, TextureFormat.RGB24);
-        byte[] bytes = textured.EncodeToPNG();
+        Texture2D shot = CCLoad.GetScreenShotWithRect(new Rect(0f, 0f, halfHeight * pRatio, halfHeight), pCamera, TextureFormat.RGB24);
+        byte[] bytes = shot.EncodeToPNG();
         File.WriteAllBytes(pPath, bytes);
         // Only the shot cameras made by ShotCamera are removed; the scene's main camera stays.
         if (pCamera != Camera.main)
         {
             UnityEngine.Object.Destroy(pCamera.gameObject);
         }
-        UnityEngine.Object.Destroy(textured);
-        textured = null;
+        UnityEngine.Object.Destroy(shot);
+        shot = null;
         bytes = null;
         Resources.UnloadUnusedAssets();
         GC.Collect();
@@ -249,13 +248,13 @@ public static class CharacterSnapshotControl
 
     private static Camera ShotCamera(Vector3 pPosition, Vector3 pAngle, int pMask = 0x7FFFFFFF)
     {
-        GameObject obj2 = CCLoad.LoadGameObject(_PrefabName, Vector3.zero);
-        obj2.transform.position = pPosition;
-        obj2.transform.eulerAngles = pAngle;
-        Camera componentInChildren = obj2.GetComponentInChildren<Camera>();
+        GameObject cameraObject = CCLoad.LoadGameObject(_PrefabName, Vector3.zero);
+        cameraObject.transform.position = pPosition;
+        cameraObject.transform.eulerAngles = pAngle;
+        Camera camera = cameraObject.GetComponentInChildren<Camera>();
         // 0x7fffffff renders every layer except 31.
-        componentInChildren.cullingMask = 0x7fffffff;
-        return componentInChildren;
+        camera.cullingMask = 0x7fffffff;
+        return camera;
     }
 
     /// <summary>
@@ -264,34 +263,34 @@ public static class CharacterSnapshotControl
     /// </summary>
     public static void Shot(Vector3 pCameraPos, Vector3 pCameraAngle, string pPath, int pWidth, int pLayer)
     {
-        GameObject obj2 = CCLoad.LoadGameObject(_PrefabName, Vector3.zero);
-        obj2.transform.position = pCameraPos;
-        obj2.transform.eulerAngles = pCameraAngle;
-        Camera componentInChildren = obj2.GetComponentInChildren<Camera>();
-        componentInChildren.cullingMask = pLayer;
-        componentInChildren.backgroundColor = Color.black;
-        Texture2D screenShotWithWidth = CCLoad.GetScreenShotWithWidth(pWidth, componentInChildren, TextureFormat.ARGB32);
-        componentInChildren.backgroundColor = Color.white;
-        Texture2D textured2 = CCLoad.GetScreenShotWithWidth(pWidth, componentInChildren, TextureFormat.ARGB32);
-        for (int i = 0; i < textured2.width; i++)
+        GameObject cameraObject = CCLoad.LoadGameObject(_PrefabName, Vector3.zero);
+        cameraObject.transform.position = pCameraPos;
+        cameraObject.transform.eulerAngles = pCameraAngle;
+        Camera camera = cameraObject.GetComponentInChildren<Camera>();
+        camera.cullingMask = pLayer;
+        camera.backgroundColor = Color.black;
+        Texture2D blackShot = CCLoad.GetScreenShotWithWidth(pWidth, camera, TextureFormat.ARGB32);
+        camera.backgroundColor = Color.white;
+        Texture2D whiteShot = CCLoad.GetScreenShotWithWidth(pWidth, camera, TextureFormat.ARGB32);
+        for (int i = 0; i < whiteShot.width; i++)
         {
-            for (int m = 0; m < textured2.height; m++)
+            for (int m = 0; m < whiteShot.height; m++)
             {
-                Color pixel = screenShotWithWidth.GetPixel(i, m);
-                Color pColorWhenWhite = textured2.GetPixel(i, m);
+                Color pixel = blackShot.GetPixel(i, m);
+                Color pColorWhenWhite = whiteShot.GetPixel(i, m);
                 if (pixel != Color.clear)
                 {
-                    textured2.SetPixel(i, m, GetColor(pixel, pColorWhenWhite));
+                    whiteShot.SetPixel(i, m, GetColor(pixel, pColorWhenWhite));
                 }
             }
         }
-        byte[] bytes = textured2.EncodeToPNG();
+        byte[] bytes = whiteShot.EncodeToPNG();
         File.WriteAllBytes(pPath, bytes);
-        UnityEngine.Object.Destroy(obj2);
-        UnityEngine.Object.Destroy(screenShotWithWidth);
-        screenShotWithWidth = null;
-        UnityEngine.Object.Destroy(textured2);
-        textured2 = null;
+        UnityEngine.Object.Destroy(cameraObject);
+        UnityEngine.Object.Destroy(blackShot);
+        blackShot = null;
+        UnityEngine.Object.Destroy(whiteShot);
+        whiteShot = null;
         bytes = null;
         Resources.UnloadUnusedAssets();
         GC.Collect();
