@@ -84,34 +84,33 @@ public class CCCharacterBody : MonoBehaviour
     /// </summary>
     public void Morph(FaceMorphType pType, int pIndex)
     {
-        FaceMorphType arrayType = pType;
-        m_MorphData.SetGetMorph(arrayType, pIndex);
+        m_MorphData.SetGetMorph(pType, pIndex);
         switch(pType)
         {
             case FaceMorphType.a_Color:
                 FaceMorphControl.ChangeColor(pIndex, this);
                 break;
             case FaceMorphType.b_Face:
-                FaceMorphControl.MorphFace(arrayType, pIndex, this);
+                FaceMorphControl.MorphFace(pType, pIndex, this);
                 break;
             case FaceMorphType.c_Eye:
-                FaceMorphControl.MorphEye(arrayType, pIndex, this);
+                FaceMorphControl.MorphEye(pType, pIndex, this);
                 break;
             case FaceMorphType.d_Nose:
-                FaceMorphControl.MorphNose(arrayType, pIndex, this);
+                FaceMorphControl.MorphNose(pType, pIndex, this);
                 break;
             case FaceMorphType.e_Mouth:
-                FaceMorphControl.MorphMouth(arrayType, pIndex, this);
+                FaceMorphControl.MorphMouth(pType, pIndex, this);
                 break;
             case FaceMorphType.EyeBrow:
-                SkinnedMeshRenderer fEerr = this.EyeBlow.GetComponentInChildren<SkinnedMeshRenderer>();
+                SkinnedMeshRenderer eyeBrow = this.EyeBlow.GetComponentInChildren<SkinnedMeshRenderer>();
                 
                 // If the path does not load, Resources.Load returns null and the brow is left with
                 // no main texture.
-                Texture t = Resources.Load<Texture>(MorphTypeExtensions.GetTexturePath(FaceMorphType.EyeBrow, pIndex));
+                Texture eyeBrowTexture = Resources.Load<Texture>(MorphTypeExtensions.GetTexturePath(FaceMorphType.EyeBrow, pIndex));
                 // Renderer.material gives this renderer its own instance, so other characters that
                 // share the asset keep their brows.
-                fEerr.material.SetTexture("_MainTex", t);
+                eyeBrow.material.SetTexture("_MainTex", eyeBrowTexture);
                 break;
             case FaceMorphType.EyeColor:
                 SkinnedMeshRenderer eyeColor = this.Eye.GetComponentInChildren<SkinnedMeshRenderer>();
@@ -151,8 +150,7 @@ public class CCCharacterBody : MonoBehaviour
         // The white tint shows the tattoo texture in its own colours.
         mat.color = Color.white;
         // The body always ends with exactly two materials, and any slot past 1 is dropped.
-        Material[] array = new Material[] { materials[0], mat };
-        m_bodyMeshRenderer.materials = array;
+        m_bodyMeshRenderer.materials = new Material[] { materials[0], mat };
     }
 
     /// <summary>
@@ -162,8 +160,7 @@ public class CCCharacterBody : MonoBehaviour
     {
         // Keeps only the base material, so slot 0 must exist.
         Material[] materials = m_bodyMeshRenderer.materials;
-        Material[] array = new Material[] { materials[0] };
-        m_bodyMeshRenderer.materials = array;
+        m_bodyMeshRenderer.materials = new Material[] { materials[0] };
     }
 
 
@@ -206,14 +203,13 @@ public class CCCharacterBody : MonoBehaviour
 
         // Eyeshadow, painting and lips go on the base, eyeline and cheek go on the paint layer,
         // and eyelash goes on its own renderer. The highlight layer gets no texture here.
-        foreach (KeyValuePair<MakeupCategoryType, int> value in saveData.m_SaveDict)
+        foreach (KeyValuePair<MakeupCategoryType, int> pair in saveData.m_SaveDict)
         {
-            int index = value.Value;
-            MakeupCategoryType typeKey = value.Key;
+            int index = pair.Value;
+            MakeupCategoryType typeKey = pair.Key;
             MakeupCategoryTypeData dataList = instance.GetCategoryData(typeKey);
             MakeupItemData data = dataList.GetItemData(index);
            
-            string txtpath = string.Empty;
             if (typeKey == MakeupCategoryType.Eyeshadow)
             {
                 //눈화장

@@ -256,12 +256,11 @@ public class CCCharacterControl : MonoBehaviour
             return;
         GameObject hairback = character.Dress.GetDressObject(DressCategory.HairBack);
         GameObject hairFront = character.Dress.GetDressObject(DressCategory.HairFront);
-        CCDressItemData item = character.Dress.GetDressItem(DressCategory.HairBack);
-        SkinnedMeshRenderer Sbackmate = hairback.GetComponentInChildren<SkinnedMeshRenderer>();
-        SkinnedMeshRenderer Sfrontmate = hairFront.GetComponentInChildren<SkinnedMeshRenderer>();
+        SkinnedMeshRenderer backRenderer = hairback.GetComponentInChildren<SkinnedMeshRenderer>();
+        SkinnedMeshRenderer frontRenderer = hairFront.GetComponentInChildren<SkinnedMeshRenderer>();
 
-        ProceduralMaterial backmaterial = Sbackmate.material as ProceduralMaterial;
-        ProceduralMaterial frontmaterial = Sfrontmate.material as ProceduralMaterial;
+        ProceduralMaterial backmaterial = backRenderer.material as ProceduralMaterial;
+        ProceduralMaterial frontmaterial = frontRenderer.material as ProceduralMaterial;
                 
         // RebuildTextures is needed after each colour change, or the material keeps its old
         // texture.

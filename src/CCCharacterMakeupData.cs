@@ -85,12 +85,12 @@ public class CCCharacterMakeupData
         JsonData Data = new JsonData();
         foreach (KeyValuePair<MakeupCategoryType, int> keypair in m_SaveDict)
         {
-            JsonData temp = new JsonData();
-            temp["category"] = keypair.Key.ToString();
+            JsonData itemData = new JsonData();
+            itemData["category"] = keypair.Key.ToString();
             // Stored as long, which LitJson writes as a plain number that int.Parse in the
             // constructor reads back.
-            temp["index"] = (long)keypair.Value;
-            Data.Add(temp);
+            itemData["index"] = (long)keypair.Value;
+            Data.Add(itemData);
         }
 
         //아무것도 저장된게 없다면 string으로 초기화 해준다.
