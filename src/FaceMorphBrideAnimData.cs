@@ -18,10 +18,10 @@ public class FaceMorphBrideAnimData : ISceneAnimationData
 
     void Init()
     {
-        GameData _Data = GameData.Instance;
+        GameData gameData = GameData.Instance;
         m_basicData = new List<CCAnimationData>()
         {
-            _Data.CA_Spa_Standby,
+            gameData.CA_Spa_Standby,
         };
     }
 

@@ -23,9 +23,9 @@ public class FaceMorphCategoryButton : CCScrollDragButton
 
     public static FaceMorphCategoryButton Create(FaceMorphType category, Transform parent)
     {
-        FaceMorphCategoryButton _Obj = CCLoad.Load<FaceMorphCategoryButton>("FaceMorphCategoryButton", parent);
-        _Obj.InitInfo(category);
-        return _Obj;
+        FaceMorphCategoryButton button = CCLoad.Load<FaceMorphCategoryButton>("FaceMorphCategoryButton", parent);
+        button.InitInfo(category);
+        return button;
     }
     void InitInfo(FaceMorphType category)
     {

@@ -39,8 +39,6 @@ public class FaceMorphUIControl : GameView {
 	}
 
 	void InitCategories() {
-		List<FaceMorphType> HairTags;
-
         List<FaceMorphType> allCategories = new List<FaceMorphType>();
         // List order sets the on-screen category order, and the first entry is opened by default.
         allCategories.Add(FaceMorphType.EyeColor);
@@ -51,17 +49,15 @@ public class FaceMorphUIControl : GameView {
         allCategories.Add(FaceMorphType.d_Nose);
         allCategories.Add(FaceMorphType.e_Mouth);
 
-        HairTags = allCategories;
-
 		// 默认显示第一个
-		FaceMorphType defaultType = HairTags [0];
+		FaceMorphType defaultType = allCategories [0];
 
-		foreach (FaceMorphType category in HairTags) {
-			FaceMorphCategoryButton buttonClass = FaceMorphCategoryButton.Create (category, m_CategoryScroll.GridGroup.transform);
-			buttonClass.onCategoryClick = OnCategoryClick;
+		foreach (FaceMorphType category in allCategories) {
+			FaceMorphCategoryButton categoryButton = FaceMorphCategoryButton.Create (category, m_CategoryScroll.GridGroup.transform);
+			categoryButton.onCategoryClick = OnCategoryClick;
 
-			if (buttonClass.m_Category == defaultType) {
-				LoadDefaultCategory (buttonClass);
+			if (categoryButton.m_Category == defaultType) {
+				LoadDefaultCategory (categoryButton);
 			}
 		}
 		m_CategoryScroll.InitSize();

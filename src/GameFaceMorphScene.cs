@@ -77,8 +77,7 @@ public class GameFaceMorphScene : CCSceneBase {
 
     void OnSceneDrag(DragGesture pDragGesture) {
 
-        ContinuousGesturePhase phase = pDragGesture.Phase;
-        switch (phase)
+        switch (pDragGesture.Phase)
         {
             case ContinuousGesturePhase.Started:
                 // Stops any running tween so it does not fight the drag.
@@ -124,8 +123,8 @@ public class GameFaceMorphScene : CCSceneBase {
 
         m_CharacterBody = m_CharacterManager.MainCharacter.Dress.body;
 
-		m_smrEyeBrow = m_CharacterBody.EyeBlow.GetComponentInChildren<SkinnedMeshRenderer> () as SkinnedMeshRenderer;
-		m_smrEyeColor = m_CharacterBody.Eye.GetComponentInChildren<SkinnedMeshRenderer> () as SkinnedMeshRenderer;
+		m_smrEyeBrow = m_CharacterBody.EyeBlow.GetComponentInChildren<SkinnedMeshRenderer> ();
+		m_smrEyeColor = m_CharacterBody.Eye.GetComponentInChildren<SkinnedMeshRenderer> ();
 	}
     
     void OnItemClick(FaceMorphItemButton button)
