@@ -262,8 +262,6 @@ public static class DressCategoryTypeExtensions
     /// </summary>
     public static bool GetLockEnable(this DressCategory category)
     {
-        GridInfo info;
-        info = new GridInfo();
         switch (category)
         {
             case DressCategory.Body:

@@ -104,8 +104,8 @@ public class DressColorButton : CCButton
         dressItemData = data;
         // Writes this button's colour index into the item data, so AddDress applies this colour.
         dressItemData.colorIndex = colorIndex;
-        var pa = m_MainCtrl.gameData.ChangeColorBtnSpriteName(data, colorIndex);
-        m_ImageColor.sprite = CCLoad.LoadSprite(pa);
+        var spriteName = m_MainCtrl.gameData.ChangeColorBtnSpriteName(data, colorIndex);
+        m_ImageColor.sprite = CCLoad.LoadSprite(spriteName);
         m_ImageColor.SetNativeSize();
         if(colorIndex == data.colorIndex){
             SetSelected();
@@ -122,7 +122,6 @@ public class DressColorButton : CCButton
             if(m_StateControl == null){
                 m_StateControl = CCLoad.Load<ButtonStateControl>("ItemButtonState", transform);
             }
-            var choose = dressItemData.category.ToString()+"_index_"+dressItemData.itemIndex+"_color_"+dressItemData.colorIndex;
             var name = string.Format ("{0}_{1:D3}_{2:D3}", dressItemData.category.ToString(),
                 dressItemData.itemIndex, dressItemData.colorIndex);
             m_StateControl.InitRVInfo(GameProductID.AllItems, name, CCMiniStoreType.Normal);

@@ -78,8 +78,7 @@ public class DressItemButton : CCScrollDragButton
     /// </summary>
     public static DressItemButton Create(Transform parent, CCDressItemData _data)
     {
-        DressItemButton item = CCLoad.Load<DressItemButton>("dress_item", parent);
-        return item;
+        return CCLoad.Load<DressItemButton>("dress_item", parent);
     }
 
     public void LoadIconPrefabs(CCDressItemData _data)
@@ -135,9 +134,9 @@ public class DressItemButton : CCScrollDragButton
         if (InDrag) return;
         if (InMoveBack)
             return;
-        var value = press ? 1.1f : 1f;
+        var scale = press ? 1.1f : 1f;
         if(m_UsePressAnim)
-            Duicon.transform.localScale = _localScale * value;
+            Duicon.transform.localScale = _localScale * scale;
     }
 
     /// <summary>

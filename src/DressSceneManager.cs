@@ -311,7 +311,7 @@ public class DressSceneManager : CCSceneBase   {
 
 
     }
-    private bool one = false;
+    private bool pinchEnded = false;
     void OnScenePinch(PinchGesture pPinchGesture)
     {
         switch (pPinchGesture.Phase)
@@ -357,7 +357,7 @@ public class DressSceneManager : CCSceneBase   {
                 break;
             case ContinuousGesturePhase.Ended:
                 isUGUITouched=false;
-                one = true;
+                pinchEnded = true;
                 break;
         }
     }
@@ -366,19 +366,19 @@ public class DressSceneManager : CCSceneBase   {
     /// The bounds may come in either order. The smaller one becomes the minimum, so a near value
     /// above the far value still clamps correctly.
     /// </summary>
-    float CheckValue(float value , float x , float y)
+    float CheckValue(float value , float boundA , float boundB)
     {
         float min;
         float max;
-        if(x > y)
+        if(boundA > boundB)
         {
-            min = y;
-            max = x;
+            min = boundB;
+            max = boundA;
         }
         else
         {
-            min = x;
-            max = y;
+            min = boundA;
+            max = boundB;
         }
         value = Mathf.Clamp(value, min, max);
 
@@ -402,7 +402,7 @@ public class DressSceneManager : CCSceneBase   {
         {
             return;
         }
-        List<CCAnimationData> animationNames = new List<CCAnimationData>
+        List<CCAnimationData> reactions = new List<CCAnimationData>
         {
             GameData.Instance.CA_Dress_Satisfy,
             GameData.Instance.CA_Dress_UnSatisfy
@@ -424,7 +424,7 @@ public class DressSceneManager : CCSceneBase   {
                     {
                         // Random.Range with int bounds excludes the upper bound, so this picks
                         // index 0 or 1 of the two-entry list.
-                        m_CharacterControl.Animation.PlayAnimation(animationNames[Random.Range(0, 2)]);
+                        m_CharacterControl.Animation.PlayAnimation(reactions[Random.Range(0, 2)]);
                     }
                     break;
                 case DressCategory.Shoes:
@@ -437,7 +437,7 @@ public class DressSceneManager : CCSceneBase   {
                     }
                     else
                     {
-                        m_CharacterControl.Animation.PlayAnimation(animationNames[Random.Range(0, 2)]);
+                        m_CharacterControl.Animation.PlayAnimation(reactions[Random.Range(0, 2)]);
                     }
                     break;
                 case DressCategory.Necklace:
@@ -449,7 +449,7 @@ public class DressSceneManager : CCSceneBase   {
                     }
                     else
                     {
-                        m_CharacterControl.Animation.PlayAnimation(animationNames[Random.Range(0, 2)]);
+                        m_CharacterControl.Animation.PlayAnimation(reactions[Random.Range(0, 2)]);
                     }
                     break;
                 default:
@@ -468,7 +468,7 @@ public class DressSceneManager : CCSceneBase   {
             return;
         }
         
-        List<CCAnimationData> animationNames = new List<CCAnimationData>
+        List<CCAnimationData> reactions = new List<CCAnimationData>
         {
             GameData.Instance.CA_DressBoy_Satisfy,
             GameData.Instance.CA_DressBoy_UnSatisfy
@@ -486,7 +486,7 @@ public class DressSceneManager : CCSceneBase   {
                     }
                     else
                     {
-                        m_CharacterControl.Animation.PlayAnimation(animationNames[Random.Range(0, 2)]);
+                        m_CharacterControl.Animation.PlayAnimation(reactions[Random.Range(0, 2)]);
                     }
                     break;
                 case DressCategory.Tie:
@@ -496,7 +496,7 @@ public class DressSceneManager : CCSceneBase   {
                     }
                     else
                     {
-                        m_CharacterControl.Animation.PlayAnimation(animationNames[Random.Range(0, 2)]);
+                        m_CharacterControl.Animation.PlayAnimation(reactions[Random.Range(0, 2)]);
                     }
                     break;
                 case DressCategory.Shoes:
@@ -506,7 +506,7 @@ public class DressSceneManager : CCSceneBase   {
                     }
                     else
                     {
-                        m_CharacterControl.Animation.PlayAnimation(animationNames[Random.Range(0, 2)]);
+                        m_CharacterControl.Animation.PlayAnimation(reactions[Random.Range(0, 2)]);
                     }
                     break;
             }

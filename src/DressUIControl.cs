@@ -593,10 +593,10 @@ public class DressUIControl : GameView
         }
         for (int i = 0; i < size; i++)
         {
-            int nt = rd.Next(i, size);
+            int pick = rd.Next(i, size);
             int _temp = _Ints[i];
-            _Ints[i] = _Ints[nt];
-            _Ints[nt] = _temp;
+            _Ints[i] = _Ints[pick];
+            _Ints[pick] = _temp;
         }
         return _Ints;
     }
