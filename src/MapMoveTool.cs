@@ -137,12 +137,12 @@ public class MapMoveTool : GameView {
     {
         // Inertia runs at most 20 frames, with the release delta shrinking from 19/20 down to 0 of
         // its value.
-        int num = 20;
-        int m = num;
-        while (m > 0)
+        int frameCount = 20;
+        int framesLeft = frameCount;
+        while (framesLeft > 0)
         {
-            --m;
-            UpdateBuildPos(disx * m / num);
+            --framesLeft;
+            UpdateBuildPos(disx * framesLeft / frameCount);
             float x = transform.position.x;
             if (x > recordPos.x - DragEndDis && x < recordPos.x + DragEndDis)
             {

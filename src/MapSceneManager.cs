@@ -308,11 +308,11 @@ public class MapSceneManager : CCSceneBase
     void OnHouseButtonClick(MapHouseButton pButton)
     {
         GameMainController.Guide.Hide();
-        GameSceneID secneid = pButton.sceneId;
+        GameSceneID sceneID = pButton.sceneId;
 
-        CCBehavior.SetSceneState(SceneEnterEventType.From_Map_Click, secneid);
+        CCBehavior.SetSceneState(SceneEnterEventType.From_Map_Click, sceneID);
 
-        EnterScene(secneid);
+        EnterScene(sceneID);
     }
 
     public void EnterScene(GameSceneID ID)

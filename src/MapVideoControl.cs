@@ -70,7 +70,7 @@ public class MapVideoControl : CCPopupView
 		//填充空单元格
 		int emtyCount = 2;
 		for (int i = 0; i < emtyCount; i++) {
-			GameObject obj = CCLoad.LoadGameObject ("map_video_empty", m_ScrollControl.GridGroup.transform, true);
+			CCLoad.LoadGameObject ("map_video_empty", m_ScrollControl.GridGroup.transform, true);
 		}
 		m_ScrollControl.InitSize ();
 		m_ScrollControl.SetGridEnable (true);
