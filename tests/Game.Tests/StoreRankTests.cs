@@ -81,7 +81,7 @@ public class StoreRankTests
         }
     }
 
-    // Job 17: the spa pack stays locked while billing answers unpaid; a failed purchase or another
+    // The spa pack stays locked while billing answers unpaid; a failed purchase or another
     // pack changes nothing; the test's own purchase opens it, and closing the store shows no lock.
     [Fact]
     public void PackLockedWhileUnpaidOpensAfterPurchase()
@@ -123,7 +123,7 @@ public class StoreRankTests
         Assert.Equal(0, Open("Panel_SceneLock"));
     }
 
-    // Job 17: restore is refused offline; a restore rebuilds from billing what the inventory lost.
+    // Restore is refused offline; a restore rebuilds from billing what the inventory lost.
     [Fact]
     public void RestoreRebuildsOwnedPacksFromBilling()
     {
@@ -154,7 +154,7 @@ public class StoreRankTests
         Assert.True(m_Game.m_StoreData.IsSceneLocked(GameSceneID.CoverShoot));
     }
 
-    // Jobs 11 and 17: a locked item with no video ready opens the mini store with the scene's pack;
+    // A locked item with no video ready opens the mini store with the scene's pack;
     // five watched ads unlock it, each counted as it ends, and the mini store then closes.
     [Fact]
     public void PackUnlockedByRewardedVideosCountedViewByView()
@@ -236,7 +236,7 @@ public class StoreRankTests
         return item;
     }
 
-    // Job 11: an item of the all-items pack stays locked until billing reports the pack bought.
+    // An item of the all-items pack stays locked until billing reports the pack bought.
     [Fact]
     public void BoughtPackUnlocksItsItems()
     {
@@ -251,7 +251,7 @@ public class StoreRankTests
         Assert.False(coins.ShowRV());
     }
 
-    // Jobs 11 and 18: a coin-locked lipstick costs the makeup room's 40 coins: two coins fly, the
+    // A coin-locked lipstick costs the makeup room's 40 coins: two coins fly, the
     // balance is saved and the item opens; with 10 coins left the next one is refused.
     [Fact]
     public void LockedItemBoughtWithCoinsAndRefusedWhenShort()
@@ -334,7 +334,7 @@ public class StoreRankTests
         GameSignal.Instance.ProcessBarAdd(stars);
     }
 
-    // Job 19: stars dropped for the makeup room fly to the bar on their own; at 100 the finish
+    // Stars dropped for the makeup room fly to the bar on their own; at 100 the finish
     // popup adds 5 to 9 fans and one party star, once; the map then flies that star into its bar.
     [Fact]
     public void StarsFillTheBarAndTheFinishCountsOnce()
@@ -410,7 +410,7 @@ public class StoreRankTests
         Assert.False(m_Game.m_StoreData.IsSceneLocked(GameSceneID.PartyEntrance));
     }
 
-    // Job 19: leaving the scene saves the bar and the stars still in the air; coming back replays
+    // Leaving the scene saves the bar and the stars still in the air; coming back replays
     // exactly those, and a second save after they landed replays nothing.
     [Fact]
     public void SavedProgressComesBackWithoutCountingTwice()
@@ -442,7 +442,7 @@ public class StoreRankTests
         Assert.Equal("60/100", bar.label_Value.text);
     }
 
-    // Job 20: the player goes among the 99 stored rivals by fans, below any rival with as many.
+    // The player goes among the 99 stored rivals by fans, below any rival with as many.
     [Fact]
     public void RankTablePlacesPlayerByFansTiesBelow()
     {
@@ -517,7 +517,7 @@ public class StoreRankTests
         return pop;
     }
 
-    // Job 20: the popup lists the player last with no fans and keeps that rank; after fans lift
+    // The popup lists the player last with no fans and keeps that rank; after fans lift
     // the player past 14 rivals it shows the climb, keeps the new rank and reports it once.
     [Fact]
     public void RankPopupShowsAndKeepsTheClimb()
@@ -557,7 +557,7 @@ public class StoreRankTests
         Assert.Equal(fans, GameData.Instance.CharacterFans);
     }
 
-    // Job 20: a climb from last into the top ten first shows the player's row with the old rank,
+    // A climb from last into the top ten first shows the player's row with the old rank,
     // all three digits of 100.
     [Fact]
     public void RankClimbIntoTopTenShowsTheOldRankInThreeDigits()
