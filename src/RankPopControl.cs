@@ -96,7 +96,7 @@ public class RankPopControl : CCGameView
 
         CCFlurry.TimeStart(CCFlurry.GetSceneDurationKey("Ranking"));
 		CCFlurry.CountWithLuanchInfo ("Ranking_entry_unlocked", new object[]{
-			(object)"Progress",
+			"Progress",
 			TabTale.Zenmenia.StarData.Instance.CurStar
 		});
     }
@@ -266,8 +266,7 @@ public class RankPopControl : CCGameView
 
     private void OnButtonClick(CCButton button)
     {
-        GameButtonID buttonID = (GameButtonID)button.ButtonID;
-        switch (buttonID)
+        switch (button.ButtonID)
         {
             case GameButtonID.Popup_Close:
                 ClosePopup();
@@ -374,12 +373,12 @@ public class RankPopControl : CCGameView
         }
         // Scroll time is the distance at 1200 units per second, capped at 0.5 seconds; 300 units
         // takes 0.25 seconds.
-        float ateTime = Mathf.Abs(endPosY - startPosY) / 1200f;
-        ateTime = Mathf.Min(ateTime, 0.5f);
+        float scrollTime = Mathf.Abs(endPosY - startPosY) / 1200f;
+        scrollTime = Mathf.Min(scrollTime, 0.5f);
 
         // Cancels any earlier tween on the grid so two scroll animations do not fight.
         LeanTween.cancel(m_ItemGrid.gameObject);
-        LeanTween.moveLocalY(m_ItemGrid.gameObject, endPosY, ateTime).setEase(LeanTweenType.easeOutSine).setOnComplete(() =>
+        LeanTween.moveLocalY(m_ItemGrid.gameObject, endPosY, scrollTime).setEase(LeanTweenType.easeOutSine).setOnComplete(() =>
         {
             m_ScrollRect.ScrollRect.enabled = true;
             OnMoveEnd();
@@ -397,9 +396,6 @@ public class RankPopControl : CCGameView
         m_Mask.gameObject.SetActive(true);
 
         float addY = m_ItemGrid.spacing.y + m_ItemGrid.cellSize.y;
-
-        int itemCount = m_ItemList.Count;
-
 
         //更改玩家的序号
         m_UserItem.SetNumber(m_UserLastIndex + 1);
@@ -469,7 +465,7 @@ public class RankPopControl : CCGameView
         {
             Component item = m_ItemList[i];
 
-            float posy = item.transform.transform.localPosition.y - addy;
+            float posy = item.transform.localPosition.y - addy;
             LeanTween.moveLocalY(item.gameObject, posy, 0.5f);
         }
     }
@@ -497,16 +493,16 @@ public class RankPopControl : CCGameView
         else if (m_GuideKey == "guide_map_story_004")
         {
             CCFlurry.Count("Story4_Impression");
-            TalkGuideControl tlakCtrl = TalkGuideControl.Create();
+            TalkGuideControl talkCtrl = TalkGuideControl.Create();
             // Go marks the guide done before changing scene, since the finish callback may not run
             // after leaving.
-            tlakCtrl.onGoClick = () =>
+            talkCtrl.onGoClick = () =>
             {
                 GameMainController.Record.SetGuideFinished("guide_map_story_004");
                 GameMainController.EnterScene(GameSceneID.MakeUp);
             };
 
-            tlakCtrl.PlayTalk(StoryData.guide_map_story_004, () =>
+            talkCtrl.PlayTalk(StoryData.guide_map_story_004, () =>
             {
                 ClosePopup();
                 GameMainController.Record.SetGuideFinished("guide_map_story_004");

@@ -104,12 +104,11 @@ public class RankTableData
     {
         // Changes the stored entries in place; out-of-range indices are ignored so callers can
         // pass neighbours at the list edges.
-        List<RecordVideoData> temp = VideoData.Instance.AllVideosData.rankVideoData;
-        if (otherIndex < 0 || temp.Count <= otherIndex)
+        List<RecordVideoData> rankVideos = VideoData.Instance.AllVideosData.rankVideoData;
+        if (otherIndex < 0 || rankVideos.Count <= otherIndex)
         {
             return;
         }
-        var tdata = temp[otherIndex];
-        tdata.fansNum += funsNum;
+        rankVideos[otherIndex].fansNum += funsNum;
     }
 }
