@@ -13,9 +13,9 @@ public class FlyNumberControl : GameView {
     /// </summary>
     public static void Create(string pText, Transform pParent,bool pIsAdd=true)
     {
-        FlyNumberControl i = CCLoad.LoadResource<FlyNumberControl>("FlyNumber", pParent);
-        i.transform.localPosition = new Vector2(UnityEngine.Random.Range(-5f, 5f), UnityEngine.Random.Range(-5f, 5f));
-        i.Init(pText,pIsAdd);
+        FlyNumberControl flyNumber = CCLoad.LoadResource<FlyNumberControl>("FlyNumber", pParent);
+        flyNumber.transform.localPosition = new Vector2(UnityEngine.Random.Range(-5f, 5f), UnityEngine.Random.Range(-5f, 5f));
+        flyNumber.Init(pText,pIsAdd);
     }
 
     public void Init(string pText,bool pIsAdd)

@@ -19,8 +19,7 @@ public class GameJumpScore : MonoBehaviour
 
 	public void SetScore(int score)
 	{
-		string scoreStr = "+"+score;
-		m_Text.text = scoreStr;
+		m_Text.text = "+"+score;
 	}
 
 	public void Play()

@@ -27,7 +27,7 @@ public class SceneCountData
 	/// <summary>
 	/// Counts are stored under keys of the form "&lt;sceneID&gt;_Finish_Status".
 	/// </summary>
-	private static string meySuffix = "_Finish_Status";
+	private static string keySuffix = "_Finish_Status";
 
 	public SceneCountData()
 	{
@@ -38,8 +38,7 @@ public class SceneCountData
 
 	public int Get(GameSceneID pSceneID)
 	{
-		int tStatus = m_Record.GetInt(GetKey(pSceneID));
-		return tStatus;
+		return m_Record.GetInt(GetKey(pSceneID));
 	}
 
 	/// <summary>
@@ -47,13 +46,13 @@ public class SceneCountData
 	/// </summary>
 	public void Add(GameSceneID pSceneID)
 	{
-		int tStatus = m_Record.GetInt(GetKey(pSceneID));
-		tStatus = tStatus+1;
-		m_Record.SetData(GetKey(pSceneID),tStatus);
+		int count = m_Record.GetInt(GetKey(pSceneID));
+		count = count+1;
+		m_Record.SetData(GetKey(pSceneID),count);
 	}
 
 	private string GetKey(GameSceneID pSceneID)
 	{
-		return pSceneID+meySuffix;
+		return pSceneID+keySuffix;
 	}
 }

@@ -49,8 +49,7 @@ public class SceneGoldPlayControl : GameView {
 
     public static SceneGoldPlayControl Create()
     {
-        SceneGoldPlayControl i = CCLoad.LoadResource<SceneGoldPlayControl>("Gold_Bag_Canvas", GameMainController.UICamera.transform);
-        return i;
+        return CCLoad.LoadResource<SceneGoldPlayControl>("Gold_Bag_Canvas", GameMainController.UICamera.transform);
     }
 
     /// <summary>

@@ -62,28 +62,28 @@ public class StoryData
     {
         m_TalkData = new Dictionary<string, List<TalkItemData>>();
 
-        List<TalkItemData> temp = new List<TalkItemData>();
+        List<TalkItemData> introTalks = new List<TalkItemData>();
         // An empty text key with this speaker shows only the character and its animation for that
         // beat.
-        temp.Add(new TalkItemData(TalkCharacterID.Character_002, TalkDirection.Left, string.Empty));
-        temp.Add(new TalkItemData(TalkCharacterID.Character_001, TalkDirection.Right, "story_key_01"));
-		temp.Add (new TalkItemData (TalkCharacterID.Character_002, TalkDirection.Left, "story_key_02","talk_sad"));
-        temp.Add(new TalkItemData(TalkCharacterID.Character_001, TalkDirection.Right, "story_key_03"));
-		temp.Add (new TalkItemData (TalkCharacterID.Character_002, TalkDirection.Left,"story_key_04"));
-		temp.Add (new TalkItemData (TalkCharacterID.Character_002, TalkDirection.Left,"story_key_05","talk_happy"));
-        temp.Add(new TalkItemData(TalkCharacterID.Character_001, TalkDirection.Right, string.Empty,"talk_heart"));
+        introTalks.Add(new TalkItemData(TalkCharacterID.Character_002, TalkDirection.Left, string.Empty));
+        introTalks.Add(new TalkItemData(TalkCharacterID.Character_001, TalkDirection.Right, "story_key_01"));
+		introTalks.Add (new TalkItemData (TalkCharacterID.Character_002, TalkDirection.Left, "story_key_02","talk_sad"));
+        introTalks.Add(new TalkItemData(TalkCharacterID.Character_001, TalkDirection.Right, "story_key_03"));
+		introTalks.Add (new TalkItemData (TalkCharacterID.Character_002, TalkDirection.Left,"story_key_04"));
+		introTalks.Add (new TalkItemData (TalkCharacterID.Character_002, TalkDirection.Left,"story_key_05","talk_happy"));
+        introTalks.Add(new TalkItemData(TalkCharacterID.Character_001, TalkDirection.Right, string.Empty,"talk_heart"));
 
-        m_TalkData.Add(guide_map_story_001, temp);
+        m_TalkData.Add(guide_map_story_001, introTalks);
 
-        List<TalkItemData> temp2 = new List<TalkItemData>();
-        temp2.Add(new TalkItemData(TalkCharacterID.Character_002_02, TalkDirection.Left, "story_key_06"));
-        m_TalkData.Add(guide_map_dressup, temp2);
+        List<TalkItemData> dressupTalks = new List<TalkItemData>();
+        dressupTalks.Add(new TalkItemData(TalkCharacterID.Character_002_02, TalkDirection.Left, "story_key_06"));
+        m_TalkData.Add(guide_map_dressup, dressupTalks);
 
-        List<TalkItemData> temp3 = new List<TalkItemData>();
-        temp3.Add(new TalkItemData(TalkCharacterID.Character_001, TalkDirection.Right, "story_key_07"));
-        temp3.Add(new TalkItemData(TalkCharacterID.Character_002, TalkDirection.Left, "story_key_08"));
+        List<TalkItemData> partyTalks = new List<TalkItemData>();
+        partyTalks.Add(new TalkItemData(TalkCharacterID.Character_001, TalkDirection.Right, "story_key_07"));
+        partyTalks.Add(new TalkItemData(TalkCharacterID.Character_002, TalkDirection.Left, "story_key_08"));
 
-        m_TalkData.Add(guide_map_party, temp3);
+        m_TalkData.Add(guide_map_party, partyTalks);
 
         AddStory(guide_party_entrance_01,
             new TalkItemData(TalkCharacterID.Character_003, TalkDirection.Right, "story_key_09"));
@@ -141,8 +141,7 @@ public class StoryData
     /// </summary>
     private void AddStory(string key, params TalkItemData[] story)
     {
-        List<TalkItemData> temp = new List<TalkItemData>(story);
-        m_TalkData.Add(key, temp);
+        m_TalkData.Add(key, new List<TalkItemData>(story));
     }
 
     public List<TalkItemData> GetStory(string key)

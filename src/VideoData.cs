@@ -54,8 +54,8 @@ public class VideoData
     {
         if (recordStateModel.HasKey(VideoDataKey))
         {
-            string me = recordStateModel.GetString(VideoDataKey);
-            _allVideos = JsonMapper.ToObject<AllVideos>(me);
+            string json = recordStateModel.GetString(VideoDataKey);
+            _allVideos = JsonMapper.ToObject<AllVideos>(json);
         }
         // Runs when nothing is saved or the saved JSON mapped to null; seeds one ranked sample per
         // party player name, then persists it so the seeding happens once.
