@@ -42,8 +42,8 @@ public class FinishStarManager :  GameView {
 
 		// The bar's home position is stored before it is moved to ShowPosition, so it can fly back
 		// there for the star landing.
-		starPos=fillImage.transform.parent.transform.position;
-		fillImage.transform.parent.transform.position=ShowPosition.position;
+		starPos=fillImage.transform.parent.position;
+		fillImage.transform.parent.position=ShowPosition.position;
 		UpdateStarText();
 
 		StartCoroutine(PlayEffect());
@@ -103,16 +103,16 @@ public class FinishStarManager :  GameView {
 	
 	private void UpdateStarText()
 	{
-		int star = StarData.Instance.CurStar;
+		int curStar = StarData.Instance.CurStar;
 		int needStar = StarData.Instance.NeedStarCount;
 		if (StoreData.Instance.IsPurchased(GameProductID.UltimateDance))
 		{
-			star = 3;
+			curStar = 3;
 			needStar = 3;
 			// An owned UltimateDance shows a full 3/3 bar with no fill animation.
-			fillImage.fillAmount = (float)star/needStar;
+			fillImage.fillAmount = (float)curStar/needStar;
 		}
-		m_Text.text = star + "/" + needStar;
+		m_Text.text = curStar + "/" + needStar;
 
 		if (!StoreData.Instance.IsPurchased(GameProductID.UltimateDance))
 		{
@@ -123,7 +123,7 @@ public class FinishStarManager :  GameView {
 	private IEnumerator PlayStarAnim()
 	{
 		//update bar
-		float chageValue = ((float)StarData.Instance.CurStar/(float)StarData.Instance.NeedStarCount - fillImage.fillAmount) /30;
+		float chageValue = ((float)StarData.Instance.CurStar/StarData.Instance.NeedStarCount - fillImage.fillAmount) /30;
 		for (int i =30; i> 0; i--)
 		{
 			fillImage.fillAmount += chageValue;

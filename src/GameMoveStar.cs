@@ -127,10 +127,10 @@ public class GameMoveStar : GameView
         LeanTween.cancel(m_Parent.gameObject);
         GetComponentInChildren<Animation>().Stop();
 
-        float deltaX = (this.transform.position.x + m_EndPos.x) / 2;
+        float midX = (this.transform.position.x + m_EndPos.x) / 2;
         // Doubling the control point gives the curve a single bend halfway between start and end,
         // shifted slightly left.
-        Vector3 controlPoint = new Vector3(deltaX - 0.3f, 0, this.transform.position.z);
+        Vector3 controlPoint = new Vector3(midX - 0.3f, 0, this.transform.position.z);
         var path = new Vector3[] { transform.position, controlPoint, controlPoint, m_EndPos };
         LeanTween.move(gameObject, path, 0.6f);
         yield return new WaitForSeconds(0.6f);

@@ -160,8 +160,8 @@ public class GameProcessBarManager : GameView
 
         // The duration scales with the remaining gap, at 5 seconds per full bar, clamped to
         // 0.15..0.8 s. A jump from 0.2 to 0.5 takes 0.8 s, and one from 0.48 to 0.5 takes 0.15 s.
-        float newTime = (float)(StatusValue / 100f - slider.fillAmount);
-        float time = 5*newTime;
+        float gap = StatusValue / 100f - slider.fillAmount;
+        float time = 5*gap;
         time = Mathf.Clamp(time, 0.15f, 0.8f);
 
         float targert = StatusValue / 100f;
@@ -316,16 +316,15 @@ public class GameProcessBarManager : GameView
         if(NeedAddStatusValue > 0)
         {
             IsPlayStar = true;
-            int mStarNum = SceneStarNum;
-            var starValue = 0;
-            starValue = allStarProfit / mStarNum;
-            while (mStarNum > 0)
+            int starsLeft = SceneStarNum;
+            var starValue = allStarProfit / starsLeft;
+            while (starsLeft > 0)
             {
-                if (mStarNum == 1)
+                if (starsLeft == 1)
                 {
                     starValue = allStarProfit - starValue * (SceneStarNum - 1);
                 }
-                mStarNum--;
+                starsLeft--;
                 {
                     CreatDropStar(starValue);
                     NeedAddStatusValue -= starValue;
@@ -365,27 +364,23 @@ public class GameProcessBarManager : GameView
 
     int GetRandomIndex()
     {
-        int index = 0;
-        List<int> tmpList;
-        List<int> temps = new List<int>(){0,1,2,3,4};
-        tmpList = temps;
+        List<int> freeSlots = new List<int>(){0,1,2,3,4};
         foreach (var item in mListStars)
         {
-            if (tmpList.Contains(item.KeyIndex))
+            if (freeSlots.Contains(item.KeyIndex))
             {
-                tmpList.Remove(item.KeyIndex);
+                freeSlots.Remove(item.KeyIndex);
             }
         }
 
-        var tmpCount = tmpList.Count;
+        var freeCount = freeSlots.Count;
 
-        if(tmpCount == 0)
+        if(freeCount == 0)
         {
             return CCRandom.Range(0, 5);
         }
         
-        index = tmpList[Random.Range(0, tmpCount)];
-        return index;
+        return freeSlots[Random.Range(0, freeCount)];
     }
 
     public void RemoveStar(GameMoveStar pStar)
@@ -449,17 +444,17 @@ public class GameProcessBarManager : GameView
 
     int GetUnusedStar()
     {
-        int mNeedAddStatusValue = NeedAddStatusValue;
+        int unusedValue = NeedAddStatusValue;
         // Only stars that have not yet landed contribute their points.
         var items = GameMainController.UICamera.GetComponentsInChildren<GameMoveStar>();
         foreach (var item in items)
         {
             if (!item.isAdded)
             {
-                mNeedAddStatusValue += item.m_StatusValue;
+                unusedValue += item.m_StatusValue;
             }
         }
-        return mNeedAddStatusValue;
+        return unusedValue;
     }
 
     public void InitState()
@@ -471,16 +466,15 @@ public class GameProcessBarManager : GameView
 
     void SendCompleteFlurry()
     {
-        var SceneName = string.Format("{0}_completed", CCFlurry.SceneName(m_GameData.CurSceneID));
-        CCFlurry.CountWithLuanchInfo(SceneName);
+        CCFlurry.CountWithLuanchInfo(string.Format("{0}_completed", CCFlurry.SceneName(m_GameData.CurSceneID)));
     }
 
     void OnSceneDown(FingerDownEvent pDownEvent)
     {
         // Tapping a flying star sends it straight to the bar.
-        var gameUI = CCCollider.GetComponents<GameMoveStar>(GameMainController.UICamera, Input.mousePosition);
+        var stars = CCCollider.GetComponents<GameMoveStar>(GameMainController.UICamera, Input.mousePosition);
 
-        foreach (var item in gameUI)
+        foreach (var item in stars)
         {
             item.MoveToEnd();
         }

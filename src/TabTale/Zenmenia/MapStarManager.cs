@@ -80,8 +80,8 @@ public class MapStarManager : GameView
 	IEnumerator playStar (Action onFinished)
 	{
 		// Stars play one after another because each StarEffect is awaited before the next starts.
-		foreach (var i in StarData.Instance.forceID) {
-			Vector3 starPos = getStartPos (i);
+		foreach (var sceneID in StarData.Instance.forceID) {
+			Vector3 starPos = getStartPos (sceneID);
 			yield return StarEffect (starPos);
 		}
 		// Cleared only after every star has flown, so Init shows the old count if the scene is
@@ -110,19 +110,19 @@ public class MapStarManager : GameView
 
 	IEnumerator StarEffect (Vector3 starPos)
 	{
-		GameObject s = Instantiate (star);
-		s.SetActive (true);
+		GameObject flyingStar = Instantiate (star);
+		flyingStar.SetActive (true);
 		// Parented under the end point so the star draws with the bar's canvas before it is moved
 		// to the house.
-		s.transform.SetParent (m_endPos);
-		s.transform.localScale = Vector3.one;
-		s.transform.position = starPos;
+		flyingStar.transform.SetParent (m_endPos);
+		flyingStar.transform.localScale = Vector3.one;
+		flyingStar.transform.position = starPos;
 		//确定位置
-		CCAction.Move (s, m_endPos.position, 1f, LeanTweenType.linear);
+		CCAction.Move (flyingStar, m_endPos.position, 1f, LeanTweenType.linear);
 		yield return new WaitForSeconds (1f);
 		CCAction.ScaleTo (m_endPos.gameObject, Vector3.one * 1.3f, 0.2f, LeanTweenType.linear);
 		CCSound.Play ("1.07_star");
-		Destroy (s);
+		Destroy (flyingStar);
 		fillImage.GetComponentInChildren<ParticleSystem> ().Play ();
 		UpdateText (StarData.Instance.CurStar, StarData.Instance.NeedStarCount);
 		yield return new WaitForSeconds (0.2f);
