@@ -116,8 +116,8 @@ public class DressData
 
 		if(m_DressCount.ContainsKey(scene))
 		{
-			Dictionary<DressCategory, int> list = m_DressCount[scene];
-			foreach (KeyValuePair<DressCategory, int> pair in list)
+			Dictionary<DressCategory, int> counts = m_DressCount[scene];
+			foreach (KeyValuePair<DressCategory, int> pair in counts)
 			{
 				DressCategory category = pair.Key;
 				if(category.IsAcessory())
@@ -144,13 +144,13 @@ public class DressData
 			return 0;
 		}
 
-		Dictionary<DressCategory, int> list = m_DressCount[scene];
+		Dictionary<DressCategory, int> counts = m_DressCount[scene];
 
-		if(!list.ContainsKey(category))
+		if(!counts.ContainsKey(category))
 		{
 			return 0;
 		}
-		return list[category];
+		return counts[category];
     }
 
 	public static bool EnableColor(DressCategory category)
@@ -216,21 +216,21 @@ public class DressData
 			// Hair indices are drawn from 1 to 8 and redrawn while equal to the rejected index, so
 			// the new style always differs from the current one. A reject value of 0 is never
 			// drawn, so the default means no reject.
-			int hairFrontCount = 0;
+			int hairFrontIndex = 0;
 			do
 			{
-				hairFrontCount = CCRandom.Range(1,9);
-			}while(hairFrontCount == rejectFront);
+				hairFrontIndex = CCRandom.Range(1,9);
+			}while(hairFrontIndex == rejectFront);
 
-			int hairBackCount = 0;
+			int hairBackIndex = 0;
 			do
 			{
-				hairBackCount = CCRandom.Range(1,9);
-			}while(hairBackCount == rejectBack);
+				hairBackIndex = CCRandom.Range(1,9);
+			}while(hairBackIndex == rejectBack);
 
 
-			CCDressItemData hairFrontData = new CCDressItemData(_SceneType,DressCategory.HairFront,hairFrontCount,1);
-			CCDressItemData hairBackData = new CCDressItemData(_SceneType,DressCategory.HairBack,hairBackCount,1);
+			CCDressItemData hairFrontData = new CCDressItemData(_SceneType,DressCategory.HairFront,hairFrontIndex,1);
+			CCDressItemData hairBackData = new CCDressItemData(_SceneType,DressCategory.HairBack,hairBackIndex,1);
 
 			list_return.Add(hairFrontData);
 			list_return.Add(hairBackData);
@@ -247,9 +247,9 @@ public class DressData
 		foreach(DressCategory category in list)
         {
 			// The range end is exclusive, so with a count of 12 this picks from 1 to 12.
-			int count = CCRandom.Range(1,(this.GetCount(_SceneType, category))+1);
+			int itemIndex = CCRandom.Range(1,(this.GetCount(_SceneType, category))+1);
 			int color = CCRandom.Range(1,_SceneType.GetColorCount(category)+1);
-			list_return.Add(new CCDressItemData(_SceneType,category,count,color));
+			list_return.Add(new CCDressItemData(_SceneType,category,itemIndex,color));
         }
         return list_return;
     }
@@ -273,9 +273,9 @@ public class DressData
 			list.Add(DressCategory.Bottom);
 		}
 		List<CCDressItemData> list_return = new List<CCDressItemData>();
-		int hairCount = CCRandom.Range(1, (this.GetCount(_SceneType, DressCategory.Hair)+1));
+		int hairIndex = CCRandom.Range(1, (this.GetCount(_SceneType, DressCategory.Hair)+1));
 		int hairColor = CCRandom.Range(1, 10);
-		CCDressItemData hairData = new CCDressItemData(_SceneType,DressCategory.Hair,hairCount,hairColor);
+		CCDressItemData hairData = new CCDressItemData(_SceneType,DressCategory.Hair,hairIndex,hairColor);
 		list_return.Add(hairData);
 
 		foreach(DressCategory category in list)
@@ -298,8 +298,8 @@ public class DressData
 			// item, the list becomes empty and the lookup below throws.
 			templist.Remove(removeData.itemIndex);
 			int index = CCRandom.Range(0,templist.Count);
-			int number = templist[index];
-			list_return.Add(new CCDressItemData(_SceneType,category,number,1));
+			int itemIndex = templist[index];
+			list_return.Add(new CCDressItemData(_SceneType,category,itemIndex,1));
 		}
 
 		return list_return;
