@@ -455,9 +455,9 @@ namespace TabTale.Zenmenia
         {
             int i = 0;
             JsonData jd = new JsonData();
-            foreach (KeyValuePair<string, int> var in m_ItemCountDic)
+            foreach (KeyValuePair<string, int> pair in m_ItemCountDic)
             {
-                string value = string.Format("{0},{1}", var.Key.ToString(), var.Value.ToString());
+                string value = string.Format("{0},{1}", pair.Key.ToString(), pair.Value.ToString());
                 jd.Add(value);
                 i++;
             }
@@ -502,15 +502,15 @@ namespace TabTale.Zenmenia
                 // Each element is turned back into JSON text and its quotes are stripped, so a
                 // stored "Feed_004,1" becomes Feed_004,1 and splits into a name and a count.
                 // Entries that do not split into exactly two parts are skipped.
-                string countL = countjson[i].ToJson();
-                countL = countL.Replace("\"", string.Empty);
-                string[] countL2 = countL.Split(',');
-                if (countL2.Length != 2)
+                string entry = countjson[i].ToJson();
+                entry = entry.Replace("\"", string.Empty);
+                string[] parts = entry.Split(',');
+                if (parts.Length != 2)
                     continue;
                 // A non-numeric count throws here. A repeated name throws at the Add below, and
                 // entries read before the failure are kept.
-                int count = int.Parse(countL2[1]);
-                m_ItemCountDic.Add(countL2[0], count);
+                int count = int.Parse(parts[1]);
+                m_ItemCountDic.Add(parts[0], count);
             }
         }
         /// <summary>
@@ -570,18 +570,18 @@ namespace TabTale.Zenmenia
             // Reward request for such a scene falls through and returns 0.
             if (!m_SceneStarValue.ContainsKey(ID))
                 ID = GameSceneID.None;
-            List<SceneStarValue> varlist = m_SceneStarValue[ID];
-            foreach (var var in varlist)
+            List<SceneStarValue> rows = m_SceneStarValue[ID];
+            foreach (var row in rows)
             {
-                if (var.state == _state)
+                if (row.state == _state)
                 {
                     // CompleteTime is clamped to the last slot, so repeat plays keep the last
                     // value. With {13, 9, 6, 4}, a CompleteTime of 0 gives 13, 2 gives 6, and 7
                     // gives 4.
-                    int maxInof = var.starValue.Count;
-                    if (CompleteTime >= maxInof)
-                        CompleteTime = maxInof - 1;
-                    return var.starValue[CompleteTime];
+                    int slotCount = row.starValue.Count;
+                    if (CompleteTime >= slotCount)
+                        CompleteTime = slotCount - 1;
+                    return row.starValue[CompleteTime];
                 }
             }
             return 0;
@@ -1020,8 +1020,7 @@ namespace TabTale.Zenmenia
         void InitDesignfaceliftFata()
         {
             mGameDesignFaceliftInfos = new Dictionary<GameCharacterTypes, Dictionary<RoleMegaTypes, float[]>>();
-            Dictionary<RoleMegaTypes, float[]> dic = null;
-            dic = new Dictionary<RoleMegaTypes, float[]>();
+            Dictionary<RoleMegaTypes, float[]> dic = new Dictionary<RoleMegaTypes, float[]>();
             dic.Add(RoleMegaTypes.Head, new float[3] { 0f, 0f, 0f });
             dic.Add(RoleMegaTypes.Eyecolor, new float[3] { 0f, 0f, 0f });
             dic.Add(RoleMegaTypes.Eyebrow, new float[3] { 0f, 0f, 0f });
@@ -1079,8 +1078,7 @@ namespace TabTale.Zenmenia
             mGameDesignColorInfosByColor.Add(GameCharacterTypes.Kelly, Color.green);
             mGameDesignColorInfosByColor.Add(GameCharacterTypes.Regina, Color.blue);
             mGameDesignColorInfosByTexture = new Dictionary<GameCharacterTypes, Dictionary<RoleMegaTypes, string>>();
-            Dictionary<RoleMegaTypes, string> dic = null;
-            dic = new Dictionary<RoleMegaTypes, string>();
+            Dictionary<RoleMegaTypes, string> dic = new Dictionary<RoleMegaTypes, string>();
             dic.Add(RoleMegaTypes.Body, "Skin/body_000");
             dic.Add(RoleMegaTypes.Head, "Skin/head_000");
             mGameDesignColorInfosByTexture.Add(GameCharacterTypes.Ada, dic);
