@@ -155,8 +155,7 @@ public class MainStoreManager : CCPopupView
     protected override void OnButtonClick(CCButton button)
     {
         base.OnButtonClick(button);
-        GameButtonID id = button.ButtonID;
-        switch (id)
+        switch (button.ButtonID)
         {
             case GameButtonID.Store_Restore:
                 {
@@ -257,8 +256,7 @@ public class MainStoreManager : CCPopupView
 
     private void SendPurchasedFlurry()
     {
-        var Scene = m_MainCtrl.gameData.CurSceneID;
-        CCFlurry.OnPurchase(Scene, CCStoreType.Main);
+        CCFlurry.OnPurchase(m_MainCtrl.gameData.CurSceneID, CCStoreType.Main);
     }
 
     void OnProductClick(string pItem)

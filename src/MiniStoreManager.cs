@@ -173,8 +173,7 @@ public class MiniStoreManager : CCPopupView
 
     protected override void OnButtonClick(CCButton button)
     {
-        GameButtonID id = button.ButtonID;
-        switch (id)
+        switch (button.ButtonID)
         {
             case GameButtonID.Popup_Close:
                 {
