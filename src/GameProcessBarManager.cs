@@ -347,18 +347,18 @@ public class GameProcessBarManager : GameView
 
         // The star reports back through its events: it leaves mListStars when it starts moving,
         // and its points are added when it lands.
-        GameObject mStar = CCLoad.LoadGameObject("processbar_movestar", StarTempRoot.transform);
-        mStar.SetActive(true);
-        mStar.transform.localScale = Vector3.one;
-        mStar.transform.localPosition = startPos;
-        mStar.transform.SetAsLastSibling();
-        GameMoveStar mMove = mStar.GetComponentInChildren<GameMoveStar>();
-        mMove.init(startPos, endPos, starValue, index);
+        GameObject starObject = CCLoad.LoadGameObject("processbar_movestar", StarTempRoot.transform);
+        starObject.SetActive(true);
+        starObject.transform.localScale = Vector3.one;
+        starObject.transform.localPosition = startPos;
+        starObject.transform.SetAsLastSibling();
+        GameMoveStar moveStar = starObject.GetComponentInChildren<GameMoveStar>();
+        moveStar.init(startPos, endPos, starValue, index);
 
-        mMove.StartMoveEvent = RemoveStar;
-        mMove.EndMoveEvent = AddStatusValue;
+        moveStar.StartMoveEvent = RemoveStar;
+        moveStar.EndMoveEvent = AddStatusValue;
 
-        mListStars.Add(mMove);
+        mListStars.Add(moveStar);
 
     }
 
@@ -413,8 +413,8 @@ public class GameProcessBarManager : GameView
         }
         // Iterating over a copy is needed because MoveToEnd can call RemoveStar and change
         // mListStars during the loop.
-        var mTempList = new List<GameMoveStar>(mListStars.ToArray());
-        foreach (GameMoveStar item in mTempList)
+        var starsCopy = new List<GameMoveStar>(mListStars.ToArray());
+        foreach (GameMoveStar item in starsCopy)
         {
             item.MoveToEnd();
         }
