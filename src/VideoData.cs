@@ -86,8 +86,7 @@ public class VideoData
     }
     public void SaveNewVideosData()
     { 
-        string jsonData = LitJson.JsonMapper.ToJson(_allVideos);
-        SaveNewVideosData(jsonData);
+        SaveNewVideosData(LitJson.JsonMapper.ToJson(_allVideos));
     }
 }
 
