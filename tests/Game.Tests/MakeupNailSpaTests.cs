@@ -26,7 +26,7 @@ public class MakeupNailSpaTests
         return new PointerEventData(null) { position = position };
     }
 
-    // Job 27: an eyeshadow picked in the makeup scene is painted through the paint kit into the
+    // An eyeshadow picked in the makeup scene is painted through the paint kit into the
     // head's eyelid layer, gives its stars once, is saved with the bride, and clear wipes it.
     [Fact]
     public void MakeupItemIsPaintedSavedAndCleared()
@@ -87,7 +87,7 @@ public class MakeupNailSpaTests
         Assert.Equal(new Color32(1, 2, 3, 4), executor.PaintKit.PaintPixelFunc(new Color32(1, 2, 3, 4), 0, 255, new Color32(255, 255, 255, 255), new Color32(255, 255, 255, 255)));
     }
 
-    // Job 28: a polish lifted out of the nail salon list and dropped on a nail is painted on that
+    // A polish lifted out of the nail salon list and dropped on a nail is painted on that
     // nail and gives its stars once; polish 1 gives none.
     [Fact]
     public void NailPolishDroppedOnANailIsPutOnAndCountedOnce()
@@ -191,7 +191,7 @@ public class MakeupNailSpaTests
         return list.AddComponent<CCScrollControl>();
     }
 
-    // Job 29: finishing a spa step marks it, gives the scene's stars once, and the step list
+    // Finishing a spa step marks it, gives the scene's stars once, and the step list
     // moves on to the next step and its tool tray.
     [Fact]
     public void SpaStepFinishedGivesStarsOnceAndMovesOn()
