@@ -57,19 +57,19 @@ public class MakeupGuideControl : MonoBehaviour
     }
 
     /// <summary>
-    /// Looked up by tag once and cached in load; each child index is an anchor used by GetUIPos (0
+    /// Looked up by tag once and cached in m_FingerPos; each child index is an anchor used by GetUIPos (0
     /// for the first painting, 1 eyes, 2 face, 3 lips).
     /// </summary>
     private Transform FingerPos
     {
         get
         {
-            if (load == null)
+            if (m_FingerPos == null)
             {
-                load = GameObject.FindWithTag("FingerPosiition").transform;
+                m_FingerPos = GameObject.FindWithTag("FingerPosiition").transform;
             }
 
-            return load;
+            return m_FingerPos;
         }
     }
 
@@ -190,7 +190,7 @@ public class MakeupGuideControl : MonoBehaviour
     /// World-space end point for the one-off finger, taken from the face transforms instead of the
     /// anchor children.
     /// </summary>
-    private Vector3 GetEndPos1(MakeupCategoryType category)
+    private Vector3 GetFingerEndPos(MakeupCategoryType category)
     {
         Vector3 uiPos;
         switch (category)
@@ -218,8 +218,8 @@ public class MakeupGuideControl : MonoBehaviour
     public Vector3 GetUIPos(int index)
     {
         Vector3 worldPos = FingerPos.GetChild(index).position;
-        Vector3 uiPos = Camera.main.WorldToScreenPoint(worldPos);
-        return transform.GetComponentInParent<Camera>().ScreenToWorldPoint(uiPos);
+        Vector3 screenPos = Camera.main.WorldToScreenPoint(worldPos);
+        return transform.GetComponentInParent<Camera>().ScreenToWorldPoint(screenPos);
     }
 
     public void PlayDragGuide(MakeupCategoryType category)
@@ -275,11 +275,11 @@ public class MakeupGuideControl : MonoBehaviour
 
     private bool m_InFingerGuide;
 
-    private Transform load;
+    private Transform m_FingerPos;
 
     public void PlayFinger(MakeupCategoryType category, Transform start)
     {
-        Vector3 endPos = GetEndPos1(category);
+        Vector3 endPos = GetFingerEndPos(category);
         if (start.name == "makeup_painting_001")
         {
             endPos = GetUIPos(0);

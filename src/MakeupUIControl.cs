@@ -245,21 +245,21 @@ public class MakeupUIControl : GameView
     /// </summary>
     public Transform GetDragStartPosition()
     {
-        float m = 1000f;
-        Transform trans = null;
+        float nearestGap = 1000f;
+        Transform nearest = null;
         foreach (MakeupItemButton button in m_ButtonList)
         {
-            float A;
-            Vector3 a = m_TopTransform.position;
-            A = Mathf.Abs(a.y - button.transform.position.y);
+            float gap;
+            Vector3 topPos = m_TopTransform.position;
+            gap = Mathf.Abs(topPos.y - button.transform.position.y);
 
-            if (A < m)
+            if (gap < nearestGap)
             {
-                m = A;
-                trans = button.transform;
+                nearestGap = gap;
+                nearest = button.transform;
             }
         }
 
-        return trans;
+        return nearest;
     }
 }
