@@ -30,20 +30,20 @@ public class MakeupAnimationData : ISceneAnimationData
 
 	private void Init()
 	{
-		GameData GD = GameData.Instance;
+		GameData gameData = GameData.Instance;
 
 		m_basicData = new List<CCAnimationData>
 		{
-			GD.CA_Makeup_face_standby
+			gameData.CA_Makeup_face_standby
 		};
 
 		m_PoseData = new List<CCAnimationData>
 		{
-			GD.CA_Makeup_face_hi,
-			GD.CA_Makeup_face_see,
-			GD.CA_Makeup_face_look,
-			GD.CA_Makeup_face_happylook,
-			GD.CA_Makeup_face_sing
+			gameData.CA_Makeup_face_hi,
+			gameData.CA_Makeup_face_see,
+			gameData.CA_Makeup_face_look,
+			gameData.CA_Makeup_face_happylook,
+			gameData.CA_Makeup_face_sing
 		};
 	}
 
@@ -77,8 +77,8 @@ public class MakeupAnimationData : ISceneAnimationData
         return null;
     }
 
-	public void skipPos(bool _b)
+	public void skipPos(bool skip)
 	{
-		_skip_pos = _b;
+		_skip_pos = skip;
 	}
 }

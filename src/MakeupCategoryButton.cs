@@ -26,9 +26,9 @@ public class MakeupCategoryButton : CCScrollDragButton
 	
 	public static MakeupCategoryButton Create(MakeupCategoryTypeData data, Transform parent)
 	{
-		MakeupCategoryButton categroyButton = CCLoad.Load<MakeupCategoryButton>("makeup_category", parent);
-		categroyButton.InitInfo(data);
-		return categroyButton;
+		MakeupCategoryButton button = CCLoad.Load<MakeupCategoryButton>("makeup_category", parent);
+		button.InitInfo(data);
+		return button;
 	}
 
 	private void InitInfo(MakeupCategoryTypeData data)

@@ -375,8 +375,8 @@ public class MakeupControl : GameView
             m_IsPainting = true;
         }
 
-        bool bRet = m_CurrControlExecutor.OnPaint(screenPos);
-        if (bRet == true)
+        bool painted = m_CurrControlExecutor.OnPaint(screenPos);
+        if (painted == true)
         {
             m_GuideControl.StopFinger();
         }
@@ -386,7 +386,7 @@ public class MakeupControl : GameView
     /// Stars are awarded once per distinct name. Achievements are reported on every paint end with
     /// an executor, even when the stroke did not succeed.
     /// </summary>
-    void OnPaintEnd(String _name)
+    void OnPaintEnd(String itemName)
     {
         if (m_CurrControlExecutor == null)
         {
@@ -394,19 +394,19 @@ public class MakeupControl : GameView
         }
         m_IsPainting = false;
 
-        bool bRet = m_CurrControlExecutor.OnPaintEnd();
-        if (bRet == true)
+        bool painted = m_CurrControlExecutor.OnPaintEnd();
+        if (painted == true)
         {
             if (m_CurrCategoryData != null)
             {
                 AddValidCategory(m_CurrCategoryData.type);
             }
-            if(!m_MakeupHistory.Contains(_name))
+            if(!m_MakeupHistory.Contains(itemName))
             {
-                m_MakeupHistory.Add(_name);
+                m_MakeupHistory.Add(itemName);
                 // Fallback for drop types other than Free, Iap and Rv.
                 int starValue = 25;
-                switch (SceneItemData.Instance.GetDropTypeWithName(_name))
+                switch (SceneItemData.Instance.GetDropTypeWithName(itemName))
                 {
                     case ButtonDropStarType.Free:
                         starValue = GameData.Instance.GetSceneStar(GameSceneID.MakeUp, SceneStarState.Released);
@@ -427,7 +427,7 @@ public class MakeupControl : GameView
             m_CharacterManager.SaveCharacterDress(m_CharacterManager.MainCharacter);
         }
 
-        m_MainCtrl.SetMakeupAchievements(_name);
+        m_MainCtrl.SetMakeupAchievements(itemName);
     }
 
     void OnClear()

@@ -274,9 +274,7 @@ public class MakeupSceneManager : CCSceneBase
             max = y;
         }
 
-        value = Mathf.Clamp(value, min, max);
-
-        return value;
+        return Mathf.Clamp(value, min, max);
     }
     #endregion
 }
