@@ -86,8 +86,7 @@ public class SpaCategoryControl : GameView
     public void InitCategory()
     {
         m_ButtonList = new List<SpaCategoryButton>();
-        var typeList = SpaData.GetCategory();
-        foreach (var category in typeList)
+        foreach (var category in SpaData.GetCategory())
         {
             var button = SpaCategoryButton.Create(category, m_CategoryScroll.GridGroup.transform);
             button.onCategoryClick = OnCategoryClick;
@@ -156,8 +155,7 @@ public class SpaCategoryControl : GameView
         if (category == SpaCategory.Perfume) m_PlantControl.Hide();
         m_NozzleView.Hide(() =>
         {
-            var nextCategory = category.GetNext();
-            SetCategory(nextCategory);
+            SetCategory(category.GetNext());
         });
     }
 
@@ -240,25 +238,25 @@ public class SpaCategoryControl : GameView
     public void CheckScorll()
     {
         var grid = m_CategoryScroll.GridGroup;
-        float m_CacheY = grid.transform.localPosition.y;
+        float gridY = grid.transform.localPosition.y;
         var cellSize = grid.cellSize;
         var trans = m_CategoryScroll.GetComponent<RectTransform>();
         float height = trans.GetHeight();
 
-        float buttonY = m_CacheY + m_SelectedButton.transform.localPosition.y;
+        float buttonY = gridY + m_SelectedButton.transform.localPosition.y;
 
         if(buttonY < -690f)//enter scroll area
         {
-            float end = m_CacheY - (buttonY + 710f) + 79f;
-            float time = Mathf.Abs(m_CacheY - end) / 100f * 0.3f;
+            float end = gridY - (buttonY + 710f) + 79f;
+            float time = Mathf.Abs(gridY - end) / 100f * 0.3f;
             CCAction.MoveLocalY(grid.gameObject, end, time);
         }
         else if(buttonY > 0f)
         {
-            float end = m_CacheY - Mathf.Abs(m_SelectedButton.transform.localPosition.y + 158);
+            float end = gridY - Mathf.Abs(m_SelectedButton.transform.localPosition.y + 158);
             //May cause pixel inmatch
             end = 0;
-            float time = Mathf.Abs(m_CacheY - end) / 100f * 0.3f;
+            float time = Mathf.Abs(gridY - end) / 100f * 0.3f;
             CCAction.MoveLocalY(grid.gameObject, end, time);
         }
     }
@@ -317,7 +315,7 @@ public class SpaCategoryControl : GameView
                 count++;
             }
         }
-        return (float)count / (float)m_ButtonList.Count;
+        return (float)count / m_ButtonList.Count;
     }
 
     #region Drag Scene

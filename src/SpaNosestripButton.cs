@@ -123,8 +123,7 @@ public class SpaNosestripButton : SpaDragButton {
 		}
 		this.canDrag = true;
 		this.m_ProcessImage.gameObject.SetActive(false);
-		bool active = this.m_Icon.gameObject.activeSelf;
-		this.m_Icon.gameObject.SetActive(!active);
+		this.m_Icon.gameObject.SetActive(!this.m_Icon.gameObject.activeSelf);
 		yield return new WaitForSeconds(0.5f);
 		yield break;
 	}

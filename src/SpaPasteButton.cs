@@ -92,7 +92,7 @@ public class SpaPasteButton : MonoBehaviour, IPointerDownHandler, IPointerUpHand
         }
         // Follows the pointer in UI world space; the release point becomes the start of the snap
         // in Paste.
-        transform.position = CCTool.GetScreenToUIWorldPos((Vector3)eventData.position);
+        transform.position = CCTool.GetScreenToUIWorldPos(eventData.position);
     }
 
     #endregion

@@ -83,8 +83,7 @@ public class SpaSceneManager : CCSceneBase
             right = y;
         }
 
-        value = Mathf.Clamp(value, left, right);
-        return value;
+        return Mathf.Clamp(value, left, right);
     }
 
     protected override void OnButtonClick(CCButton button)
