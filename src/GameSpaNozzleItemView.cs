@@ -98,13 +98,13 @@ public class GameSpaNozzleItemView : GameView
 	protected override void AddListeners()
 	{
 		base.AddListeners();
-		this.m_CategorySignal.AddListener(new Action<SpaCategory>(this.OnChangeCategory));
+		this.m_CategorySignal.AddListener(this.OnChangeCategory);
 	}
 
 	protected override void RemoveListeners()
 	{
 		base.RemoveListeners();
-		this.m_CategorySignal.RemoveListener(new Action<SpaCategory>(this.OnChangeCategory));
+		this.m_CategorySignal.RemoveListener(this.OnChangeCategory);
 	}
 
 	protected override void Start()
@@ -274,7 +274,7 @@ public class GameSpaNozzleItemView : GameView
 
 	private void CheckHitOverPos(Vector2 pTargetPos)
 	{
-		float sm = 0.01f;
+		float sqrRadius = 0.01f;
 		// While cleanser paint points remain, the cleanser data is reset and no nozzle progress is
 		// made.
 		if (SpaData.Instance.m_PaintPosList.Count > 0) {
@@ -297,13 +297,13 @@ public class GameSpaNozzleItemView : GameView
 
 		// A target point counts as reached when it is within 0.1 UV units (squared distance 0.01).
 		// At most one point is removed per hit.
-		float dis = Vector2.SqrMagnitude(SpaData.Instance.m_NozzlePos [0] - pTargetPos);
-		if (dis < sm) {
+		float sqrDistance = Vector2.SqrMagnitude(SpaData.Instance.m_NozzlePos [0] - pTargetPos);
+		if (sqrDistance < sqrRadius) {
 			SpaData.Instance.m_NozzlePos.RemoveAt (0);
 		}
 		else {
 			for (int i = 1; i < SpaData.Instance.m_NozzlePos.Count; i++) {
-				if (Vector2.SqrMagnitude(SpaData.Instance.m_NozzlePos[i] - pTargetPos) < sm) {
+				if (Vector2.SqrMagnitude(SpaData.Instance.m_NozzlePos[i] - pTargetPos) < sqrRadius) {
 					SpaData.Instance.m_NozzlePos.RemoveAt (i);
 					break;
 				}

@@ -135,8 +135,8 @@ public class SpaCleanserButton : SpaDragButton {
 
 	private void Paint()
 	{
-		Vector3 uIToScreenPos = this.m_Icon.transform.position.GetUIToScreenPos();
-		RaycastHit colliderHit = this.m_TargetCollider.GetColliderHit(uIToScreenPos);
+		Vector3 screenPos = this.m_Icon.transform.position.GetUIToScreenPos();
+		RaycastHit colliderHit = this.m_TargetCollider.GetColliderHit(screenPos);
 		if (colliderHit.collider != null)
 		{
 			this.m_MakeupKit.Paint(colliderHit.textureCoord);

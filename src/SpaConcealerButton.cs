@@ -91,8 +91,8 @@ public class SpaConcealerButton : SpaDragButton {
 
 	private void Paint()
 	{
-		Vector3 uIToScreenPos = this.m_Icon.transform.position.GetUIToScreenPos();
-		RaycastHit colliderHit = m_TargetCollider.GetColliderHit(uIToScreenPos);
+		Vector3 screenPos = this.m_Icon.transform.position.GetUIToScreenPos();
+		RaycastHit colliderHit = m_TargetCollider.GetColliderHit(screenPos);
 		if (colliderHit.collider != null)
 		{
 			this.m_MainMakeupKit.Paint(colliderHit.textureCoord);
@@ -114,8 +114,8 @@ public class SpaConcealerButton : SpaDragButton {
 	private void CheckHitOverPos(Vector2 pTargetPos)
 	{
 		SpaItemData concealerData = SpaData.Instance.m_ConcealerData;
-		bool flag = concealerData.IsAllFinished();
-		if (flag)
+		bool allFinished = concealerData.IsAllFinished();
+		if (allFinished)
 		{
 			return;
 		}
@@ -127,9 +127,9 @@ public class SpaConcealerButton : SpaDragButton {
 			if (Vector2.SqrMagnitude(posData [i] - pTargetPos) < 0.004f)
 			{
 				concealerData.AddFinished(i);
-				// flag was false to reach this point, so this fires only on the hit that completes
+				// allFinished was false to reach this point, so this fires only on the hit that completes
 				// the last spot.
-				if (!flag && concealerData.IsAllFinished())
+				if (!allFinished && concealerData.IsAllFinished())
 				{
 					this.m_Finished = true;
 					SpaData.CharacterControl.EraseTextures(SpaCategory.Concealer);

@@ -23,10 +23,10 @@ public class SpaNosestripControl : MonoBehaviour {
 	private void Start()
 	{
 		this.buttons = new List<SpaNosestripButton>(base.GetComponentsInChildren<SpaNosestripButton>());
-		foreach (SpaNosestripButton current in this.buttons)
+		foreach (SpaNosestripButton button in this.buttons)
 		{
-			current.OnDragEnd = new System.Action (this.HidePlant);
-			current.OnMoveEnd = this.OnMoveEnd;
+			button.OnDragEnd = this.HidePlant;
+			button.OnMoveEnd = this.OnMoveEnd;
 		}
 		this.m_GuideCoroutine = base.StartCoroutine(this.ShowGuide());
 		this.m_PlantControl = GetComponentInParent<SpaPlantControl>();
@@ -42,13 +42,13 @@ public class SpaNosestripControl : MonoBehaviour {
 		}
 		if (this.buttons != null)
 		{
-			foreach (SpaNosestripButton current in this.buttons)
+			foreach (SpaNosestripButton button in this.buttons)
 			{
-				if (current != null)
+				if (button != null)
 				{
 					// Buttons may have been reparented away from this object, so each one is
 					// destroyed explicitly.
-					UnityEngine.Object.Destroy(current.gameObject);
+					UnityEngine.Object.Destroy(button.gameObject);
 				}
 			}
 			this.buttons = null;
@@ -73,9 +73,9 @@ public class SpaNosestripControl : MonoBehaviour {
 		{
 			// Automatic animation switching stays off while the strip is on the nose.
 			SpaData.CharacterControl.Character.Animation.SetAutoSwithEnable(false);
-			GameObject obj = UnityEngine.Object.Instantiate<GameObject>(this.m_TrayPrefab.gameObject);
-			obj.transform.SetParent(this.m_PlantControl.transform.parent, false);
-			this.m_Tray = obj.GetComponent<SpaTrayView>();
+			GameObject tray = UnityEngine.Object.Instantiate<GameObject>(this.m_TrayPrefab.gameObject);
+			tray.transform.SetParent(this.m_PlantControl.transform.parent, false);
+			this.m_Tray = tray.GetComponent<SpaTrayView>();
 			this.m_Tray.Show(null);
 			dragButton.PrepareRemove(this.m_Tray.GetIconPosTrans(0));
 		}
