@@ -221,10 +221,8 @@ public class NailUIControl : GameView
             {
                 return;
             }
-            int starvalue = GetStarValue(button);
-            GameSignal.Instance.ProcessBarAdd(starvalue);
-			string itemkey = button.Data.key;
-			m_MainControl.SetNailSalonAchievements(itemkey);
+            GameSignal.Instance.ProcessBarAdd(GetStarValue(button));
+			m_MainControl.SetNailSalonAchievements(button.Data.key);
 		}
 	}
 
@@ -278,18 +276,18 @@ public class NailUIControl : GameView
 		GameObject gameCamera = Camera.main.gameObject;
 		LeanTween.cancel(gameCamera);
 
-		Transform transform = null;
+		Transform cameraMark = null;
 		// Accessories use the far camera, and the accessory guide positions are set only once the
 		// move ends.
 		if (category == NailCategory.Accessory)
 		{
-			transform = m_CameraFar;
+			cameraMark = m_CameraFar;
 		}
 		else
 		{
-			transform = m_CameraNear;
+			cameraMark = m_CameraNear;
 		}
-		LeanTween.moveLocal(gameCamera, transform.position, 0.5f).setEase(LeanTweenType.linear)
+		LeanTween.moveLocal(gameCamera, cameraMark.position, 0.5f).setEase(LeanTweenType.linear)
 			.setOnComplete(()=>
 			{
 				if (category == NailCategory.Accessory)
@@ -297,6 +295,6 @@ public class NailUIControl : GameView
 					m_GuideControl.InitAccessoryPosition();
 				}
 			});
-		LeanTween.rotate(gameCamera, transform.eulerAngles, 0.5f).setEase(LeanTweenType.linear);
+		LeanTween.rotate(gameCamera, cameraMark.eulerAngles, 0.5f).setEase(LeanTweenType.linear);
     }
 }
