@@ -148,8 +148,7 @@ public class GameSpaNozzleItemView : GameView
 		}
 
 		initWaterMat = true;
-		string path = "Spa/spa_water_002";
-		this.paintWaterMat = (Resources.Load(path, typeof(Material)) as Material);
+		this.paintWaterMat = (Resources.Load("Spa/spa_water_002", typeof(Material)) as Material);
 		this.waterMat = UnityEngine.Object.Instantiate<Material>(this.paintWaterMat);
 		Renderer renderer = SpaData.CharacterControl.HeadCollider.gameObject.GetComponent<Renderer>();
 		List<Material> lstMaterial = new List<Material>(renderer.materials);

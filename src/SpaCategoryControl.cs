@@ -119,8 +119,7 @@ public class SpaCategoryControl : GameView
             SpaData.CharacterControl.FaceToCamera();
             if (m_SelectedButton.Category == SpaCategory.Nosestrip)
             {
-                var control = FindObjectOfType<SpaNosestripControl>();
-                control.StopsGuide();
+                FindObjectOfType<SpaNosestripControl>().StopsGuide();
             }
         }
 
@@ -145,8 +144,7 @@ public class SpaCategoryControl : GameView
         if (!m_FinishList.Contains(category))
         {
             m_FinishList.Add(category);
-            var star = GameData.Instance.GetSceneStar(GameSceneID.Spa, SceneStarState.Released);
-            GameSignal.Instance.ProcessBarAdd(star);
+            GameSignal.Instance.ProcessBarAdd(GameData.Instance.GetSceneStar(GameSceneID.Spa, SceneStarState.Released));
         }
         SpaData.Instance.canDrag = true;
         SpaData.Instance.isPasteMask = false;
@@ -348,8 +346,7 @@ public class SpaCategoryControl : GameView
 
                 if(m_Category == SpaCategory.Nosestrip)
                 {
-                    var control = FindObjectOfType<SpaNosestripControl>();
-                    control.StopsGuide();
+                    FindObjectOfType<SpaNosestripControl>().StopsGuide();
                 }
 
                 if(m_Category == SpaCategory.Pouch)
