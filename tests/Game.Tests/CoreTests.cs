@@ -6,7 +6,7 @@ using Xunit;
 
 public class CoreTests
 {
-    // Job 10: distinct achievements add fans at their milestones and are kept in the record.
+    // Distinct achievements add fans at their milestones and are kept in the record.
     [Fact]
     public void DressupAchievementsGiveFansAtTenDistinctItems()
     {
@@ -63,7 +63,7 @@ public class CoreTests
         Assert.False(main.SetLeagueAchievements(-1));
     }
 
-    // Job 21: the data tables the scenes look things up in, unknown keys included.
+    // The data tables the scenes look things up in, unknown keys included.
     [Fact]
     public void DataTablesAnswerKnownAndUnknownKeys()
     {

@@ -10,7 +10,7 @@ using UnityEngine.UI;
 using Xunit;
 using static TestGame;
 
-// Jobs 7, 8, 9 and 12: the cover page's start and sign-in, the age gate, the game centre buttons,
+// The cover page's start and sign-in, the age gate, the game centre buttons,
 // the transition interstitial.
 public class CoverAgeGateTests
 {
@@ -41,7 +41,6 @@ public class CoverAgeGateTests
         return UnityEngine.Object.FindObjectsOfType<AppModalView>().Any(view => view.name == popup + "(Clone)");
     }
 
-    // The transition prefab the scene switch loads.
     // The age gate popup prefab: the wheel under the scroll rect with its centre marker, the
     // background that takes drags, the arrows, OK and the cover over OK; the age item prefab.
     static void AgeGatePrefab()
@@ -88,7 +87,7 @@ public class CoverAgeGateTests
         return Logged(() => view.Get<ISocialService>().Authenticate()).Contains("onAuthenticateEvent False");
     }
 
-    // Job 7: with an age of 15 stored, the cover page opens without the age gate and signs in; the
+    // With an age of 15 stored, the cover page opens without the age gate and signs in; the
     // start button asks for the map and sends the session start once, however often it is pressed.
     [Fact]
     public void CoverStartSendsSessionStartOnceAndSignsInAStoredTeen()
@@ -116,7 +115,7 @@ public class CoverAgeGateTests
         Assert.Equal(GameSceneID.Map, GameData.Instance.CurSceneID);
     }
 
-    // Job 7, the age rule: as with the game centre buttons, a stored age of 12 or 13 is not
+    // The age rule: as with the game centre buttons, a stored age of 12 or 13 is not
     // signed in.
     [Fact]
     public void CoverDoesNotSignInAStoredAgeOfThirteenOrLess()
@@ -142,7 +141,7 @@ public class CoverAgeGateTests
         TestGame.Run(1f);
     }
 
-    // Job 8: a tapped age comes to the centre and the arrows turn the wheel; OK stays covered while
+    // A tapped age comes to the centre and the arrows turn the wheel; OK stays covered while
     // "--" is centred; OK saves the age and the "shown" mark, closes the gate, and the cover page
     // signs in.
     [Fact]
@@ -173,7 +172,7 @@ public class CoverAgeGateTests
         Assert.True(SignInStarted(view));
     }
 
-    // Job 8, the back key: it saves and closes only for a centred age above 13.
+    // The back key: it saves and closes only for a centred age above 13.
     [Fact]
     public void AgeGateBackKeySavesOnlyAboveThirteen()
     {
@@ -193,9 +192,7 @@ public class CoverAgeGateTests
         Assert.Equal(14, PlayerPrefs.GetInt("GameAgeKey"));
     }
 
-    // Job 8: the gate should open with no age chosen ("--" centred, OK covered). It opens on 25
-    // with OK free: GameAgeGateManagerView.cs:128 places the n-th item at (curAge - n) rows, n
-    // counted after the Add, so the 26th item (age 25) is centred and "--" sits one row below.
+    // The gate opens with no age chosen ("--" centred, OK covered).
     [Fact]
     public void AgeGateOpensWithNoAgeChosen()
     {
@@ -205,7 +202,7 @@ public class CoverAgeGateTests
         Assert.True(gate.disableOkButton.activeSelf);
     }
 
-    // Job 9: the achievements and leaderboard buttons check the network first; offline they open
+    // The achievements and leaderboard buttons check the network first; offline they open
     // the no-internet popup and ask the social service for nothing; online they sign in first. (The view shows the buttons
     // only on Android or iPhone for ages above 13; on this platform it hides them, and the test
     // presses them as a phone would show them.)
@@ -255,7 +252,7 @@ public class CoverAgeGateTests
         Assert.True(asked);
     }
 
-    // Job 12: leaving a scene (not the cover page) in a later session with a ready transition ad
+    // Leaving a scene (not the cover page) in a later session with a ready transition ad
     // shows it, muted, and brings the sound back when it closes.
     [Fact]
     public void SceneSwitchShowsTheTransitionInterstitial()

@@ -8,7 +8,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
-// Jobs 3-6: the scene base, popups, buttons and touch, sound.
+// The scene base, popups, buttons and touch, sound.
 public class FrameworkTests
 {
     static PointerEventData Pointer(Vector2 position)
@@ -58,7 +58,7 @@ public class FrameworkTests
         return scene;
     }
 
-    // Job 3: the scene starts with the bride built, her pose kept and the entry counted; the
+    // The scene starts with the bride built, her pose kept and the entry counted; the
     // transition's finish starts the scene's music. Its back button leaves for NextSceneID through
     // the transition, and the old scene then puts the bride back, saves and clears its progress
     // and closes its popups.
@@ -109,7 +109,7 @@ public class FrameworkTests
         Assert.Equal(0, Open("TestPopup"));
     }
 
-    // Job 3: at the first launch (no scene before) a scene begins by itself; a locked scene then
+    // At the first launch (no scene before) a scene begins by itself; a locked scene then
     // opens the scene-lock popup, except the party entrance, which has its own limit popup.
     [Fact]
     public void LockedSceneOpensTheLockPopupButNotAtThePartyEntrance()
@@ -133,7 +133,7 @@ public class FrameworkTests
         Assert.Equal(GameSceneID.HairSalon, GameData.Instance.CurSceneID);
     }
 
-    // Job 4: ShowPopup opens a masked popup that grows from nothing in half a second; its close
+    // ShowPopup opens a masked popup that grows from nothing in half a second; its close
     // button shrinks it, removes it and the mask, and reports its key.
     [Fact]
     public void PopupGrowsOpenAndReportsItsKeyWhenClosed()
@@ -165,7 +165,7 @@ public class FrameworkTests
         Assert.Equal(new List<string> { "TestPopup" }, closed);
     }
 
-    // Job 4: the back key closes the newest popup only while touch is on; a non-masked popup
+    // The back key closes the newest popup only while touch is on; a non-masked popup
     // leaves the mask down; the close signal closes every open popup, each reported once.
     [Fact]
     public void BackKeyClosesThePopupOnlyWithTouchOn()
@@ -202,7 +202,7 @@ public class FrameworkTests
         Assert.Equal(new[] { "OtherPopup", "OtherPopup", "TestPopup" }, closed.OrderBy(k => k));
     }
 
-    // Job 5: a pressed button grows by a tenth of its own scale and settles on release; a click
+    // A pressed button grows by a tenth of its own scale and settles on release; a click
     // plays its sound and reports the button and its item; a disabled button stays silent. The
     // sound button mutes every layer and back.
     [Fact]
@@ -254,7 +254,7 @@ public class FrameworkTests
         Assert.Same(sound.onSprite, icon.sprite);
     }
 
-    // Job 5: a drag button follows the pointer with touch off, then glides back at 30 units a
+    // A drag button follows the pointer with touch off, then glides back at 30 units a
     // second and turns touch on again; while it is held no other drag button takes the pointer.
     // Pausing stops game time and resuming restores it.
     [Fact]
@@ -304,7 +304,7 @@ public class FrameworkTests
         Assert.Equal(1f, Time.timeScale);
     }
 
-    // Job 6: background music per scene on the music layer, one at a time; effects on the main
+    // Background music per scene on the music layer, one at a time; effects on the main
     // layer; a clip played on an object loads from Sounds/ into its AudioSource, pauses with the
     // game and, looping, plays on when asked again. Muting stops what plays; music asked for while
     // muted is remembered but not played.

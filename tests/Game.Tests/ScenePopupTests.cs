@@ -7,7 +7,7 @@ using UnityEngine.UI;
 using Xunit;
 using static TestGame;
 
-// Jobs 13 to 16: the hint bubble, the checklist popup, the scene-lock popup with its mini store,
+// The hint bubble, the checklist popup, the scene-lock popup with its mini store,
 // and the pause and not-enough-gold popups.
 public class ScenePopupTests
 {
@@ -68,7 +68,7 @@ public class ScenePopupTests
         Program.Set(prefab, "m_ItemImage", Part<Image>(frame, "icon"));
     }
 
-    // Job 13: after 7.5-8.5 s of play the bubble shows an unfinished item of the scene; a click hides
+    // After 7.5-8.5 s of play the bubble shows an unfinished item of the scene; a click hides
     // it and wiggles the item; no bubble while the scene is not in play.
     [Fact]
     public void HintBubbleShowsAnUnfinishedItemAndWigglesItOnClick()
@@ -107,7 +107,7 @@ public class ScenePopupTests
         Assert.True(bubble.gameObject.activeSelf);
     }
 
-    // Job 13: an item scrolled above the view pages the grid back, and the wiggle waits for the scroll.
+    // An item scrolled above the view pages the grid back, and the wiggle waits for the scroll.
     [Fact]
     public void HintOnAnItemAboveTheViewPagesTheGridBack()
     {
@@ -155,7 +155,7 @@ public class ScenePopupTests
         return Object.FindObjectOfType<GameCheckPopupView>();
     }
 
-    // Job 14: the list ticks the scene's finished items; the bar and the percent round up.
+    // The list ticks the scene's finished items; the bar and the percent round up.
     [Fact]
     public void ChecklistTicksDoneItemsAndRoundsThePercentUp()
     {
@@ -168,7 +168,7 @@ public class ScenePopupTests
         Assert.Equal(new[] { true, false, false }, ticked);
     }
 
-    // Job 14, the rule the percent rests on: a list of 10 fully done should read 100%.
+    // The rule the percent rests on: a list of 10 fully done reads 100%.
     [Fact]
     public void ChecklistOfTenReadsAHundredPercentWhenAllAreDone()
     {
@@ -176,7 +176,7 @@ public class ScenePopupTests
         Assert.Equal("100%", Checklist(10, 10).ProcressText.text);
     }
 
-    // Job 15: a locked scene shows its lock popup, which opens the scene's pack in the mini store by
+    // A locked scene shows its lock popup, which opens the scene's pack in the mini store by
     // itself only the first time; closing the store brings the lock back, its store button reopens
     // the store and its back button leaves for the map.
     [Fact]
@@ -221,7 +221,7 @@ public class ScenePopupTests
         Assert.Equal("From_Other", CCBehavior.sceneEnterEvent);
     }
 
-    // Job 15: on the cover page the lock popup counts down to the daily unlock; once it is due the
+    // On the cover page the lock popup counts down to the daily unlock; once it is due the
     // popup asks for new prices and closes.
     [Fact]
     public void SceneLockCountsDownOnTheCoverPageThenRefreshesPrices()
@@ -253,7 +253,7 @@ public class ScenePopupTests
         Assert.Equal(0, Open("Panel_SceneLock"));
     }
 
-    // Job 16: the pause popup stops time until it closes and reports its key; during the first
+    // The pause popup stops time until it closes and reports its key; during the first
     // party guide "LevelScene" only closes it, after the guide it leaves for the map.
     [Fact]
     public void PausePopupHoldsTimeAndLeavesForTheMapOnlyAfterTheGuide()
@@ -288,7 +288,7 @@ public class ScenePopupTests
         Assert.Equal(1f, Time.timeScale);
     }
 
-    // Job 16: "get more" on the not-enough-gold popup opens the mini store only once the popup is
+    // "Get more" on the not-enough-gold popup opens the mini store only once the popup is
     // gone; a second click on the closing popup does nothing.
     [Fact]
     public void NotEnoughGoldOpensTheMiniStoreAfterItCloses()

@@ -7,7 +7,7 @@ using TabTale.Zenmenia;
 using UnityEngine;
 using Xunit;
 
-// Jobs 1 and 2: the start as the host runs it, and a scene switch from there.
+// The start as the host runs it, and a scene switch from there.
 public class StartTests
 {
     static GameContextView Open()
