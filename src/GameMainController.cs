@@ -353,19 +353,19 @@ public class GameMainController : GameView
     /// </summary>
     public static void SetCommonMaskAlpha(float pAlpha = 0.0f)
     {
-        GameObject m_CommonModalGO = GameObject.Find("DialogCanvas").GetComponentInChildren<ModalsCanvas>().mask;
-        Image m_BGImage = m_CommonModalGO.GetComponent<Image>();
-        Color tempColor = m_BGImage.color;
-        m_BGImage.color = new Color(tempColor.r, tempColor.g, tempColor.b, pAlpha);
+        GameObject mask = GameObject.Find("DialogCanvas").GetComponentInChildren<ModalsCanvas>().mask;
+        Image maskImage = mask.GetComponent<Image>();
+        Color tempColor = maskImage.color;
+        maskImage.color = new Color(tempColor.r, tempColor.g, tempColor.b, pAlpha);
     }
 
     public static void ResetCommonMaskAlpha()
     {
-        GameObject m_CommonModalGO = GameObject.Find("DialogCanvas").GetComponentInChildren<ModalsCanvas>().mask;
-        Image m_BGImage = m_CommonModalGO.GetComponent<Image>();
-        Color tempColor = m_BGImage.color;
+        GameObject mask = GameObject.Find("DialogCanvas").GetComponentInChildren<ModalsCanvas>().mask;
+        Image maskImage = mask.GetComponent<Image>();
+        Color tempColor = maskImage.color;
         // Restores the mask's fixed default alpha, again keeping its RGB.
-        m_BGImage.color = new Color(tempColor.r, tempColor.g, tempColor.b, 0.643137264f);
+        maskImage.color = new Color(tempColor.r, tempColor.g, tempColor.b, 0.643137264f);
     }
 
     private float CurTimeScale = 1;
@@ -525,10 +525,9 @@ public class GameMainController : GameView
 
 
         string aAchievementName = string.Empty;
-        int aPixels = gameRecord.dressupAchievementsList.Count;
         // Milestones match exact counts. The 10th distinct outfit gives 5 fans, the 50th gives 50
         // and the 150th gives 100.
-        switch (aPixels)
+        switch (gameRecord.dressupAchievementsList.Count)
         {
             case 10:
                 aAchievementName = "achievement_fashionista_i";
@@ -559,8 +558,7 @@ public class GameMainController : GameView
         gameRecord.makeupAchievementsList = gameRecord.makeupAchievementsList;
 
         string aAchievementName = string.Empty;
-        int aPixels = gameRecord.makeupAchievementsList.Count;
-        switch (aPixels)
+        switch (gameRecord.makeupAchievementsList.Count)
         {
             case 10:
                 aAchievementName = "achievement_makeovermagician_i";
@@ -591,8 +589,7 @@ public class GameMainController : GameView
         gameRecord.nailAchievementsList = gameRecord.nailAchievementsList;
 
         string aAchievementName = string.Empty;
-        int aPixels = gameRecord.nailAchievementsList.Count;
-        switch (aPixels)
+        switch (gameRecord.nailAchievementsList.Count)
         {
             case 2:
                 aAchievementName = "achievement_nailfreak_i";
@@ -623,8 +620,7 @@ public class GameMainController : GameView
         gameRecord.danceMovesAchievementsList = gameRecord.danceMovesAchievementsList;
 
         string aAchievementName = string.Empty;
-        int aPixels = gameRecord.danceMovesAchievementsList.Count;
-        switch (aPixels)
+        switch (gameRecord.danceMovesAchievementsList.Count)
         {
             case 3:
                 aAchievementName = "achievement_choreographystar_i";
