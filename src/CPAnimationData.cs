@@ -24,15 +24,15 @@ public class CPAnimationData : ISceneAnimationData
 
     void Init()
     {
-        GameData material = GameData.Instance;
+        GameData data = GameData.Instance;
         m_PoseData = new List<CCAnimationData>()
         {
-            material.CA_Dance_001,              
-            material.CA_Dance_008,
-            material.CA_Dance_010,
+            data.CA_Dance_001,              
+            data.CA_Dance_008,
+            data.CA_Dance_010,
         };
 
-        m_StandBy = material.CA_Coverpage_transtion;
+        m_StandBy = data.CA_Coverpage_transtion;
     }
 
     public CCAnimationData GetNextAnimData()
