@@ -36,7 +36,7 @@ public class CCDragButton : GameView, IPointerDownHandler, IPointerUpHandler, IP
 	}
 
 	public System.Action<CCDragButton> onClick = t=>{};
-	public System.Action<CCDragButton, bool> onPress = (CCDragButton, press)=>{};
+	public System.Action<CCDragButton, bool> onPress = (button, press)=>{};
 	public bool BackAnimation = true;
 
 	//determine if needed to play button press animation
@@ -194,11 +194,11 @@ public class CCDragButton : GameView, IPointerDownHandler, IPointerUpHandler, IP
 
 			// Glide time is distance over 30 world units per second, e.g. 90 units away takes 3
 			// seconds.
-			float dist = Vector3.Distance(transform.position ,startPos) / 30f;
-			CCAction.MoveLocal(gameObject, startLocalPos, dist, LeanTweenType.linear);
+			float glideTime = Vector3.Distance(transform.position ,startPos) / 30f;
+			CCAction.MoveLocal(gameObject, startLocalPos, glideTime, LeanTweenType.linear);
 
 			// Waits the same time as the tween so the flags clear only once it arrives.
-			yield return new WaitForSeconds(dist);					
+			yield return new WaitForSeconds(glideTime);					
 		}
 		else
 		{
