@@ -45,12 +45,12 @@ public class SceneSwitchUISetting : MonoBehaviour
 
     public void InitUIs()
     {
-        float lineInCenterX = (centerPoint.transform.position.x + leftPoint.transform.position.x) / 2;
+        float leftLineCenterX = (centerPoint.transform.position.x + leftPoint.transform.position.x) / 2;
         // Distance to the centre in the side point's local space, plus 2 units so neighbouring
         // lines overlap and leave no gap.
-        float lineInWidth = Mathf.Abs(leftPoint.transform.InverseTransformPoint(centerPoint.transform.position).x) + 2;
-        float lineInCenterX2 = (centerPoint.transform.position.x + rightPoint.transform.position.x) / 2;
-        float lineInWidth2 = Mathf.Abs(rightPoint.transform.InverseTransformPoint(centerPoint.transform.position).x) + 2;
+        float leftLineWidth = Mathf.Abs(leftPoint.transform.InverseTransformPoint(centerPoint.transform.position).x) + 2;
+        float rightLineCenterX = (centerPoint.transform.position.x + rightPoint.transform.position.x) / 2;
+        float rightLineWidth = Mathf.Abs(rightPoint.transform.InverseTransformPoint(centerPoint.transform.position).x) + 2;
         for (int i = 0; i < leftPatternUIs.Length; i++)
         {
             leftPatternUIs[i].transform.parent.localScale = Vector3.one;
@@ -62,9 +62,9 @@ public class SceneSwitchUISetting : MonoBehaviour
         {
             leftLineUIs[i].transform.parent.localScale = Vector3.one;
             Vector3 tempPos = leftLineUIs[i].transform.position;
-            tempPos.x = lineInCenterX;
+            tempPos.x = leftLineCenterX;
             leftLineUIs[i].transform.position = tempPos;
-            SetWidth(leftLineUIs[i].GetComponent<RectTransform>(), lineInWidth);
+            SetWidth(leftLineUIs[i].GetComponent<RectTransform>(), leftLineWidth);
             leftLineUIs[i].transform.SetParent(leftBg.transform);
         }
         for (int i = 0; i < rightPatternUIs.Length; i++)
@@ -76,9 +76,9 @@ public class SceneSwitchUISetting : MonoBehaviour
         {
             rightLineUIs[i].transform.parent.localScale = Vector3.one;
             Vector3 tempPos = rightLineUIs[i].transform.position;
-            tempPos.x = lineInCenterX2;
+            tempPos.x = rightLineCenterX;
             rightLineUIs[i].transform.position = tempPos;
-            SetWidth(rightLineUIs[i].GetComponent<RectTransform>(), lineInWidth2);
+            SetWidth(rightLineUIs[i].GetComponent<RectTransform>(), rightLineWidth);
             rightLineUIs[i].transform.SetParent(rightBg.transform);
         }
     }
