@@ -117,7 +117,7 @@ public class GameAgeGateManagerView : CCPopupView
 		for (int i = minAge; i <= maxAge; i++)
 		{
 			int age = i;
-			GameObject ageGateItem = Instantiate(itemPrefab) as GameObject;
+			GameObject ageGateItem = Instantiate(itemPrefab);
 			ageGateItem.name = itemPrefab.name + "_" + age.ToString();
 			ageGateItem.transform.SetParent(itemUIParent);
 			ageGateItem.transform.localScale = Vector3.one;
