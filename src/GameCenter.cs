@@ -50,15 +50,15 @@ public class GameCenter : GameView
 	void InitButton ()
 	{
 		CCButton[] btns = GetComponentsInChildren<CCButton> ();
-		foreach (var i in btns) {
-			switch (i.ButtonID) {
+		foreach (var button in btns) {
+			switch (button.ButtonID) {
 			case GameButtonID.Profile_Achievement:
-				i.onClick = (obj) => {
+				button.onClick = (obj) => {
 					mainController.ShowAchievements ();
 				};
 				break;
 			case GameButtonID.Profile_GameCenter:
-				i.onClick = (obj) => {
+				button.onClick = (obj) => {
 					CCFlurry.Count("Game_Center");
 					mainController.ShowLeaderboard ();
 				};

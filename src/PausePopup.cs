@@ -25,20 +25,20 @@ public class PausePopup : CCPopupView {
 	
 	
 	private void InitButton() {
-		CCButton[] butts = GetComponentsInChildren<CCButton>();
+		CCButton[] buttons = GetComponentsInChildren<CCButton>();
 		
-		foreach(CCButton but in butts) {
+		foreach(CCButton button in buttons) {
 			// Every child button shares one handler, and the pressed button's name picks the
 			// action.
-			but.onClick = OnButtonClick;
+			button.onClick = OnButtonClick;
 		}
 	}
 	
-	private void OnButtonClick(CCButton but) {
+	private void OnButtonClick(CCButton button) {
 		ClosePopup();
 		// Every button closes the popup; only "LevelScene" also leaves for the map, and only once
 		// the "firstguide_map_party" guide is no longer enabled.
-		if(but.name.Equals("LevelScene") && !m_Record.GetGuideEnable("firstguide_map_party")) {
+		if(button.name.Equals("LevelScene") && !m_Record.GetGuideEnable("firstguide_map_party")) {
 			GameMainController.EnterScene(GameSceneID.Map);
 		}
 		
