@@ -305,12 +305,12 @@ public class ButtonStateControl : TabTale.GameView
 	protected virtual void UpdateLockState()
 	{
 		// A missing key reads as 0, meaning locked; a stored 1 or the bought pack unlocks.
-		bool tState = PlayerPrefs.GetInt(m_ProductID + "_" + m_RVKey, 0) == 0 && m_StoreData.IsItemLocked(m_ProductID, m_RVKey);
+		bool tLocked = PlayerPrefs.GetInt(m_ProductID + "_" + m_RVKey, 0) == 0 && m_StoreData.IsItemLocked(m_ProductID, m_RVKey);
 		// A lock to unlock change seen here is also recorded as a temporary release.
-		if (IsLocked == true && tState == false) {
+		if (IsLocked == true && tLocked == false) {
 			GameData.Instance.AddTempRelease (m_RVKey);
 		}
-		IsLocked = tState;
+		IsLocked = tLocked;
 	}
 
 	protected virtual void OnRvReleased()
