@@ -70,9 +70,7 @@ public class CCPopupView : CCGameView
 
 	protected virtual void OnButtonClick(CCButton button)
 	{
-		GameButtonID id = button.ButtonID;
-
-		switch (id) {
+		switch (button.ButtonID) {
 		case GameButtonID.Popup_Close:
 			ClosePopup();
 			break;

@@ -8,9 +8,7 @@ public class GameSessionStartCommand : ShowSessionStartCommand
 {
     public override void Execute()
     {
-        bool shouldShowSessionStart = GameData.Instance.ShouldShowSessionStart;
-
-        if (shouldShowSessionStart)
+        if (GameData.Instance.ShouldShowSessionStart)
         {
             base.Execute();
         }

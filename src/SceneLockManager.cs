@@ -47,8 +47,7 @@ public class SceneLockManager : CCPopupView
     protected override void OnButtonClick(CCButton button)
     {
         base.OnButtonClick(button);
-        GameButtonID buttonID = button.ButtonID;
-        switch (buttonID)
+        switch (button.ButtonID)
         {
             case GameButtonID.Store_Ministore:
             {
@@ -130,8 +129,7 @@ public class SceneLockManager : CCPopupView
                 }
                 // D2 pads each part to two digits, so 1 h 5 min 9 s shows as 01:05:09; Hours drops
                 // whole days.
-                string timeStr = string.Format("{0:D2}:{1:D2}:{2:D2}", span.Hours, span.Minutes, span.Seconds);
-                text.text = timeStr;
+                text.text = string.Format("{0:D2}:{1:D2}:{2:D2}", span.Hours, span.Minutes, span.Seconds);
                 yield return new WaitForSeconds(1f);
             }
         }
