@@ -278,7 +278,7 @@ public class ScenePopupTests
         Assert.Equal(0, Open("PausePopup"));
         Assert.Null(GameMainController.sceneSwitchControl);
 
-        // The debug skip of the first guide (CoverpageTestPopUp) ends it.
+        // The debug skip of the first guide (CoverpageTestPopup) ends it.
         CCBehavior.SetEditGuideFinished();
         GameMainController.Instance.ShowPopup("PausePopup");
         TestGame.Run(1f);
