@@ -138,7 +138,7 @@ public class HairCoverTalkTests
         return scene;
     }
 
-    // Job 30: the shampoo finished on every spot ends its step once, gives the salon's stars and
+    // The shampoo finished on every spot ends its step once, gives the salon's stars and
     // brings out the shower; after the shower (the second hair-do: the first hair achievement, 5
     // fans) the style panel opens, and a colour picked there is worn and saved with the bride.
     [Fact]
@@ -249,7 +249,7 @@ public class HairCoverTalkTests
         Assert.True(m_Manager.MainCharacter.Dress.GetDressObject(DressCategory.HairBack).activeSelf);
     }
 
-    // Job 30, the dryer: once the last spot is dried the dryer is put away for good, though the
+    // The dryer: once the last spot is dried the dryer is put away for good, though the
     // finger stays down and goes on moving.
     [Fact]
     public void DryerStaysPutAwayAfterTheLastSpot()
@@ -283,7 +283,7 @@ public class HairCoverTalkTests
         Assert.DoesNotContain(2, states.GetRange(putAway, states.Count - putAway));
     }
 
-    // Job 30, the curlers: each goes on its own part of the head and curls it; the third, put on
+    // The curlers: each goes on its own part of the head and curls it; the third, put on
     // while the second still curls, brings the oil and ends the step once.
     [Fact]
     public void ThirdCurlerEndsTheStepOnce()
@@ -375,7 +375,7 @@ public class HairCoverTalkTests
         prefab.SetActive(true);
     }
 
-    // Job 31: three shots are written as PNG files, the result popup opens after the third, and
+    // Three shots are written as PNG files, the result popup opens after the third, and
     // its Save copies the chosen photo to the gallery and then goes on to the party entrance.
     [Fact]
     public void CoverShotsAreSavedAndResultSaveGoesToPartyEntrance()
@@ -479,7 +479,7 @@ public class HairCoverTalkTests
         }
     }
 
-    // Job 32: a story plays its lines one after another, each tap closing the line shown, and
+    // A story plays its lines one after another, each tap closing the line shown, and
     // after the last the finish call runs and the dialogue removes itself.
     [Fact]
     public void StoryIsPlayedLineByLineToItsEnd()
