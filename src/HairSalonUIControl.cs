@@ -203,10 +203,10 @@ public class HairSalonUIControl : GameView
 			m_CharacterManager.MainCharacter.Dress.SetObjectEnable (DressCategory.HairFront, true);
 			m_CharacterManager.MainCharacter.Dress.SetObjectEnable (DressCategory.HairBack, true);
 			m_CharacterManager.MainCharacter.Dress.SetObjectEnable (DressCategory.HeadDress, true);
-			GameObject hairF = m_CharacterManager.MainCharacter.Dress.GetDressObject (DressCategory.HairBack);
-			GameObject hairB = m_CharacterManager.MainCharacter.Dress.GetDressObject (DressCategory.HairFront);
-			Material hairMatB = hairF.GetComponentInChildren<SkinnedMeshRenderer> ().material;
-			Material hairMatF = hairB.GetComponentInChildren<SkinnedMeshRenderer> ().material;
+			GameObject hairB = m_CharacterManager.MainCharacter.Dress.GetDressObject (DressCategory.HairBack);
+			GameObject hairF = m_CharacterManager.MainCharacter.Dress.GetDressObject (DressCategory.HairFront);
+			Material hairMatB = hairB.GetComponentInChildren<SkinnedMeshRenderer> ().material;
+			Material hairMatF = hairF.GetComponentInChildren<SkinnedMeshRenderer> ().material;
 			ChangeHairColor (hairMatB, HairSalonData.Instance.currentHairColor);
 			ChangeHairColor (hairMatF, HairSalonData.Instance.currentHairColor);
 			m_CharacterManager.SaveCharacterDress (m_CharacterManager.MainCharacter);
@@ -248,10 +248,10 @@ public class HairSalonUIControl : GameView
 			}
 			CCSound.Play (GameAudioType.Character_Change_Dress);
 			if (curCategory == DressCategory.HairBack || curCategory == DressCategory.HairFront) {
-				GameObject hairF = m_CharacterManager.MainCharacter.Dress.GetDressObject (DressCategory.HairBack);
-				GameObject hairB = m_CharacterManager.MainCharacter.Dress.GetDressObject (DressCategory.HairFront);
-				Material hairMatB = hairF.GetComponentInChildren<SkinnedMeshRenderer> ().material;
-				Material hairMatF = hairB.GetComponentInChildren<SkinnedMeshRenderer> ().material;
+				GameObject hairB = m_CharacterManager.MainCharacter.Dress.GetDressObject (DressCategory.HairBack);
+				GameObject hairF = m_CharacterManager.MainCharacter.Dress.GetDressObject (DressCategory.HairFront);
+				Material hairMatB = hairB.GetComponentInChildren<SkinnedMeshRenderer> ().material;
+				Material hairMatF = hairF.GetComponentInChildren<SkinnedMeshRenderer> ().material;
 				ChangeHairColor (hairMatB, HairSalonData.Instance.currentHairColor);
 				ChangeHairColor (hairMatF, HairSalonData.Instance.currentHairColor);
 				// Changing the hair re-adds the current head accessory so it is applied again on
