@@ -33,7 +33,7 @@ public class HairSalonPaoWater : GameView
 	private float clearWaterNeedTime = 0.8f;
 	private bool waterInShake = false;
 
-	private LTDescr l;
+	private LTDescr shakeTween;
 
 	[Inject]
 	public HairSalonClearWaterSignal clearWaterSignal { get; set; }
@@ -132,13 +132,13 @@ public class HairSalonPaoWater : GameView
 			if (!waterInShake)
 			{
 				waterInShake = true;
-				if (l == null)
+				if (shakeTween == null)
 				{
-					l = LeanTween.moveLocalX(water.gameObject, 24f, 0.5f).setLoopPingPong();
+					shakeTween = LeanTween.moveLocalX(water.gameObject, 24f, 0.5f).setLoopPingPong();
 				}
 				else
 				{
-					LeanTween.resume(l.uniqueId);
+					LeanTween.resume(shakeTween.uniqueId);
 				}
 			}
 			// Time stays accumulated after the trigger leaves, and 0.8 seconds in total clears the
@@ -155,9 +155,9 @@ public class HairSalonPaoWater : GameView
 			if (waterInShake)
 			{
 				waterInShake = false;
-				// This assumes l exists; waterInShake can only be true after l was created or
+				// This assumes shakeTween exists; waterInShake can only be true after shakeTween was created or
 				// resumed in the branch above.
-				LeanTween.pause(l.uniqueId);
+				LeanTween.pause(shakeTween.uniqueId);
 			}
 		}
 	}
@@ -167,9 +167,9 @@ public class HairSalonPaoWater : GameView
 		if (waterInShake)
 		{
 			waterInShake = false;
-			if (l != null)
+			if (shakeTween != null)
 			{
-				LeanTween.pause(l.uniqueId);
+				LeanTween.pause(shakeTween.uniqueId);
 			}
 		}
 	}
@@ -178,10 +178,10 @@ public class HairSalonPaoWater : GameView
 	{
 		clearWaterSignal.Dispatch();
 		water.gameObject.SetActive(false);
-		// Cancelling the object's tweens stops the looping wobble; l is cleared so a stale id is
+		// Cancelling the object's tweens stops the looping wobble; shakeTween is cleared so a stale id is
 		// never paused.
 		LeanTween.cancel(water.gameObject);
-		l = null;
+		shakeTween = null;
 		waterInShake = false;
 	}
 }
