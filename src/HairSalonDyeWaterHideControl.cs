@@ -40,20 +40,19 @@ public class HairSalonDyeWaterHideControl : MonoBehaviour
         var ls = dic[index];
         var first = ls[0];
 
-        Color a = Color.white;
-        Color b = Color.white;
-        b.a = 0;
+        Color transparent = Color.white;
+        transparent.a = 0;
         for (int i = 0; i < ls.Count; i++)
         {
             if (i == 0)
             {
                 // Only the first renderer's tween carries the complete callback, with the index
                 // passed as its parameter, so the cleanup runs once per hide.
-                LeanTween.color(first.gameObject, b, 1).setOnComplete(clearWaterComplete).setOnCompleteParam(index);
+                LeanTween.color(first.gameObject, transparent, 1).setOnComplete(clearWaterComplete).setOnCompleteParam(index);
             }
             else
             {
-                LeanTween.color(ls[i].gameObject, b, 1);
+                LeanTween.color(ls[i].gameObject, transparent, 1);
             }
         }
     }
@@ -61,8 +60,8 @@ public class HairSalonDyeWaterHideControl : MonoBehaviour
     private void clearWaterComplete(object obj)
     {
         int index = (int)obj;
-        Color b = Color.white;
-        b.a = 0;
+        Color transparent = Color.white;
+        transparent.a = 0;
 
         List<SkinnedMeshRenderer> ls = dic[index];
         //说明所有的都没有颜色 就去掉
@@ -70,7 +69,7 @@ public class HairSalonDyeWaterHideControl : MonoBehaviour
         {
             // After the fade each renderer's material colour is set to fully transparent white,
             // fixing the final state even if a tween ended early.
-            ls[i].material.color = b;
+            ls[i].material.color = transparent;
         }
     }
 
