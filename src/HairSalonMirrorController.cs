@@ -10,12 +10,12 @@ public class HairSalonMirrorController : MonoBehaviour
 
     private void Awake()
     {
-        int x = 512;
+        int size = 512;
         // Uses a 512 square texture, or 1024 when the screen is wider than 1024 pixels, with a
         // 24-bit depth buffer for the camera.
-        if (Screen.width > 1024) x = 1024;
+        if (Screen.width > 1024) size = 1024;
 
-        rt = new RenderTexture(x, x, 24, RenderTextureFormat.Default);
+        rt = new RenderTexture(size, size, 24, RenderTextureFormat.Default);
         rt.filterMode = FilterMode.Trilinear;
         ca.targetTexture = rt;
 
