@@ -46,9 +46,8 @@ public class HairSalonCurlerView : HairSalonBaseItem
     {
         base.Start();
         hairAnim = HairSalonData.Instance.fakeHair.GetComponent<Animation>();
-        Material material = baseImg.material;
         // The tool's own tint is copied to the head material of the zone it lands on.
-        selfColor = material.GetColor("_Discolor");
+        selfColor = baseImg.material.GetColor("_Discolor");
     }
 
     protected override void AddListeners()
@@ -133,8 +132,8 @@ public class HairSalonCurlerView : HairSalonBaseItem
     {
         Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
         // Distance along the ray to the plane z = -0.23, where the 3D model is placed.
-        float speedy = (-0.23f - ray.origin.z) / ray.direction.z;
-        Vector3 pos = ray.GetPoint(speedy);
+        float distance = (-0.23f - ray.origin.z) / ray.direction.z;
+        Vector3 pos = ray.GetPoint(distance);
         // Keeps the model from going below y = 0.15.
         if (pos.y < 0.15f)
             pos.y = 0.15f;
