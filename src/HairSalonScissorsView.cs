@@ -143,8 +143,8 @@ public class HairSalonScissorsView : HairSalonBaseItem
     {
         Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
 
-        float x = -0.23f;
-        float t = (x - ray.origin.z) / ray.direction.z;
+        float planeZ = -0.23f;
+        float t = (planeZ - ray.origin.z) / ray.direction.z;
 
         Vector3 point = ray.GetPoint(t);
         if (point.y < 0.15f)
