@@ -52,15 +52,13 @@ public class CSCameraControl : GameView
 			return;
 		}
 
-		Vector3 old = transform.position;
 		Vector3 target = m_FollowObj.transform.position + offset - transform.position;
 
-		Quaternion rot_old = Quaternion.LookRotation (target);
+		Quaternion lookRotation = Quaternion.LookRotation (target);
 
 		// Blends only 5 percent toward the look-at rotation each frame, so the camera eases toward
 		// the target.
-		Quaternion rot_new = Quaternion.Lerp (rot_old, transform.rotation, 0.95f);
-		transform.rotation = rot_new;
+		transform.rotation = Quaternion.Lerp (lookRotation, transform.rotation, 0.95f);
 	}
 
 	/// <summary>
@@ -85,12 +83,12 @@ public class CSCameraControl : GameView
 
 	IEnumerator MoveInAction(int index)
 	{
-		float time_scale = 0.8f;
+		float duration = 0.8f;
 
 		if (index == 1)
 		{
 			// The index 1 move takes 1.2 s instead of 0.8 s.
-			time_scale += 0.4f;
+			duration += 0.4f;
 		}
 
 		Transform dest = m_CameraTransform [index];
@@ -105,11 +103,11 @@ public class CSCameraControl : GameView
 		}
 		// Cancels any earlier move tween so two moves never fight over position.
 		LeanTween.cancel (gameObject);
-		LeanTween.move (gameObject, dest.position, time_scale).setEase (LeanTweenType.easeInOutSine);
+		LeanTween.move (gameObject, dest.position, duration).setEase (LeanTweenType.easeInOutSine);
 
 		m_InMoveAction = true;
 
-		yield return new WaitForSeconds (time_scale);
+		yield return new WaitForSeconds (duration);
 
 
 
