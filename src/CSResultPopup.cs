@@ -56,8 +56,7 @@ public class CSResultPopup : CCPopupView
 			m_PhotoViewDict.Add (item.PhotoID, item);
 			// Parks each item at local Y 768 so showAppear can drop it into view.
 			item.transform.SetLocal_Y (768f);
-			Sprite photoSprite = GameCoverShootSceneManager.Instance.GetPhotoSprite (item.PhotoID);
-			item.SetSprite (photoSprite);
+			item.SetSprite (GameCoverShootSceneManager.Instance.GetPhotoSprite (item.PhotoID));
 
 			// Cover_03 starts selected; OnPhotoClick relies on m_SelectedItem being set before any
 			// click, so a missing Cover_03 leaves it null.
@@ -126,7 +125,7 @@ public class CSResultPopup : CCPopupView
 		this.mBtnOk.Show ();
 
 		yield return new WaitForSeconds (0.2f);
-		GameObject particle_getfree = CCLoad.LoadGameObject ("particle_getfree", this.mBtnOk.transform, true);
+		CCLoad.LoadGameObject ("particle_getfree", this.mBtnOk.transform, true);
 		CCSound.Play (GameAudioType.Gift_Open);
 		this.m_MainCtrl.SetTouchEnable (true);
 	}

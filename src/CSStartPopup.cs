@@ -93,12 +93,11 @@ public class CSStartPopup : CCPopupView
 	IEnumerator showAppear()
 	{
 		this.m_MainCtrl.SetTouchEnable (false);
-		CSStartItem[] buttonArray = this.m_ButtonArray;
 		// Each item starts its drop 0.2 s after the previous one, in the order
 		// GetComponentsInChildren returns them.
-		for (int i = 0; i < buttonArray.Length; i++) 
+		for (int i = 0; i < m_ButtonArray.Length; i++) 
 		{
-			CSStartItem item = buttonArray [i];
+			CSStartItem item = m_ButtonArray [i];
 			item.Show ();
 			yield return new WaitForSeconds (0.2f);
 		}
