@@ -42,8 +42,7 @@ public class TalkGuideControl : CCGameView
 
     public static TalkGuideControl Create()
     {
-        TalkGuideControl ctrl = CCLoad.Load<TalkGuideControl>("talk_guide");
-        return ctrl;
+        return CCLoad.Load<TalkGuideControl>("talk_guide");
     }
 
     public void SetAutoDestory(bool enable)

@@ -111,13 +111,13 @@ public class TalkGuideItem : MonoBehaviour
 
         // 初始大小
         RectTransform bg = m_Talk.GetComponent<RectTransform>();
-        RectTransform textcc = m_TextMsg.GetComponent<RectTransform>();
+        RectTransform textRect = m_TextMsg.GetComponent<RectTransform>();
         // Resets the size first so a reused bubble from ShowMsg does not keep the previous
         // message's height.
         bg.SetSize(new Vector2(580, 120));
-        textcc.SetWidth(480);
+        textRect.SetWidth(480);
         m_TextMsg.fontSize = 36;
-        textcc.SetLocal_Y(0);
+        textRect.SetLocal_Y(0);
 
         m_TextMsg.text = m_Msg;
         float height = m_TextMsg.preferredHeight;
