@@ -60,8 +60,8 @@ public class HairSalonFindBugView : CCPopupView
         var hairObj = m_CharacterManager.MainCharacter.Dress.GetDressObject(DressCategory.HairBack);
         // Takes the colour from the first skinned mesh under the hair object; accessing material
         // gives that renderer its own material instance.
-        var itemController = hairObj.GetComponentInChildren<SkinnedMeshRenderer>(true);
-        var itemMaterial = itemController.material;
+        var hairRenderer = hairObj.GetComponentInChildren<SkinnedMeshRenderer>(true);
+        var itemMaterial = hairRenderer.material;
         Color itemColor = itemMaterial.GetColor("_Discolor");
 
         // A fully transparent colour is replaced by transparent white, so the popup never tints
