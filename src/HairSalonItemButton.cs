@@ -72,14 +72,14 @@ public class HairSalonItemButton : CCScrollDragButton
     public static HairSalonItemButton Create(Transform parent, CCDressItemData _data, HairSalonStepType category,
         int pIconIndex = 0)
     {
-        HairSalonItemButton temp = CCLoad.Load<HairSalonItemButton>("hair_item", parent);
+        HairSalonItemButton button = CCLoad.Load<HairSalonItemButton>("hair_item", parent);
 
-        temp.categoryStep = category;
-        temp.hairDressData = _data;
-        temp.iconIndex = pIconIndex;
+        button.categoryStep = category;
+        button.hairDressData = _data;
+        button.iconIndex = pIconIndex;
 
-        temp.InitInfo(_data);
-        return temp;
+        button.InitInfo(_data);
+        return button;
     }
 
     public void SetSelected()
@@ -162,8 +162,7 @@ public class HairSalonItemButton : CCScrollDragButton
     {
         // For example, itemIndex 7 gives "girl_deco_007"; ColorPath pads to two digits, so
         // iconIndex 3 gives "hair_dye_03".
-        string url = string.Format("girl_deco_{0:D3}", hairDressData.itemIndex);
-        return url;
+        return string.Format("girl_deco_{0:D3}", hairDressData.itemIndex);
     }
 
     /// <summary>
@@ -172,8 +171,7 @@ public class HairSalonItemButton : CCScrollDragButton
     /// <returns>The path.</returns>
     private string ColorPath()
     {
-        string url = string.Format("hair_dye_{0:D2}", iconIndex);
-        return url;
+        return string.Format("hair_dye_{0:D2}", iconIndex);
     }
 
     /// <summary>
@@ -185,9 +183,8 @@ public class HairSalonItemButton : CCScrollDragButton
     {
         // Argument 1 is the category name, used twice, and argument 0 is the index padded to three
         // digits.
-        string url = string.Format("UI/bride/{1}/DUICON_bridge_{1}_{0:D3}_color_001", _data.itemIndex,
+        return string.Format("UI/bride/{1}/DUICON_bridge_{1}_{0:D3}_color_001", _data.itemIndex,
             CCEnum.Get(_data.category, 0));
-        return url;
     }
 
     protected override void OnButtonPress(bool press)
