@@ -332,7 +332,6 @@ public class HairSalonUIControl : GameView
 		// that are being destroyed.
 		m_MainControl.SetTouchEnable (false);
 		m_ItemScroll.ScrollRect.enabled = false;
-		RectTransform rect = m_ItemScroll.GridGroup.GetComponent<RectTransform> ();
 		// The grid slides down 1675 units over 0.3 s; the wait below matches the tween length
 		// before the old items are cleared.
 		CCAction.MoveLocalY (m_ItemScroll.GridGroup.gameObject, -1675f, 0.3f, LeanTweenType.linear);
