@@ -8,7 +8,7 @@ using UnityEngine.UI;
 using Xunit;
 using static TestGame;
 
-// Jobs 33 and 35: the party entrance (limit popup, vehicle picker, arrival and vote, photo) and the
+// The party entrance (limit popup, vehicle picker, arrival and vote, photo) and the
 // replay of an own video on the map.
 public class PartyEntranceReplayTests
 {
@@ -119,7 +119,7 @@ public class PartyEntranceReplayTests
         return scene;
     }
 
-    // Job 33: with the star earned, the picker opens; the horse is taken, the blur goes and the
+    // With the star earned, the picker opens; the horse is taken, the blur goes and the
     // photo button shows; the photo pauses the game and is saved to the gallery; the arrival starts
     // the vote, whose likes light the bar, and Next carries the share (0..80) to the party as Like.
     // The last camera shot ends in one closing talk.
@@ -199,7 +199,7 @@ public class PartyEntranceReplayTests
         Assert.Single(Object.FindObjectsOfType<TalkGuideControl>(), t => typeof(TalkGuideControl).GetField("m_Datas", Any).GetValue(t) == closing);
     }
 
-    // Job 33: a camera shot asked for by its clip's name follows that clip to its end, not the
+    // A camera shot asked for by its clip's name follows that clip to its end, not the
     // default clip's.
     [Fact]
     public void CameraShotByNameFollowsItsOwnClip()
@@ -232,7 +232,7 @@ public class PartyEntranceReplayTests
         return Object.FindObjectsOfType<AppModalView>().Count(view => view.name == popup + "(Clone)");
     }
 
-    // Job 33: without the star the limit popup shows the stars against the need; buying the dance
+    // Without the star the limit popup shows the stars against the need; buying the dance
     // pack closes it and the picker opens; its close button leads back to the map.
     [Fact]
     public void LimitPopupGivesWayToThePickerAfterTheDancePackIsBought()
@@ -311,7 +311,7 @@ public class PartyEntranceReplayTests
         return replay;
     }
 
-    // Job 35: an own video asked for from the map list is rebuilt on a stage 1000 to the right:
+    // An own video asked for from the map list is rebuilt on a stage 1000 to the right:
     // after the 2 s transition its moves (empty slots left out) play on every dancer, its effect
     // fires at its tick, pause and the hardware back button hold time, and at the end all is torn
     // down and the map comes back.
@@ -370,7 +370,7 @@ public class PartyEntranceReplayTests
         Assert.Equal(new[] { true, false }, processing);
     }
 
-    // Job 35: an own video recorded without crew still brings the couple on stage, and it dances.
+    // An own video recorded without crew still brings the couple on stage, and it dances.
     [Fact]
     public void OwnVideoWithoutCrewStillShowsTheCoupleDancing()
     {
@@ -386,7 +386,7 @@ public class PartyEntranceReplayTests
         Assert.Equal(video.animOrderIndex[0], girl.GetFloat("Blend"));
     }
 
-    // Job 35: replaying an own video while it plays restarts its effect clock at the usual pace.
+    // Replaying an own video while it plays restarts its effect clock at the usual pace.
     [Fact]
     public void OwnVideoReplayedKeepsItsEffectsOnTime()
     {

@@ -109,7 +109,7 @@ public class PartyTests
         return scene;
     }
 
-    // Job 34: a dance designed in the slots is recorded, saved through VideoData and read back.
+    // A dance designed in the slots is recorded, saved through VideoData and read back.
     [Fact]
     public void DanceDesignedInSlotsIsSavedAsVideoAndReadBack()
     {
@@ -159,7 +159,7 @@ public class PartyTests
         Assert.Equal(4, VideoData.Instance.AllVideosData.myDanceVideoData[0].animOrderIndex.Count);
     }
 
-    // Job 34: the final score adds the entrance vote (Like) to the scripted first show.
+    // The final score adds the entrance vote (Like) to the scripted first show.
     [Fact]
     public void FinalScoreCombinesTheVoteWithTheFirstShowScores()
     {
@@ -219,7 +219,7 @@ public class PartyTests
         return buttons;
     }
 
-    // Job 34: a recording without crew is judged with its couple on stage, dancing its first move.
+    // A recording without crew is judged with its couple on stage, dancing its first move.
     [Fact]
     public void RecordingWithoutCrewIsJudgedWithTheCoupleDancing()
     {
@@ -237,7 +237,7 @@ public class PartyTests
         Assert.Equal(video.animOrderIndex[0], girl.GetFloat("Blend"));
     }
 
-    // Job 34: another player's random video is judged with stars, then the sixth show is scored at
+    // Another player's random video is judged with stars, then the sixth show is scored at
     // random and totalled.
     [Fact]
     public void RandomVideoJudgedWithStarsThenTheShowIsTotalled()
@@ -283,7 +283,7 @@ public class PartyTests
         Assert.Equal(3, party.TrophiesNum);
     }
 
-    // Job 25/35: deleting a saved video from the map list removes it from the saved list.
+    // Deleting a saved video from the map list removes it from the saved list.
     [Fact]
     public void SavedVideoDeletedFromTheList()
     {
@@ -319,7 +319,7 @@ public class PartyTests
         Assert.True(listTold);
     }
 
-    // Job 34 (dance): tapping back to the shown effect category while it slides out leaves it
+    // Tapping back to the shown effect category while it slides out leaves it
     // shown, as its button is.
     [Fact]
     public void EffectCategoryTappedBackWhileSlidingOutStaysShown()
@@ -456,7 +456,7 @@ public class PartyTests
         popup.transform.Find(button.ToString()).GetComponent<CCButton>().OnPointerClick(new PointerEventData(null));
     }
 
-    // Job 20: at the party's end, short of three counted scenes the party is sent on at once; after
+    // At the party's end, short of three counted scenes the party is sent on at once; after
     // three the rate-us popup opens, Sure turns to the rate page, Sure there asks the rate-us
     // service, and the popup's close takes the party to the map.
     [Fact]
