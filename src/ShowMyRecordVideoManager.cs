@@ -187,18 +187,18 @@ public class ShowMyRecordVideoManager : TabTale.GameView, TabTale.IBackButtonLis
             Transform trans = new GameObject("crews_").transform;
             trans.position = pos;
             
-            CCCharacterSaveData girlSaveData = new CCCharacterSaveData(JsonMapper.ToObject(recordVideoData.crewCharacterData[index * 2]));
-            CCCharacterSaveData boySaveData = new CCCharacterSaveData(JsonMapper.ToObject(recordVideoData.crewCharacterData[index * 2 + 1]));
+            CCCharacterSaveData boySaveData = new CCCharacterSaveData(JsonMapper.ToObject(recordVideoData.crewCharacterData[index * 2]));
+            CCCharacterSaveData girlSaveData = new CCCharacterSaveData(JsonMapper.ToObject(recordVideoData.crewCharacterData[index * 2 + 1]));
 
-            CCCharacterControl boy = CCCharacterControl.CreateCharacter(girlSaveData, trans);
+            CCCharacterControl boy = CCCharacterControl.CreateCharacter(boySaveData, trans);
             boy.Animation.SetAnimatorController("party_boy_animator");
             boy.Animation.SetAutoSwithEnable(false);
             boy.InitShadow();
             CrewCharacterControl.Add(boy);
-            CCCharacterControl girl = CCCharacterControl.CreateCharacter(boySaveData, trans);
+            CCCharacterControl girl = CCCharacterControl.CreateCharacter(girlSaveData, trans);
             girl.Animation.SetAnimatorController("party_girl_animator");
             girl.Animation.SetAutoSwithEnable(false);
-            girl.Dress.SetMakeup(boySaveData.m_MakeupData);
+            girl.Dress.SetMakeup(girlSaveData.m_MakeupData);
             girl.InitShadow();
             FaceMorphControl.ChangeColor(1, girl.Dress.body);
             CrewCharacterControl.Add(girl);
@@ -510,7 +510,7 @@ public class ShowMyRecordVideoManager : TabTale.GameView, TabTale.IBackButtonLis
             Debug.LogError("cameraAnimator is null !");
             yield break;
         }
-        int effectCount = 0;
+        int moveCount = 0;
         // Counts the recording's moves in animIndexList. Exactly 8 selects the long camera path.
         for (int i = 0; i < animIndexList.Count; i++)
         {
@@ -518,7 +518,7 @@ public class ShowMyRecordVideoManager : TabTale.GameView, TabTale.IBackButtonLis
             {
                 continue;
             }
-            effectCount++;
+            moveCount++;
         }
         string stateName = string.Empty;
         switch (pIndex)
@@ -528,7 +528,7 @@ public class ShowMyRecordVideoManager : TabTale.GameView, TabTale.IBackButtonLis
                 break;
             case 1:
                 stateName = "camera01";
-                if (effectCount == 8)
+                if (moveCount == 8)
                 {
                     cameraAnimator.SetBool("longCamera", true);
                 }
