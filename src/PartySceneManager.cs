@@ -344,12 +344,12 @@ public class PartySceneManager : CCSceneBase
                 mMainCamera.transform.localEulerAngles = new Vector3(11.3f, 180, 0);
                 // The eight dance slots are cleared along with their eight progress bars. This
                 // count matches the child count expected under animPlayProcessUI.
-                for (int i = 0; i < 8; i++)
+                for (int i = 0; i < PartyData.DanceListCount; i++)
                 {
                     gameData.setDanceItemListItemDataSignal.Dispatch(i, null);
                 }
                 gameData.checkDesignDanceOverSignal.Dispatch();
-                for (int i = 0; i < 8; i++)
+                for (int i = 0; i < PartyData.DanceListCount; i++)
                 {
                     SetAnimPlayProgressUI(i, 0);
                 }
@@ -927,7 +927,7 @@ public class PartySceneManager : CCSceneBase
                 playClipName = "camera01";
                 // The long camera variant is chosen only when exactly 8 slots hold a move, which
                 // is the full count of the 8 progress slots set up in DesignDance.
-                if (danceAnimTotalNum == 8)
+                if (danceAnimTotalNum == PartyData.DanceListCount)
                 {
                     cameraAnimator.SetBool("longCamera", true);
                 }

@@ -528,7 +528,7 @@ public class ShowMyRecordVideoManager : TabTale.GameView, TabTale.IBackButtonLis
                 break;
             case 1:
                 stateName = "camera01";
-                if (moveCount == 8)
+                if (moveCount == PartyData.DanceListCount)
                 {
                     cameraAnimator.SetBool("longCamera", true);
                 }

@@ -1039,7 +1039,7 @@ public class ShowRecordVideoManager : GameView, IBackButtonListener
 		case 1:
 		{
 			clipName = "camera01";
-			if(animatorCounter == 8 ) 
+			if(animatorCounter == PartyData.DanceListCount ) 
 				curCameraAnimator.SetBool("longCamera",true);
 			else {
 				curCameraAnimator.SetBool("longCamera",false);
