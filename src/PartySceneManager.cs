@@ -630,14 +630,14 @@ public class PartySceneManager : CCSceneBase
 
     private void CalcuateScore()
     {
-        int star = gameData.FinishedCount;
+        int finishedCount = gameData.FinishedCount;
         gameData.TrophiesNum = 0;
         // FinishedCount is already incremented in the Finished step before this runs. Runs 1
         // through 5 therefore get fixed scripted scores, fans and trophies, and random scoring
         // starts at the 6th.
-        if (star < 6)
+        if (finishedCount < 6)
         {
-            switch (star)
+            switch (finishedCount)
             {
                 case 1:
                     gameData.SetCategoryScore(PartyScoreCategory.GirlStyle, 80);
@@ -724,7 +724,7 @@ public class PartySceneManager : CCSceneBase
 
             // Fans gained equal the score ratio times BaseFunsGaim, plus the run count times
             // ShowFactor. The float product is truncated toward zero before the int addition.
-            gameData.CurShowAddFunsNum = (int)(((float)gameData.CategoryTotalScore() / (float)gameData.CategoryMaxScore) * (float)gameData.BaseFunsGaim) + star * gameData.ShowFactor;
+            gameData.CurShowAddFunsNum = (int)(((float)gameData.CategoryTotalScore() / (float)gameData.CategoryMaxScore) * (float)gameData.BaseFunsGaim) + finishedCount * gameData.ShowFactor;
             m_GameData.CharacterFans += gameData.CurShowAddFunsNum;
             int totalScore = PartyData.Instance.CategoryTotalScore();
             // Totals above 400 fall through every branch and keep the 0 trophies set at the top of
@@ -795,7 +795,7 @@ public class PartySceneManager : CCSceneBase
         int curItemIndex = 0;
         isCameraAnimPlaying = true;
         StartCoroutine(StartPlayCameraAnim(1));
-        Animator tempAnimator = mainCharacter.Animation.animator;
+        Animator mainAnimator = mainCharacter.Animation.animator;
         int curDancePosIndex = 0;
         // designDanceDataArray holds move indices per slot, and negative slots are skipped.
         // curItemIndex counts only played slots, so the progress bar fills in order even when
@@ -804,8 +804,8 @@ public class PartySceneManager : CCSceneBase
         {
             if (gameData.designDanceDataArray[curDancePosIndex] >= 0)
             {
-                tempAnimator.SetTrigger("PlayDance");
-                tempAnimator.SetFloat("Blend", gameData.designDanceDataArray[curDancePosIndex]);
+                mainAnimator.SetTrigger("PlayDance");
+                mainAnimator.SetFloat("Blend", gameData.designDanceDataArray[curDancePosIndex]);
 
                 boyCharacter.Animation.animator.SetTrigger("PlayDance");
                 boyCharacter.Animation.animator.SetFloat("Blend", gameData.designDanceDataArray[curDancePosIndex]);
@@ -818,7 +818,7 @@ public class PartySceneManager : CCSceneBase
                 // Wait until the trigger has actually moved the main girl into "Blend Tree";
                 // otherwise the next loop would see the previous state and finish the move at
                 // once.
-                while (!tempAnimator.GetCurrentAnimatorStateInfo(0).IsName("Blend Tree"))
+                while (!mainAnimator.GetCurrentAnimatorStateInfo(0).IsName("Blend Tree"))
                 {
                     yield return new WaitForEndOfFrame();
                 }
@@ -839,7 +839,7 @@ public class PartySceneManager : CCSceneBase
         yield return new WaitForEndOfFrame();
         PauseAnimBgMusic(true);
         isCameraAnimPlaying = false;
-        tempAnimator.SetTrigger("End");
+        mainAnimator.SetTrigger("End");
         boyCharacter.Animation.animator.SetTrigger("End");
         yield return new WaitForSeconds(0.2f);
         CCSound.Play("8.07");
