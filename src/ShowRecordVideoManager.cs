@@ -321,7 +321,7 @@ public class ShowRecordVideoManager : GameView, IBackButtonListener
 
 
 
-	void StartInitVideoData(string pName, bool isRandomVideo)
+	void StartInitVideoData(string pVideoJson, bool isRandomVideo)
 	{
 		if(isRandomVideo)
 		{
@@ -329,7 +329,7 @@ public class ShowRecordVideoManager : GameView, IBackButtonListener
 		}
 		else
 		{
-			recordVideoData = JsonMapper.ToObject<RecordVideoData>(pName);
+			recordVideoData = JsonMapper.ToObject<RecordVideoData>(pVideoJson);
 		}
 		
 		InitVideoData(recordVideoData);
@@ -414,9 +414,9 @@ public class ShowRecordVideoManager : GameView, IBackButtonListener
 		{
 			// Height the texture would have if scaled to the view width, e.g. view 500x380 and
 			// texture 1000x1000 gives 500, so the UV height is 380/500 = 0.76.
-			float pWidth = viewRectWidth/videoImage.texture.width*videoImage.texture.height;
+			float scaledHeight = viewRectWidth/videoImage.texture.width*videoImage.texture.height;
 			
-			videoRect.height = viewRectHeight/pWidth;
+			videoRect.height = viewRectHeight/scaledHeight;
 			// Centres the crop, e.g. height 0.76 gives y = 0.12.
 			videoRect.y = Mathf.Abs(1-videoRect.height)/2;
 			
@@ -426,9 +426,9 @@ public class ShowRecordVideoManager : GameView, IBackButtonListener
 		{
 			// Width the texture would have if scaled to the view height; the UV width is the
 			// fraction of it that fits.
-			float pHeight = viewRectHeight/videoImage.texture.height*videoImage.texture.width;
+			float scaledWidth = viewRectHeight/videoImage.texture.height*videoImage.texture.width;
 			
-			videoRect.width = viewRectWidth/pHeight;
+			videoRect.width = viewRectWidth/scaledWidth;
 			// Centres the crop horizontally in the same way as the vertical case.
 			videoRect.x = Mathf.Abs(1-videoRect.width)/2;
 		
