@@ -289,7 +289,7 @@ public class DesignDanceManager : GameView
         // Child 0 is shrunk to zero while the button is enabled and restored to one when disabled.
         buttonGo.transform.GetChild(0).localScale = Vector3.zero;
 
-        GameObject effectGo = Instantiate(particleEffect) as GameObject;
+        GameObject effectGo = Instantiate(particleEffect);
         effectGo.layer = buttonGo.layer;
         effectGo.transform.localScale = Vector3.one;
         effectGo.transform.position = buttonGo.transform.position;
@@ -314,7 +314,7 @@ public class DesignDanceManager : GameView
             return;
         }
 
-        GameObject tempGo = Instantiate(pData.fromTrans.gameObject) as GameObject;
+        GameObject tempGo = Instantiate(pData.fromTrans.gameObject);
         tempGo.transform.SetParent(effectParent.transform);
         tempGo.transform.localScale = Vector3.one;
         tempGo.transform.position = pData.fromTrans.position;

@@ -313,7 +313,7 @@ namespace TabTale.Zenmenia
 			// Turns a pixel delta into a normalized scroll change. Example: a 1366 pixel screen,
 			// 1366 wide canvas and 2732 wide grid gives 1/1366 per pixel, so moving the full
 			// screen width scrolls the whole range.
-			var d = eventData.delta.x/(float)Screen.width*uiCanvasScalerWith/(uiGridWith-uiCanvasScalerWith);
+			var d = eventData.delta.x/Screen.width*uiCanvasScalerWith/(uiGridWith-uiCanvasScalerWith);
 			scrollRect.horizontalNormalizedPosition -= d;
 		}
 

@@ -65,7 +65,7 @@ namespace TabTale.Zenmenia
 				float hourNum = (float)(DateTime.Now-lastDT).TotalHours;
 				// Likes grow with the fourth root of hours since saveTime, so growth slows over
 				// time: factor 10 after 16 hours adds ceil(10*2)=20, after 81 hours 30.
-				likesNum+= Mathf.CeilToInt((float)timeBaseFactor*Mathf.Pow((hourNum),0.25f));
+				likesNum+= Mathf.CeilToInt(timeBaseFactor*Mathf.Pow((hourNum),0.25f));
 			}
 			fansNumText.text = likesNum.ToString();
 			string displayName = GameLocalization.Get("txt_map_performance");
@@ -83,7 +83,7 @@ namespace TabTale.Zenmenia
 			string fpath = previewTexturePath;
 			string filePath = "file://"+ previewTexturePath;
 			Texture2D defaultTexture2D = Resources.Load("Image/GameHome1/BgMask3") as Texture2D;
-			Texture2D targetTexture2D = defaultTexture2D as Texture2D;
+			Texture2D targetTexture2D = defaultTexture2D;
 			WWW www = new WWW(filePath);
 			yield return www;
 			// A failed load keeps the fallback texture, and nothing is saved over the preview.
