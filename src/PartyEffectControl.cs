@@ -273,8 +273,8 @@ public class PartyEffectControl : GameView
 
 	private void PartyStepCommond(DanceStep step)
 	{
-		bool flag = (step == DanceStep.PlayDance);
-        if (flag)
+		bool isPlayDance = (step == DanceStep.PlayDance);
+        if (isPlayDance)
         {
             LeanTween.moveLocalX(mainPanel, 0, 0.2f);
             LeanTween.moveLocalX(PauseButton, 63, 0.2f);

@@ -322,13 +322,13 @@ public class PartyLyoutControl : GameView
 
     private void PartyStepCommond(DanceStep step)
     {
-        bool flag = (step == DanceStep.DesignStage);
-        homeButton.SetActive(flag);
-        nextStepButton.transform.parent.gameObject.SetActive(flag);
-        designStageMainUIPanel.SetActive(flag);
+        bool isDesignStage = (step == DanceStep.DesignStage);
+        homeButton.SetActive(isDesignStage);
+        nextStepButton.transform.parent.gameObject.SetActive(isDesignStage);
+        designStageMainUIPanel.SetActive(isDesignStage);
         // Coming back to design restarts the pulse from scale 1 after cancelling any leftover
         // tween.
-        if (flag && haveShowNextButton)
+        if (isDesignStage && haveShowNextButton)
         {
             LeanTween.cancel(nextStepButton);
 
