@@ -19,11 +19,11 @@ public class RecordEffectData
     public int index;
 
     
-    public RecordEffectData(int pIndex,PartyCategory mcategory, int mindex)
+    public RecordEffectData(int pTimeIndex,PartyCategory pCategory, int pIndex)
     {
-        timeIndex = pIndex;
-        category = mcategory;
-        index = mindex;
+        timeIndex = pTimeIndex;
+        category = pCategory;
+        index = pIndex;
     }
 }
 
@@ -114,8 +114,8 @@ public class PartyVoteControl : GameView
         // Each item waits 0.4 to 0.8 s before the next, so 25 items take about 10 to 20 s.
         for (int i = 0; i < m_Count; i++)
         {
-            float y = CCRandom.Range(0.4f, 0.8f);
-            time += y;
+            float delay = CCRandom.Range(0.4f, 0.8f);
+            time += delay;
             // The item number passed in is 1-based, and the current fill is the win count, so the
             // odds follow how full the bar already is.
             if (GetWinEnable(i+1, m_CurIndex))
@@ -128,7 +128,7 @@ public class PartyVoteControl : GameView
                 PartyVoteItem.CreateReduceItem(m_ItemRoot);
                 dislike++;
             }
-            yield return new WaitForSeconds(y);
+            yield return new WaitForSeconds(delay);
         }
 
         // This runs right after the last spawn wait, while the last items may still be flying and
