@@ -237,7 +237,7 @@ namespace TabTale.Zenmenia
             }
         }
 
-        private void InitItemEvent(int pTargetIndex, Texture2D pTexture, int pIndex, bool pIsAdvanced)
+        private void InitItemEvent(int pTargetIndex, Texture2D pTexture, int pAnimIndex, bool pIsAdvanced)
         {
             if (pTargetIndex != targetIndex) { return; }
             // Assigning a move to a locked slot is refused and opens the mini store instead.
@@ -251,8 +251,8 @@ namespace TabTale.Zenmenia
             GetComponent<Image>().sprite = Sprite.Create(pTexture, new Rect(0, 0, pTexture.width, pTexture.height), Vector2.one * 0.5f);
             GetComponent<Image>().color = Color.white;
             GetComponent<Image>().SetNativeSize();
-            targetAnimIndex = pIndex;
-            gameData.designDanceDataArray[targetIndex] = pIndex;
+            targetAnimIndex = pAnimIndex;
+            gameData.designDanceDataArray[targetIndex] = pAnimIndex;
             gameData.designDanceAdvancedArray[targetIndex] = pIsAdvanced;
             isInit = true;
             selectEffectObj.SetActive(true);

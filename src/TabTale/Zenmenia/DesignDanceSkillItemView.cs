@@ -121,10 +121,10 @@ namespace TabTale.Zenmenia
 		public void OnPointerDown(PointerEventData eventData){
 			// check scalefactor
 			if (gameData.ScreenUIFactor == 0) {
-				CanvasScaler c = GetComponentInParent<CanvasScaler> ();
+				CanvasScaler canvasScaler = GetComponentInParent<CanvasScaler> ();
 				// Computed once and cached; zero means not yet measured. With a 1366-wide canvas
 				// on a 2732-pixel screen the factor is 2.
-				gameData.ScreenUIFactor = Screen.width / c.GetComponent<RectTransform> ().GetWidth ();
+				gameData.ScreenUIFactor = Screen.width / canvasScaler.GetComponent<RectTransform> ().GetWidth ();
 			}
 			// check step
 			teachStep = gameData.IsTeachStep ? 0 : 1;
@@ -444,10 +444,10 @@ namespace TabTale.Zenmenia
 			arc.fillAmount = 1f;
 			// The arc runs down from full to empty in about 5.5 seconds.
 			while (arc.fillAmount > 0f) {
-				var alpha = selectEffectObj.GetComponent<Image> ().fillAmount;
-				alpha -= Time.deltaTime / 5.5f;	
-				alpha = Mathf.Clamp(alpha,0f,1f);
-				selectEffectObj.GetComponent<Image> ().fillAmount = alpha;
+				var fill = selectEffectObj.GetComponent<Image> ().fillAmount;
+				fill -= Time.deltaTime / 5.5f;	
+				fill = Mathf.Clamp(fill,0f,1f);
+				selectEffectObj.GetComponent<Image> ().fillAmount = fill;
 				yield return new WaitForEndOfFrame ();
 			}
 			processSelectEffect = false;
