@@ -21,8 +21,7 @@ public class PartyItemButton : CCScrollDragButton
 
 	public static PartyItemButton Create(PartyCategory category,int index,Transform parent)
 	{
-		string path = "button/PartyItemButton";
-		PartyItemButton button = CCLoad.Load<PartyItemButton>(path, parent);
+		PartyItemButton button = CCLoad.Load<PartyItemButton>("button/PartyItemButton", parent);
 		button.InitInfo(category,index);
         return button;
 	}

@@ -149,8 +149,7 @@ public class PartyVoteControl : GameView
     public object[] GetFlurryStatus()
     {
         // Alternating key and value pairs; Status is the number of segments lit at this moment.
-        object[] infos = new object[] { "Status", m_CurIndex,"Likes",count_like,"Dislikes",count_dislike};
-        return infos;
+        return new object[] { "Status", m_CurIndex,"Likes",count_like,"Dislikes",count_dislike};
     }
 
     public void AddProgress(Vector3 pos)
@@ -237,8 +236,7 @@ public class PartyVoteControl : GameView
             }
         }
         // The lit share is scaled to 0..80; for example, 10 of 20 segments lit gives 40.
-        var score = (int)(((float)curCount / (float)m_ProgressArray.Length) * 80);
-        return score;
+        return (int)(((float)curCount / (float)m_ProgressArray.Length) * 80);
     }
 
     /// <summary>

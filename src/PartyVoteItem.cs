@@ -31,20 +31,17 @@ public class PartyVoteItem : CCButton
 
     public static PartyVoteItem CreateGuideItem(Transform root)
     {
-        var item = CCLoad.Load<PartyVoteItem>("vote/PartyVoteItem_Guide", root);
-        return item;
+        return CCLoad.Load<PartyVoteItem>("vote/PartyVoteItem_Guide", root);
     }
 
     public static PartyVoteItem CreateAddItem(Transform root)
     {
-        var item = CCLoad.Load<PartyVoteItem>("vote/PartyVoteItem_Add", root);
-        return item;
+        return CCLoad.Load<PartyVoteItem>("vote/PartyVoteItem_Add", root);
     }
 
     public static PartyVoteItem CreateReduceItem(Transform root)
     {
-        var item = CCLoad.Load<PartyVoteItem>("vote/PartyVoteItem_Reduce", root);
-        return item;
+        return CCLoad.Load<PartyVoteItem>("vote/PartyVoteItem_Reduce", root);
     }
 
     protected override void Start()
@@ -150,11 +147,11 @@ public class PartyVoteItem : CCButton
 
             if (m_IsAdd)
             {
-                var effect = PartyVoteEffect.CreateGood(transform);
+                PartyVoteEffect.CreateGood(transform);
             }
             else
             {
-                var effect = PartyVoteEffect.CreateBad(transform);
+                PartyVoteEffect.CreateBad(transform);
             }
 
             if(m_IsGuide)
