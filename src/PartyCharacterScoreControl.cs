@@ -104,8 +104,8 @@ public class PartyCharacterScoreControl : GameView
     /// entered whether or not the stars are done.
     /// </summary>
     private IEnumerator PlayScore() {
-        foreach(var iteration in m_ScoreIterms) {
-            StartCoroutine(iteration.Play());
+        foreach(var item in m_ScoreIterms) {
+            StartCoroutine(item.Play());
             yield return new WaitForSeconds(0.3f);
         }
         yield return new WaitForSeconds(3f);

@@ -26,9 +26,9 @@ public static class TransportTypeExtensions
     /// <summary>
     /// Prefab name for each transport; types not listed, such as NULL, return an empty string.
     /// </summary>
-    public static string GetPrefabsName(this TransportType category)
+    public static string GetPrefabsName(this TransportType transport)
     {
-        switch (category)
+        switch (transport)
         {
             case TransportType.Airplane:
                 return "entrance_plane";
