@@ -180,8 +180,8 @@ public class DesignDanceManager : GameView
 
         // The dance list stays shown in both the design and play steps and is hidden for any other
         // step.
-        float pDanceListPoxY = (pStep == DanceStep.DesignDance || pStep == DanceStep.PlayDance) ? 319 : 500;
-        LeanTween.moveLocalY(danceListParent, pDanceListPoxY, 0.2f);
+        float danceListPosY = (pStep == DanceStep.DesignDance || pStep == DanceStep.PlayDance) ? 319 : 500;
+        LeanTween.moveLocalY(danceListParent, danceListPosY, 0.2f);
         if (isSelfStep)
         {
             if (!isProcessingFlurry)

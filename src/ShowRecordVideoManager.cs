@@ -546,7 +546,7 @@ public class ShowRecordVideoManager : GameView, IBackButtonListener
 	{
 		CrewCharacterControl = new List<CCCharacterControl>();
 		int index = 0;
-		foreach (var child in PartyData.Instance.crewsPosData) 
+		foreach (var crewPos in PartyData.Instance.crewsPosData) 
 		{
 			// Each crew position takes a boy/girl pair from consecutive entries; stops once there
 			// is no complete pair left, and the grey tint pass and the main couple below still
@@ -554,7 +554,7 @@ public class ShowRecordVideoManager : GameView, IBackButtonListener
 			if(index*2+1>=recordVideoData.crewCharacterData.Count)
 				break;
 			Transform targetTransform = new GameObject("crews_").transform;
-			targetTransform.position = child;
+			targetTransform.position = crewPos;
 			CCCharacterSaveData boySaveData = new CCCharacterSaveData(JsonMapper.ToObject(recordVideoData.crewCharacterData[index*2]));
 			CCCharacterSaveData girlSaveData = new CCCharacterSaveData( JsonMapper.ToObject(recordVideoData.crewCharacterData[index*2+1]));
 
