@@ -78,12 +78,12 @@ public class PartyScoreControl : GameView
 		addFunsNum.gameObject.SetActive(true);
 		// Count-up lasts getFunsNum/500 seconds, e.g. 1000 fans take 2s; zero fans gives a
 		// zero-length tween.
-		float speed = getFunsNum/500f;
+		float duration = getFunsNum/500f;
 		LeanTween.value(addFunsNum.gameObject,delegate(float value) {
 			addFunsNum.text = string.Format("{0} + {1} {2} ",GameLocalization.Get("txt_common_total") ,(int)value,GameLocalization.Get("txt_common_fans"));
-		},0,getFunsNum,speed);
+		},0,getFunsNum,duration);
 		// Wait covers the count-up plus a short pause before stars pop in.
-		yield return new WaitForSeconds(speed + 0.2f);
+		yield return new WaitForSeconds(duration + 0.2f);
 		GameObject star;
 		// m_StarCount comes from PartyData and indexes m_Stars directly, so it must not exceed the
 		// array length.
