@@ -178,7 +178,7 @@ public class PartyEntranceTransportControl : GameView
 
 		// The vote starts together with the shot sequence. Its callback is an empty method, so the
 		// scene change happens in the talk callback below.
-		this.m_VoteControl.Play(new Action(this.EnterScene));
+		this.m_VoteControl.Play(this.EnterScene);
 		this.m_ShotParticle.Play();
 
 		this.m_CharactrolBoy.Animation.PlayAnimation(this.m_GameData.CA_Entrance_04);
